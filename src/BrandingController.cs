@@ -79,7 +79,7 @@ public class BrandingController : MonoBehaviour
         // first run apart from later runs.
         bool settingsexist = SaverLoader.doSettingsExist();
 
-        LocalSettings ls = SaverLoader.tryToLoadSettings(true);
+        SavedSettings ls = SaverLoader.tryToLoadSettings(true);
         if (ls == null)
         {
             Debug.Log("For some reason, could not create new settings at first run...");

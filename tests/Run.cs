@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A run of the program from its start, in a fresh data and save folder.</summary>
+public sealed class Run : IDisposable
+{
+    public readonly string Root = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    public string Data => Path.Combine(Root, "data");
+    public string Save => Path.Combine(Root, "save");
+    public string Customs => Path.Combine(Data, "StreamingAssets", "custom_track_collections");
+
+    public Run() { Directory.CreateDirectory(Data); Directory.CreateDirectory(Save); Engine.Echo = null; }
+
+    /// <summary>Runs the player for the given game seconds with an input script, if any.</summary>
+    public void Play(float seconds, string script = null, string scene = null)
+    {
+        string input = Path.Combine(Root, "input.txt");
+        File.WriteAllText(input, script ?? "");
+        var args = new[] { "--seconds", seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "--data", Data, "--save", Save, "--input", input };
+        Program.Run(scene == null ? args : args.Concat(new[] { "--scene", scene }).ToArray());
+    }
+
+    public string[] Scenes => Engine.LogLines.Where(l => l.StartsWith("scene: ")).Select(l => l.Substring(7)).ToArray();
+
+    /// <summary>A custom track folder under the customs path: its song.tmb text and the files beside it.</summary>
+    public string CustomTrack(string folder, string tmb, params string[] files)
+    {
+        string dir = Path.Combine(Customs, folder);
+        Directory.CreateDirectory(dir);
+        if (tmb != null) File.WriteAllText(Path.Combine(dir, "song.tmb"), tmb);
+        foreach (string f in files) File.WriteAllBytes(Path.Combine(dir, f), new byte[16]);
+        return dir;
+    }
+
+    public static string SongJson(string trackref, string name) =>
+        "{\"name\":\"" + name + "\",\"shortName\":\"" + name + "\",\"trackRef\":\"" + trackref + "\",\"year\":\"2024\",\"author\":\"Someone\"," +
+        "\"genre\":\"Test\",\"description\":\"A test track\",\"difficulty\":4,\"tempo\":120,\"endpoint\":240,\"timesig\":4,\"savednotespacing\":120," +
+        "\"notes\":[[0,2,0,0,0],[4,1,10,-10,0]]}";
+
+    public void Dispose() { try { Directory.Delete(Root, true); } catch (IOException) { } }
+}
