@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// The scenes in build order. A scene is not written: it is its name, its root controllers, and the
-/// sizes of the serialized arrays that the code indexes and the components that objects in serialized
-/// fields hold (both keyed "Type.field"), as the scene would hold them.
+/// sizes of the serialized arrays that the code indexes and what objects in serialized fields hold
+/// (components, children) (both keyed "Type.field"), as the scene would hold them.
 /// </summary>
 public static class Scenes
 {
@@ -14,7 +15,7 @@ public static class Scenes
         public string name;
         public Type[] roots;
         public Dictionary<string, int> arrays = new Dictionary<string, int>();
-        public Dictionary<string, (Type, int)> components = new Dictionary<string, (Type, int)>();
+        public Dictionary<string, Action<UnityEngine.Object>> objects = new Dictionary<string, Action<UnityEngine.Object>>();
     }
 
     public static readonly List<Scene> All = new List<Scene>
@@ -27,15 +28,64 @@ public static class Scenes
         new Scene
         {
             name = "saveslot", roots = new[] { typeof(SaveSlotController) },
-            components = { ["SaveSlotController.sfxobj"] = (typeof(AudioSource), 7) },
+            objects = { ["SaveSlotController.sfxobj"] = Holding<AudioSource>(7) },
         },
+        new Scene
+        {
+            // The title intro (IntroController) and title animation (TitleAnimController) are the
+            // title screen's, as their code and comments say.
+            name = "titlescreen", roots = new[] { typeof(TitleScreenController), typeof(IntroController), typeof(TitleAnimController) },
+            arrays = { ["TitleScreenController.buttons"] = 2 },
+            objects = { ["TitleScreenController.sfxobj"] = Holding<AudioSource>(3), ["TitleScreenController.versiontxt"] = Parented },
+        },
+        new Scene
+        {
+            name = "first_time_story", roots = new[] { typeof(FirstTimeStoryAnims) },
+            objects =
+            {
+                // Seven slides, beside their drop shadow (the parent's first child).
+                ["TextSlidesController.textslides_obj"] = o => { Transform box = new GameObject("textslides_box").transform; box.GetChild(0); ((GameObject)o).transform.SetParent(box); Children(7)(o); },
+                ["TextSlidesController.voiceovers_obj"] = Holding<AudioSource>(7),
+            },
+        },
+        new Scene
+        {
+            name = "home", roots = new[] { typeof(HomeController) },
+            arrays =
+            {
+                ["HomeController.allsfx"] = 7, ["HomeController.language_buttons"] = 10, ["HomeController.new_content_popup_objs"] = 6, ["HomeController.howtobuttons"] = 6,
+                ["HomeController.credits_pages"] = 3, ["HomeController.all_credits_group_rects"] = 3, ["HomeController.keyboard_buttons"] = 51,
+            },
+            objects =
+            {
+                ["HomeController.howtocontent"] = Children(6), ["HomeController.ext_credits_go"] = Parented,
+                ["HomeController.set_drp_fullscreenmode"] = Options(4), ["HomeController.set_drp_framerate"] = Options(7),
+                ["HomeController.set_drp_antialiasing"] = Options(4), ["HomeController.set_drp_baboon_qty"] = Options(3),
+                ["HomeController.set_drp_baboon_pref"] = Options(4), ["HomeController.set_drp_mousecontrol"] = Options(4),
+            },
+        },
+        new Scene { name = "language_changer", roots = new[] { typeof(LanguageChanger) } },
     };
+
+    /// <summary>An object holding that many components of T.</summary>
+    static Action<UnityEngine.Object> Holding<T>(int count) where T : Component =>
+        o => { for (int i = 0; i < count; i++) ((GameObject)o).AddComponent<T>(); };
+
+    /// <summary>An object with that many children.</summary>
+    static Action<UnityEngine.Object> Children(int count) => o => ((GameObject)o).transform.GetChild(count - 1);
+
+    /// <summary>An object under a parent of its own.</summary>
+    static void Parented(UnityEngine.Object o) => ((o as Component)?.transform ?? ((GameObject)o).transform).SetParent(new GameObject(o.name + "_parent").transform);
+
+    /// <summary>A dropdown with that many options.</summary>
+    static Action<UnityEngine.Object> Options(int count) =>
+        o => ((UnityEngine.UI.Dropdown)o).AddOptions(System.Linq.Enumerable.Range(0, count).Select(i => "option" + i).ToList());
 
     /// <summary>Creates the scene's objects blank, its root controllers on them.</summary>
     public static void Build(Scene scene)
     {
         foreach (var size in scene.arrays) Engine.SceneArraySizes[size.Key] = size.Value;
-        foreach (var held in scene.components) Engine.SceneComponents[held.Key] = held.Value;
+        foreach (var held in scene.objects) Engine.SceneObjects[held.Key] = held.Value;
         foreach (Type root in scene.roots) new GameObject(root.Name).AddComponent(root);
     }
 }

@@ -25,6 +25,21 @@ public sealed class Run : IDisposable
         Program.Run(scene == null ? args : args.Concat(new[] { "--scene", scene }).ToArray());
     }
 
+    /// <summary>Game time by which the boot scene has handed over to the save slots.</summary>
+    public const float AtSaveSlots = 11f;
+
+    public string SaveFile(int slot) => Path.Combine(Save, "tchamp_savev100_" + slot + ".dat");
+
+    /// <summary>Writes the launch-parameters file that ExternalParameterFinder reads.</summary>
+    public void LaunchParameters(string json) => File.WriteAllText(Path.Combine(Save, "tchamp_launchparameters.json"), json);
+
+    /// <summary>The live component of T, active or not.</summary>
+    public static T Live<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
+
+    /// <summary>A private or public field's value.</summary>
+    public static object Field(object target, string name) =>
+        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+
     public string[] Scenes => Engine.LogLines.Where(l => l.StartsWith("scene: ")).Select(l => l.Substring(7)).ToArray();
 
     /// <summary>A custom track folder under the customs path: its song.tmb text and the files beside it.</summary>

@@ -34,9 +34,13 @@ namespace Steamworks
         public static void RunCallbacks() { }
     }
 
+    public enum EActivateGameOverlayToWebPageMode { k_EActivateGameOverlayToWebPageMode_Default, k_EActivateGameOverlayToWebPageMode_Modal }
+
     public static class SteamFriends
     {
         public static string GetPersonaName() => Environment.GetEnvironmentVariable("STEAM_PERSONA_NAME") ?? "player";
+        /// <summary>The overlay is not drawn: the page it would show is logged.</summary>
+        public static void ActivateGameOverlayToWebPage(string pchURL, EActivateGameOverlayToWebPageMode eMode) => Debug.Log("steam overlay: " + pchURL);
     }
 
     public static class SteamApps

@@ -21,8 +21,8 @@ namespace UnityEngine
         public static readonly List<string> LogLines = new List<string>();
         /// <summary>Serialized arrays that a scene holds at a given size, keyed "Type.field".</summary>
         public static readonly Dictionary<string, int> SceneArraySizes = new Dictionary<string, int>();
-        /// <summary>Components that a scene's object in a serialized field holds, keyed "Type.field".</summary>
-        public static readonly Dictionary<string, (Type type, int count)> SceneComponents = new Dictionary<string, (Type, int)>();
+        /// <summary>What a scene's object in a serialized field holds (components, children), keyed "Type.field".</summary>
+        public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
         public static bool QuitRequested { get; internal set; }
         public static int ActiveSceneIndex { get; private set; } = -1;
         internal static event Action BeforeUpdate, AfterUpdate;
@@ -38,7 +38,7 @@ namespace UnityEngine
         public static void Reset()
         {
             objects.Clear(); doomed.Clear(); operations.Clear(); invokes.Clear(); coroutines.Clear(); scenes.Clear();
-            LogLines.Clear(); SceneArraySizes.Clear(); SceneComponents.Clear();
+            LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear();
             pending_scene = -1; ActiveSceneIndex = -1; QuitRequested = false;
             Time.Reset();
             FrameStart = null;
@@ -71,7 +71,7 @@ namespace UnityEngine
                 DestroyNow(g);
             ActiveSceneIndex = index;
             SceneArraySizes.Clear();
-            SceneComponents.Clear();
+            SceneObjects.Clear();
             Write("scene: " + scenes[index].name);
             scenes[index].build();
             SceneManagement.SceneManager.RaiseLoaded();
@@ -233,8 +233,7 @@ namespace UnityEngine
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
                         Object blank = Blank(ft, f.Name, true);
-                        if (blank is GameObject go && SceneComponents.TryGetValue(type.Name + "." + f.Name, out var held))
-                            for (int i = 0; i < held.count; i++) go.AddComponent(held.type);
+                        if (blank != null && SceneObjects.TryGetValue(type.Name + "." + f.Name, out var held)) held(blank);
                         f.SetValue(target, blank);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));

@@ -72,3 +72,9 @@ namespace UnityEngine
         public static string[] GetJoystickNames() => new string[0];
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>A device not attached here; the game only declares a field of it.</summary>
+    public class Gyroscope { }
+}

@@ -220,7 +220,7 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
     public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize { get; set; } }
     public class ContentSizeFitter : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution { get; set; } }
+    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution { get; set; } public float matchWidthOrHeight { get; set; } }
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
@@ -282,4 +282,15 @@ namespace UnityEngine.EventSystems
     public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public class EventTrigger : MonoBehaviour
+    {
+        public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers { get; set; } = new List<Entry>();
+    }
 }

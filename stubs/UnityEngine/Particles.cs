@@ -1,0 +1,61 @@
+// Stand-in for the engine's particle systems and 3D text: values and play state are kept; nothing
+// is drawn.
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        float rate = 10f;
+        Burst[] bursts = new Burst[0];
+        Color start_color = Color.white;
+        public bool isPlaying { get; private set; } = true;
+        public int particleCount { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void Pause() => isPlaying = false;
+        public void Clear() => particleCount = 0;
+        public void Emit(int count) => particleCount += count;
+
+        public EmissionModule emission => new EmissionModule(this);
+        public MainModule main => new MainModule(this);
+
+        public struct MinMaxCurve
+        {
+            public float constant;
+            public MinMaxCurve(float value) { constant = value; }
+            public static implicit operator MinMaxCurve(float value) => new MinMaxCurve(value);
+        }
+        public struct MinMaxGradient
+        {
+            public Color color;
+            public static implicit operator MinMaxGradient(Color value) => new MinMaxGradient { color = value };
+        }
+        public struct Burst
+        {
+            public float time; public short count;
+            public Burst(float time, short count) { this.time = time; this.count = count; }
+        }
+
+        /// <summary>A view of its system, as the engine's modules are: setting a value sets the system's.</summary>
+        public struct EmissionModule
+        {
+            readonly ParticleSystem ps;
+            internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
+            public MinMaxCurve rateOverTime { get => ps.rate; set => ps.rate = value.constant; }
+            public void SetBursts(Burst[] bursts) { ps.bursts = bursts; }
+        }
+        public struct MainModule
+        {
+            readonly ParticleSystem ps;
+            internal MainModule(ParticleSystem ps) { this.ps = ps; }
+            public MinMaxGradient startColor { get => ps.start_color; set => ps.start_color = value.color; }
+            public int maxParticles => 1000;
+        }
+    }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.white;
+        public int fontSize { get; set; }
+    }
+}
