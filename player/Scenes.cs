@@ -50,18 +50,27 @@ public static class Scenes
         },
         new Scene
         {
-            name = "home", roots = new[] { typeof(HomeController) },
+            name = "home",
+            roots = new[]
+            {
+                typeof(HomeController), typeof(ControllerManager), typeof(SliderValueDisplayer), typeof(ButtonToggle), typeof(CheckboxFeedback),
+                typeof(GenericButtonSelector), typeof(TooltipBtn), typeof(TooltipBtnLockable), typeof(BackButtonController), typeof(JapaneseFontSetter),
+            },
             arrays =
             {
                 ["HomeController.allsfx"] = 7, ["HomeController.language_buttons"] = 10, ["HomeController.new_content_popup_objs"] = 6, ["HomeController.howtobuttons"] = 6,
-                ["HomeController.credits_pages"] = 3, ["HomeController.all_credits_group_rects"] = 3, ["HomeController.keyboard_buttons"] = 51,
+                ["HomeController.credits_pages"] = 3, ["HomeController.all_credits_group_rects"] = 13, ["LatencyController.sfx"] = 2, ["HomeController.keyboard_buttons"] = 51,
+                ["CustomTrackErrorDisplay.txt_errorcodes"] = 5,
             },
             objects =
             {
                 ["HomeController.howtocontent"] = Children(6), ["HomeController.ext_credits_go"] = Parented,
+                ["HomeController.latencypanel"] = Under<LatencyController>,
                 ["HomeController.set_drp_fullscreenmode"] = Options(4), ["HomeController.set_drp_framerate"] = Options(7),
                 ["HomeController.set_drp_antialiasing"] = Options(4), ["HomeController.set_drp_baboon_qty"] = Options(3),
                 ["HomeController.set_drp_baboon_pref"] = Options(4), ["HomeController.set_drp_mousecontrol"] = Options(4),
+                ["HomeController.set_sld_mousespeed"] = Range(0.1f, 5f), ["HomeController.set_sld_mousesmooth"] = Range(0f, 100f),
+                ["HomeController.set_sld_buffer"] = Range(1f, 29f, true),
             },
         },
         new Scene { name = "language_changer", roots = new[] { typeof(LanguageChanger) } },
@@ -77,9 +86,22 @@ public static class Scenes
     /// <summary>An object under a parent of its own.</summary>
     static void Parented(UnityEngine.Object o) => ((o as Component)?.transform ?? ((GameObject)o).transform).SetParent(new GameObject(o.name + "_parent").transform);
 
+    /// <summary>An object under an inactive parent that holds a T.</summary>
+    static void Under<T>(UnityEngine.Object o) where T : Component
+    {
+        GameObject parent = new GameObject(typeof(T).Name);
+        parent.SetActive(false);
+        parent.AddComponent<T>();
+        ((GameObject)o).transform.SetParent(parent.transform);
+    }
+
     /// <summary>A dropdown with that many options.</summary>
     static Action<UnityEngine.Object> Options(int count) =>
         o => ((UnityEngine.UI.Dropdown)o).AddOptions(System.Linq.Enumerable.Range(0, count).Select(i => "option" + i).ToList());
+
+    /// <summary>A slider over that range.</summary>
+    static Action<UnityEngine.Object> Range(float min, float max, bool whole = false) =>
+        o => { var slider = (UnityEngine.UI.Slider)o; slider.minValue = min; slider.maxValue = max; slider.wholeNumbers = whole; };
 
     /// <summary>Creates the scene's objects blank, its root controllers on them.</summary>
     public static void Build(Scene scene)

@@ -40,6 +40,22 @@ public sealed class Run : IDisposable
     public static object Field(object target, string name) =>
         target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 
+    /// <summary>A save in slot 1 and the title screen skipped, so the script's lines from HomeAt on run at home.</summary>
+    public const float HomeAt = 13f;
+    public void SaveThenSkipTitle(string extra_parameters = "")
+    {
+        Play(12f, "11 click SaveSlotController clickBtn 1\n11.5 click SaveSlotController clickConfirmInPopUp\n");
+        LaunchParameters("{\"skiptitlescreen\":true" + extra_parameters + "}");
+    }
+    public void PlayHome(float seconds, string script) => Play(seconds, "11 click SaveSlotController clickBtn 1\n" + script);
+
+    /// <summary>The scene was loaded, or asked for while it is not yet in the scene list.</summary>
+    public bool Asked(string scene) => Scenes.Contains(scene) || Engine.LogLines.Contains("Error: Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings");
+
+    /// <summary>Index N of a live UI object for the script's TYPE#N, found by the field that holds it.</summary>
+    public static int Index<T>(object owner, string field) where T : UnityEngine.Object =>
+        Array.IndexOf(UnityEngine.Object.FindObjectsOfType<T>(true), Field(owner, field));
+
     public string[] Scenes => Engine.LogLines.Where(l => l.StartsWith("scene: ")).Select(l => l.Substring(7)).ToArray();
 
     /// <summary>A custom track folder under the customs path: its song.tmb text and the files beside it.</summary>

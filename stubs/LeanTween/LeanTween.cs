@@ -137,7 +137,8 @@ public static class LeanTween
         {
             if (!tweens.Contains(d)) continue;
             if (d.gameObject is not null && !d.gameObject) { tweens.Remove(d); continue; }
-            if (d.Tick(d.ignore_timescale ? Time.unscaledDeltaTime : Time.deltaTime)) tweens.Remove(d);
+            try { if (d.Tick(d.ignore_timescale ? Time.unscaledDeltaTime : Time.deltaTime)) tweens.Remove(d); }
+            catch (Exception e) { tweens.Remove(d); Debug.LogException(e); }
         }
     }
 

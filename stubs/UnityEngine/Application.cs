@@ -100,15 +100,15 @@ namespace UnityEngine
     public struct RefreshRate { public uint numerator, denominator; public double value => (double)numerator / denominator; }
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
-    /// <summary>A display is a device, not rebuilt: one monitor whose modes are a plain list.</summary>
+    /// <summary>A display is a device, not rebuilt: one 1920x1080 monitor whose modes are a plain list.</summary>
     public static class Screen
     {
         public static Resolution[] resolutions { get; } =
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1280, height = 800, refreshRate = 60 },
+            new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1200, refreshRate = 60 },
         };
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;

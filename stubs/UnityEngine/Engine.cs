@@ -41,6 +41,7 @@ namespace UnityEngine
             LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear();
             pending_scene = -1; ActiveSceneIndex = -1; QuitRequested = false;
             Time.Reset();
+            Screen.Reset();
             FrameStart = null;
             ResetHooks?.Invoke();
         }
