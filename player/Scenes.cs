@@ -44,7 +44,7 @@ public static class Scenes
             objects =
             {
                 // Seven slides, beside their drop shadow (the parent's first child).
-                ["TextSlidesController.textslides_obj"] = o => { Transform box = new GameObject("textslides_box").transform; box.GetChild(0); ((GameObject)o).transform.SetParent(box); Children(7)(o); },
+                ["TextSlidesController.textslides_obj"] = o => { Transform box = new GameObject("textslides_box").transform; box.GetChild(0); GO(o).transform.SetParent(box); Children(7)(o); },
                 ["TextSlidesController.voiceovers_obj"] = Holding<AudioSource>(7),
             },
         },
@@ -74,17 +74,48 @@ public static class Scenes
             },
         },
         new Scene { name = "language_changer", roots = new[] { typeof(LanguageChanger) } },
+        new Scene
+        {
+            name = "charselect", roots = new[] { typeof(CharSelectController_new), typeof(UITextToggle), typeof(CustomTrombSliderScript) },
+            arrays =
+            {
+                ["TromboneCustomizer.color_sliders"] = 17, ["TromboneCustomizer.tromb_mats"] = 3, ["TromboneCustomizer.texture_buttons"] = 12,
+                ["UITextToggle.all_labels"] = 2,
+                ["CharSelectController_new.bgobjs"] = 8, ["CharSelectController_new.music_audsource"] = 2, ["CharSelectController_new.text_labels"] = 4,
+                ["CharSelectController_new.text_label_gameobjects"] = 2, ["CharSelectController_new.ok_btn_elements"] = 4,
+            },
+            objects = { ["CharSelectController_new.sfx_objs"] = Holding<AudioSource>(6), ["TromboneCustomizer.color_sliders"] = Range(0f, 100f) },
+        },
+        new Scene
+        {
+            name = "levelselect", roots = new[] { typeof(LevelSelectController), typeof(MuteButtonTrackSelect) },
+            arrays =
+            {
+                ["LevelSelectController.stream_flag_txt"] = 2, ["CollectionChooser.bg_images"] = 2, ["LevelSelectController.sfx_collection_scroll"] = 1,
+                ["CollectionChooser.all_visualizer_albums"] = 7, ["CollectionChooser.all_visualizer_uiimages"] = 7,
+                ["MuteButtonTrackSelect.checkboxes"] = 2, ["MuteButtonTrackSelect.icons_music_note"] = 2, ["LeaderboardManager.errors"] = 3,
+            },
+            objects =
+            {
+                ["LevelSelectController.parent_allaudiosources"] = Holding<AudioSource>(5), ["LevelSelectController.sfx_slotmachine_obj"] = Holding<AudioSource>(2),
+                // Ten collection buttons, each knowing its slot, and the holder's last child.
+                ["CollectionChooser.collection_btns_holder"] = o => { Children(11)(o); for (int i = 0; i < 10; i++) GO(o).transform.GetChild(i).gameObject.AddComponent<CollectionBtn>().btn_index = i; }, ["LevelSelectController.graphline"] = o => ((LineRenderer)o).positionCount = 5,
+            },
+        },
     };
 
     /// <summary>An object holding that many components of T.</summary>
     static Action<UnityEngine.Object> Holding<T>(int count) where T : Component =>
-        o => { for (int i = 0; i < count; i++) ((GameObject)o).AddComponent<T>(); };
+        o => { for (int i = 0; i < count; i++) GO(o).AddComponent<T>(); };
+
+    /// <summary>The scene object that a serialized field's blank object is, or is on.</summary>
+    static GameObject GO(UnityEngine.Object o) => (o as Component)?.gameObject ?? (GameObject)o;
 
     /// <summary>An object with that many children.</summary>
-    static Action<UnityEngine.Object> Children(int count) => o => ((GameObject)o).transform.GetChild(count - 1);
+    static Action<UnityEngine.Object> Children(int count) => o => GO(o).transform.GetChild(count - 1);
 
     /// <summary>An object under a parent of its own.</summary>
-    static void Parented(UnityEngine.Object o) => ((o as Component)?.transform ?? ((GameObject)o).transform).SetParent(new GameObject(o.name + "_parent").transform);
+    static void Parented(UnityEngine.Object o) => GO(o).transform.SetParent(new GameObject(o.name + "_parent").transform);
 
     /// <summary>An object under an inactive parent that holds a T.</summary>
     static void Under<T>(UnityEngine.Object o) where T : Component
@@ -92,7 +123,7 @@ public static class Scenes
         GameObject parent = new GameObject(typeof(T).Name);
         parent.SetActive(false);
         parent.AddComponent<T>();
-        ((GameObject)o).transform.SetParent(parent.transform);
+        GO(o).transform.SetParent(parent.transform);
     }
 
     /// <summary>A dropdown with that many options.</summary>

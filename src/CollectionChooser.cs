@@ -306,7 +306,7 @@ public class CollectionChooser : MonoBehaviour
             }
             
             if(changed_collection) {
-                script_levelselect.selectNewCollection(alphabetize: false); //Global::If we changed collections, no matter how else we change collections (i.e. shuffling), they'll get re-sorted regardless of settings
+                script_levelselect.selectNewCollection(skip_sort: false); //Global::If we changed collections, no matter how else we change collections (i.e. shuffling), they'll get re-sorted regardless of settings
             }
 
             if(txt_collection_tooltip_name != null) {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -22,7 +23,34 @@ public sealed class Run : IDisposable
         string input = Path.Combine(Root, "input.txt");
         File.WriteAllText(input, script ?? "");
         var args = new[] { "--seconds", seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "--data", Data, "--save", Save, "--input", input };
+        FreshStatics();
         Program.Run(scene == null ? args : args.Concat(new[] { "--scene", scene }).ToArray());
+    }
+
+    /// <summary>
+    /// Each run of the program is a new process, so the game's static fields go back to what they
+    /// held before any run (collections and records anew, not the ones a run changed).
+    /// </summary>
+    static readonly List<(System.Reflection.FieldInfo field, object value)> initial;
+    static Run() => initial =
+        typeof(GlobalVariables).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+
+    static void FreshStatics()
+    {
+        foreach (var (field, value) in initial)
+        {
+            object fresh = value switch
+            {
+                null or string or ValueType => value,
+                Array a => a.Clone(),
+                System.Collections.IList l when l.GetType().IsGenericType => Activator.CreateInstance(l.GetType(), l),
+                _ when value.GetType().GetConstructor(Type.EmptyTypes) != null && !(value is UnityEngine.Object) => Activator.CreateInstance(value.GetType()),
+                _ => value,
+            };
+            field.SetValue(null, fresh);
+        }
     }
 
     /// <summary>Game time by which the boot scene has handed over to the save slots.</summary>
@@ -48,6 +76,23 @@ public sealed class Run : IDisposable
         LaunchParameters("{\"skiptitlescreen\":true" + extra_parameters + "}");
     }
     public void PlayHome(float seconds, string script) => Play(seconds, "11 click SaveSlotController clickBtn 1\n" + script);
+
+    /// <summary>From HomeAt: to character select, then level select, where the script's lines from SelectAt on run.</summary>
+    public const string ToCharSelect = "13 click HomeController btnclick1\n";
+    public const string ToLevelSelect = ToCharSelect + "15 click CharSelectController_new clickOk\n";
+    public const float SelectAt = 17f;
+
+    /// <summary>The repository's base-game data, copied in so a test may change it.</summary>
+    public void BaseGameData()
+    {
+        string from = Path.Combine(AppContext.BaseDirectory, "data");
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            string to = Path.Combine(Data, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(file, to, true);
+        }
+    }
 
     /// <summary>The scene was loaded, or asked for while it is not yet in the scene list.</summary>
     public bool Asked(string scene) => Scenes.Contains(scene) || Engine.LogLines.Contains("Error: Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings");

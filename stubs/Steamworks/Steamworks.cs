@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class SteamManager : MonoBehaviour
@@ -40,12 +41,13 @@ namespace Steamworks
     {
         public static string GetPersonaName() => Environment.GetEnvironmentVariable("STEAM_PERSONA_NAME") ?? "player";
         /// <summary>The overlay is not drawn: the page it would show is logged.</summary>
+        public static string GetFriendPersonaName(CSteamID steamIDFriend) => SteamUserStats.NameOf(steamIDFriend.m_SteamID);
         public static void ActivateGameOverlayToWebPage(string pchURL, EActivateGameOverlayToWebPageMode eMode) => Debug.Log("steam overlay: " + pchURL);
     }
 
     public static class SteamApps
     {
-        static readonly System.Collections.Generic.HashSet<uint> owned = new System.Collections.Generic.HashSet<uint>();
+        static readonly HashSet<uint> owned = new HashSet<uint>();
         /// <summary>For tests only: marks a DLC as owned.</summary>
         public static void TestSetDlcOwned(AppId_t app, bool is_owned) { if (is_owned) owned.Add(app.m_AppId); else owned.Remove(app.m_AppId); }
         public static bool BIsDlcInstalled(AppId_t app) => owned.Contains(app.m_AppId);
@@ -85,7 +87,7 @@ namespace Steamworks
     /// <summary>Keeps the timeline events added, and logs each.</summary>
     public static class SteamTimeline
     {
-        public static readonly System.Collections.Generic.List<string> Events = new System.Collections.Generic.List<string>();
+        public static readonly List<string> Events = new List<string>();
         public static void AddInstantaneousTimelineEvent(string title, string description, string icon, uint priority, float startOffsetSeconds, ETimelineEventClipPriority clipPriority)
         {
             Events.Add(title + "|" + description + "|" + icon);
@@ -105,8 +107,8 @@ namespace Steamworks
     public static partial class SteamUserStats
     {
         static string AchievementsFile => Application.persistentDataPath + "/steam_achievements.txt";
-        static System.Collections.Generic.HashSet<string> Unlocked() =>
-            new System.Collections.Generic.HashSet<string>(File.Exists(AchievementsFile) ? File.ReadAllLines(AchievementsFile) : new string[0]);
+        static HashSet<string> Unlocked() =>
+            new HashSet<string>(File.Exists(AchievementsFile) ? File.ReadAllLines(AchievementsFile) : new string[0]);
 
         public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = Unlocked().Contains(pchName); return true; }
         public static bool SetAchievement(string pchName)
@@ -116,5 +118,153 @@ namespace Steamworks
             return true;
         }
         public static bool StoreStats() => true;
+    }
+}
+
+namespace Steamworks
+{
+    public struct SteamAPICall_t { public ulong m_SteamAPICall; }
+    public struct SteamLeaderboard_t { public ulong m_SteamLeaderboard; }
+    public struct SteamLeaderboardEntries_t { public ulong m_SteamLeaderboardEntries; }
+    public struct CSteamID { public ulong m_SteamID; public CSteamID(ulong id) { m_SteamID = id; } }
+    public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal, k_ELeaderboardDataRequestGlobalAroundUser, k_ELeaderboardDataRequestFriends, k_ELeaderboardDataRequestUsers }
+    public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodNone, k_ELeaderboardUploadScoreMethodKeepBest, k_ELeaderboardUploadScoreMethodForceUpdate }
+
+    public struct LeaderboardFindResult_t { public SteamLeaderboard_t m_hSteamLeaderboard; public byte m_bLeaderboardFound; }
+    public struct LeaderboardScoreUploaded_t
+    {
+        public byte m_bSuccess; public SteamLeaderboard_t m_hSteamLeaderboard; public int m_nScore;
+        public byte m_bScoreChanged; public int m_nGlobalRankNew; public int m_nGlobalRankPrevious;
+    }
+    public struct LeaderboardScoresDownloaded_t { public SteamLeaderboard_t m_hSteamLeaderboard; public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries; public int m_cEntryCount; }
+    public struct LeaderboardEntry_t { public CSteamID m_steamIDUser; public int m_nGlobalRank; public int m_nScore; public int m_cDetails; }
+
+    /// <summary>Hands a call's result to its handler on a later frame, as Steam's callbacks arrive.</summary>
+    public class CallResult<T>
+    {
+        static readonly List<(CallResult<T> owner, SteamAPICall_t call, APIDispatchDelegate handler)> pending = new List<(CallResult<T>, SteamAPICall_t, APIDispatchDelegate)>();
+        public delegate void APIDispatchDelegate(T param, bool bIOFailure);
+
+        static CallResult()
+        {
+            Engine.AfterUpdate += () =>
+            {
+                foreach (var p in pending.Where(p => SteamUserStats.ReadyAt(p.call) < Time.frameCount).ToList())
+                {
+                    pending.Remove(p);
+                    p.handler((T)SteamUserStats.Result(p.call), false);
+                }
+            };
+            Engine.ResetHooks += () => pending.Clear();
+        }
+        public static CallResult<T> Create(APIDispatchDelegate func = null) => new CallResult<T>();
+        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+        {
+            pending.RemoveAll(p => p.owner == this);
+            if (func != null) pending.Add((this, hAPICall, func));
+        }
+    }
+
+    /// <summary>
+    /// Leaderboards keep what is uploaded, by board, in a file under the save path; any board name is
+    /// found. The signed-in user is id 1; other players come from tests (TestAddEntry).
+    /// </summary>
+    public static partial class SteamUserStats
+    {
+        public class Entry { public ulong id; public string name; public int score; public bool friend; }
+        static readonly Dictionary<ulong, (object result, int frame)> calls = new Dictionary<ulong, (object, int)>();
+        static readonly List<string> board_names = new List<string>();
+        static readonly List<Entry[]> downloads = new List<Entry[]>();
+        static ulong next_call = 1;
+        const ulong Me = 1;
+
+        static string BoardsFile => Application.persistentDataPath + "/steam_leaderboards.json";
+        static Dictionary<string, List<Entry>> Boards() => File.Exists(BoardsFile)
+            ? Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, List<Entry>>>(File.ReadAllText(BoardsFile)) : new Dictionary<string, List<Entry>>();
+        static List<Entry> Ranked(string board) => (Boards().TryGetValue(board, out var list) ? list : new List<Entry>()).OrderByDescending(e => e.score).ToList();
+
+        /// <summary>For tests only: another player's score on a board.</summary>
+        public static void TestAddEntry(string board, ulong id, string name, int score, bool friend)
+        {
+            var boards = Boards();
+            if (!boards.ContainsKey(board)) boards[board] = new List<Entry>();
+            boards[board].RemoveAll(e => e.id == id);
+            boards[board].Add(new Entry { id = id, name = name, score = score, friend = friend });
+            File.WriteAllText(BoardsFile, Newtonsoft.Json.JsonConvert.SerializeObject(boards));
+        }
+        internal static string NameOf(ulong id) => id == Me ? SteamFriends.GetPersonaName() : Boards().Values.SelectMany(b => b).FirstOrDefault(e => e.id == id)?.name ?? "";
+
+        static SteamAPICall_t Call(object result)
+        {
+            ulong id = next_call++;
+            calls[id] = (result, Time.frameCount);
+            return new SteamAPICall_t { m_SteamAPICall = id };
+        }
+        internal static int ReadyAt(SteamAPICall_t call) => calls.TryGetValue(call.m_SteamAPICall, out var c) ? c.frame : int.MaxValue;
+        internal static object Result(SteamAPICall_t call) => calls[call.m_SteamAPICall].result;
+
+        static ulong BoardHandle(string name)
+        {
+            int i = board_names.IndexOf(name);
+            if (i < 0) { board_names.Add(name); i = board_names.Count - 1; }
+            return (ulong)i + 1;
+        }
+        static string BoardName(SteamLeaderboard_t board) => board_names[(int)board.m_SteamLeaderboard - 1];
+
+        public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName) =>
+            Call(new LeaderboardFindResult_t { m_hSteamLeaderboard = new SteamLeaderboard_t { m_SteamLeaderboard = BoardHandle(pchLeaderboardName) }, m_bLeaderboardFound = 1 });
+
+        public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
+        {
+            string board = BoardName(hSteamLeaderboard);
+            var boards = Boards();
+            if (!boards.ContainsKey(board)) boards[board] = new List<Entry>();
+            Entry mine = boards[board].FirstOrDefault(e => e.id == Me);
+            int previous = mine == null ? 0 : Ranked(board).FindIndex(e => e.id == Me) + 1;
+            bool changed = mine == null || eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate || nScore > mine.score;
+            if (changed)
+            {
+                boards[board].RemoveAll(e => e.id == Me);
+                boards[board].Add(new Entry { id = Me, name = SteamFriends.GetPersonaName(), score = nScore, friend = true });
+                File.WriteAllText(BoardsFile, Newtonsoft.Json.JsonConvert.SerializeObject(boards));
+            }
+            Debug.Log("steam: leaderboard " + board + " upload " + nScore + (changed ? " kept" : " below best"));
+            return Call(new LeaderboardScoreUploaded_t
+            {
+                m_bSuccess = 1, m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore, m_bScoreChanged = (byte)(changed ? 1 : 0),
+                m_nGlobalRankNew = Ranked(board).FindIndex(e => e.id == Me) + 1, m_nGlobalRankPrevious = previous,
+            });
+        }
+
+        /// <summary>Global: ranks start..end. Around the user: the user's rank plus start..end. Friends: every friend's entry.</summary>
+        public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
+        {
+            List<Entry> ranked = Ranked(BoardName(hSteamLeaderboard));
+            IEnumerable<(Entry e, int rank)> rows = ranked.Select((e, i) => (e, i + 1));
+            int mine = ranked.FindIndex(e => e.id == Me) + 1;
+            switch (eLeaderboardDataRequest)
+            {
+                case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal: rows = rows.Where(r => r.rank >= nRangeStart && r.rank <= nRangeEnd); break;
+                case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser: rows = mine == 0 ? rows.Take(0) : rows.Where(r => r.rank >= mine + nRangeStart && r.rank <= mine + nRangeEnd); break;
+                case ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends: rows = rows.Where(r => r.e.friend || r.e.id == Me); break;
+            }
+            var list = rows.ToList();
+            downloads.Add(list.Select(r => r.e).ToArray());
+            ranks.Add(list.Select(r => r.rank).ToArray());
+            return Call(new LeaderboardScoresDownloaded_t
+            {
+                m_hSteamLeaderboard = hSteamLeaderboard, m_cEntryCount = list.Count,
+                m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t { m_SteamLeaderboardEntries = (ulong)downloads.Count },
+            });
+        }
+        static readonly List<int[]> ranks = new List<int[]>();
+
+        public static bool GetDownloadedLeaderboardEntry(SteamLeaderboardEntries_t hSteamLeaderboardEntries, int index, out LeaderboardEntry_t pLeaderboardEntry, int[] pDetails, int cDetailsMax)
+        {
+            int d = (int)hSteamLeaderboardEntries.m_SteamLeaderboardEntries - 1;
+            Entry e = downloads[d][index];
+            pLeaderboardEntry = new LeaderboardEntry_t { m_steamIDUser = new CSteamID(e.id), m_nGlobalRank = ranks[d][index], m_nScore = e.score };
+            return true;
+        }
     }
 }

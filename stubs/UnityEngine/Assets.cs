@@ -310,9 +310,14 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] points = new Vector3[0];
+        Vector3[] points = new Vector3[2];
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
-        public void SetPosition(int index, Vector3 p) => points[index] = p;
+        /// <summary>Out of range, the engine logs an error and sets nothing.</summary>
+        public void SetPosition(int index, Vector3 p)
+        {
+            if (index < 0 || index >= points.Length) Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+            else points[index] = p;
+        }
         public Vector3 GetPosition(int index) => points[index];
         public void SetPositions(Vector3[] ps) { points = (Vector3[])ps.Clone(); }
         public int GetPositions(Vector3[] ps) { Array.Copy(points, ps, Math.Min(ps.Length, points.Length)); return points.Length; }

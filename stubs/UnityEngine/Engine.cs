@@ -21,7 +21,7 @@ namespace UnityEngine
         public static readonly List<string> LogLines = new List<string>();
         /// <summary>Serialized arrays that a scene holds at a given size, keyed "Type.field".</summary>
         public static readonly Dictionary<string, int> SceneArraySizes = new Dictionary<string, int>();
-        /// <summary>What a scene's object in a serialized field holds (components, children), keyed "Type.field".</summary>
+        /// <summary>What a scene's object in a serialized field (each, for an array) holds: components, children, values. Keyed "Type.field".</summary>
         public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
         public static bool QuitRequested { get; internal set; }
         public static int ActiveSceneIndex { get; private set; } = -1;
@@ -225,9 +225,15 @@ namespace UnityEngine
                             Array.Copy(arr, grown, Math.Min(size, arr.Length));
                             arr = grown;
                         }
+                        SceneObjects.TryGetValue(type.Name + "." + f.Name, out var each);
                         if (typeof(Object).IsAssignableFrom(ft.GetElementType()))
                             for (int i = 0; i < arr.Length; i++)
-                                if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false), i);
+                                if (arr.GetValue(i) == null)
+                                {
+                                    Object blank = Blank(ft.GetElementType(), f.Name + i, false);
+                                    if (blank != null) each?.Invoke(blank);
+                                    arr.SetValue(blank, i);
+                                }
                         f.SetValue(target, arr);
                     }
                     else if (value != null) continue;

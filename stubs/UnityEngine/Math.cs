@@ -217,7 +217,8 @@ namespace UnityEngine
             }
             set => this = Euler(value);
         }
-        static float Wrap(float a) { a %= 360f; if (a < 0f) a += 360f; return Math.Abs(a - 360f) < 1e-3f ? 0f : a; }
+        /// <summary>0..360, rounded past float noise so that a turn set to 0 reads back as 0.</summary>
+        static float Wrap(float a) { a = (float)Math.Round(a % 360f, 3); if (a < 0f) a += 360f; return a >= 360f ? 0f : a; }
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,

@@ -1,4 +1,4 @@
-// Stand-in for the engine's particle systems and 3D text: values and play state are kept; nothing
+// Stand-in for the engine's particle systems, 3D text and animators: values and play state are kept; nothing
 // is drawn.
 namespace UnityEngine
 {
@@ -57,5 +57,17 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public int fontSize { get; set; }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>Keeps the state it was told to play and its speed; nothing is animated.</summary>
+    public class Animator : Behaviour
+    {
+        public float speed { get; set; } = 1f;
+        public string playing { get; private set; } = "";
+        public void Play(string stateName) => playing = stateName;
+        public void Play(string stateName, int layer, float normalizedTime = 0f) => playing = stateName;
     }
 }
