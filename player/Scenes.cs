@@ -102,6 +102,40 @@ public static class Scenes
                 ["CollectionChooser.collection_btns_holder"] = o => { Children(11)(o); for (int i = 0; i < 10; i++) GO(o).transform.GetChild(i).gameObject.AddComponent<CollectionBtn>().btn_index = i; }, ["LevelSelectController.graphline"] = o => ((LineRenderer)o).positionCount = 5,
             },
         },
+        new Scene { name = "loader", roots = new[] { typeof(LoaderController) } },
+        new Scene
+        {
+            name = "gameplay",
+            roots = new[]
+            {
+                typeof(GameController), typeof(CustomCursorGameplay), typeof(RainbowEffect), typeof(FailPopupController), typeof(PauseButtonScript),
+            },
+            arrays = { ["PauseCanvasController.unpause_audioclips"] = 5, ["TromboneTextureRefs.trombmaterials"] = 8 },
+            objects =
+            {
+                ["CurtainController.curtainsfxobj"] = Holding<AudioSource>(3), ["GameController.pausecontroller"] = Parented,
+                // The player's puppet, beside the trombone materials (its parent's first child), its body with costume and face.
+                ["GameController.puppet_controller"] = o =>
+                {
+                    Transform stage = new GameObject("puppets").transform;
+                    stage.GetChild(0).gameObject.AddComponent<TromboneTextureRefs>();
+                    GO(o).transform.SetParent(stage);
+                },
+                ["HumanPuppetController.bodymesh"] = o => ((Renderer)o).materials = new Material[2],
+            },
+        },
+        new Scene
+        {
+            name = "tutorial", roots = new[] { typeof(TutorialController) },
+            arrays = { ["TutorialController.button_canvases"] = 2, ["TutorialController.audioclips"] = 3 },
+        },
+        new Scene { name = "finallevel_fail", roots = new[] { typeof(FinalLevelController) }, objects = { ["FinalLevelController.sfx"] = Holding<AudioSource>(4) } },
+        new Scene
+        {
+            name = "points", roots = new[] { typeof(PointSceneController) },
+            arrays = { ["PointSceneController.txt_scores_mp"] = 4, ["PointSceneController.txt_scorelabels_mp"] = 4, ["LeaderboardManager.errors"] = 3 },
+            objects = { ["PointSceneController.sfxholder"] = Holding<AudioSource>(14) },
+        },
     };
 
     /// <summary>An object holding that many components of T.</summary>

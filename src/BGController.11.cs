@@ -12,8 +12,12 @@ public partial class BGController : MonoBehaviour
 	public int[] dlc_bg_spotlight_indexes = new int[]{0,1,2,3,5};
 	public string songname = "";
 	int bgtick = 1;
+	/// <summary>
+	/// Per-song state slots: toggles (0/1) and rotating spot indices. Each song's method gives its
+	/// own meaning to each index. A slot has to hold a whole number before it is used as a child
+	/// index.
+	/// </summary>
 	private float[] bg_vars = new float[8];
-	Vector3 default_bg_zoom = Vector2.zero;
 
 	private GameObject[] bg_objects = new GameObject[0];
 	private SpriteRenderer[] bg_sprites = new SpriteRenderer[0];

@@ -5,31 +5,8 @@ using UnityEngine;
 /// animates the fg1..fg8 layers with LeanTween. The meaning of each layer and each bg_vars slot
 /// differs from song to song.
 /// </summary>
-public class BGController : MonoBehaviour
+public partial class BGController : MonoBehaviour
 {
-    public GameController gamecontroller;
-
-    public ConfettiMaker confettimaker;
-
-    GameObject bgplane = null;
-    GameObject fg1 = null;
-    GameObject fg2 = null;
-    GameObject fg3 = null;
-    GameObject fg4 = null;
-    GameObject fg5 = null;
-    GameObject fg6 = null;
-    GameObject fg7 = null;
-    GameObject fg8 = null;
-
-    public bool video_bg = false;
-
-    /// <summary>
-    /// Per-song state slots: toggles (0/1) and rotating spot indices. Each song's method gives its
-    /// own meaning to each index. A slot has to hold a whole number before it is used as a child
-    /// index.
-    /// </summary>
-    float[] bg_vars;
-
     /// <summary>
     /// The rest scale for the background image. Cues 60 and 61 zoom the image away from this value
     /// and then return to it.

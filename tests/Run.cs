@@ -94,6 +94,9 @@ public sealed class Run : IDisposable
         }
     }
 
+    /// <summary>From SelectAt: play the shown track; gameplay then loads at GameplayAt.</summary>
+    public const string ToGameplay = ToLevelSelect + "17.5 click LevelSelectController clickPlay\n";
+
     /// <summary>The scene was loaded, or asked for while it is not yet in the scene list.</summary>
     public bool Asked(string scene) => Scenes.Contains(scene) || Engine.LogLines.Contains("Error: Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings");
 

@@ -25,6 +25,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
         public static bool QuitRequested { get; internal set; }
         public static int ActiveSceneIndex { get; private set; } = -1;
+        /// <summary>Game time of the latest scene load.</summary>
+        public static float SceneLoadedAt { get; private set; }
         internal static event Action BeforeUpdate, AfterUpdate;
         /// <summary>As each frame begins, after its time is set: the player feeds its input script here.</summary>
         public static event Action FrameStart;
@@ -71,6 +73,7 @@ namespace UnityEngine
             foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.keep_on_load && !g.destroyed).ToList())
                 DestroyNow(g);
             ActiveSceneIndex = index;
+            SceneLoadedAt = Time.time;
             SceneArraySizes.Clear();
             SceneObjects.Clear();
             Write("scene: " + scenes[index].name);
@@ -228,20 +231,14 @@ namespace UnityEngine
                         SceneObjects.TryGetValue(type.Name + "." + f.Name, out var each);
                         if (typeof(Object).IsAssignableFrom(ft.GetElementType()))
                             for (int i = 0; i < arr.Length; i++)
-                                if (arr.GetValue(i) == null)
-                                {
-                                    Object blank = Blank(ft.GetElementType(), f.Name + i, false);
-                                    if (blank != null) each?.Invoke(blank);
-                                    arr.SetValue(blank, i);
-                                }
+                                if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false, each), i);
                         f.SetValue(target, arr);
                     }
                     else if (value != null) continue;
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        Object blank = Blank(ft, f.Name, true);
-                        if (blank != null && SceneObjects.TryGetValue(type.Name + "." + f.Name, out var held)) held(blank);
-                        f.SetValue(target, blank);
+                        SceneObjects.TryGetValue(type.Name + "." + f.Name, out var held);
+                        f.SetValue(target, Blank(ft, f.Name, true, held));
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft.IsClass && ft != typeof(string) && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsSerializable && !ft.IsAbstract
@@ -254,23 +251,27 @@ namespace UnityEngine
                 }
         }
 
-        static Object Blank(Type type, string name, bool reuse_live)
+        /// <summary>A new blank object of the type, set up as the scene holds it before it wakes.</summary>
+        static Object Blank(Type type, string name, bool reuse_live, Action<Object> held)
         {
-            if (type == typeof(GameObject)) return new GameObject(name);
-            if (typeof(Component).IsAssignableFrom(type))
+            if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
             {
                 if (reuse_live && type.Assembly != typeof(Object).Assembly)
                 {
                     Object live = FindLive(type, true).FirstOrDefault();
                     if (live != null) return live;
                 }
-                if (typeof(Transform).IsAssignableFrom(type)) return new GameObject(name).transform;
-                if (!CanCreate(type)) return null;
-                return new GameObject(name).AddComponent(type);
+                if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && !CanCreate(type)) return null;
+                GameObject go = new GameObject(name) { active_self = false };
+                Object made = type == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
+                held?.Invoke(made);
+                go.SetActive(true);
+                return made;
             }
             if (type.IsAbstract) return null;
             Object asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
+            held?.Invoke(asset);
             return asset;
         }
 

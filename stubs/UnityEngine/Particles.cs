@@ -68,6 +68,9 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public string playing { get; private set; } = "";
         public void Play(string stateName) => playing = stateName;
+        public void StopPlayback() => playing = "";
         public void Play(string stateName, int layer, float normalizedTime = 0f) => playing = stateName;
+        readonly System.Collections.Generic.Dictionary<int, float> weights = new System.Collections.Generic.Dictionary<int, float>();
+        public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
     }
 }

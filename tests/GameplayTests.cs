@@ -1,0 +1,148 @@
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class GameplayTests
+{
+    /// <summary>Game time at which a base track's song starts, after the level select play click and the curtains.</summary>
+    const float SongStart = 20.70f;
+
+    static Run Ready()
+    {
+        Run run = new Run();
+        run.BaseGameData();
+        run.SaveThenSkipTitle();
+        GlobalVariables.localsave.tracks_played = 1;
+        SaverLoader.updateSavedGame();
+        return run;
+    }
+
+    static string F(float f) => f.ToString("0.###", CultureInfo.InvariantCulture);
+
+    /// <summary>Toots from..to seconds into the song with the slide held at a pitch (chart units).</summary>
+    static string Toot(float from, float to, float pitch, float start = SongStart)
+    {
+        float y = (-pitch / 455f + 0.5f) * 1080f;
+        return $"{F(start + from - 0.15f)} mouse 960 {F(y)}\n{F(start + from - 0.1f)} mousebutton 0 down\n{F(start + to + 0.1f)} mousebutton 0 up\n";
+    }
+
+    // The warm-up's notes in seconds (tempo 100): 1.2-2.4 at 0, 3.6-4.8 at 27.5, 6.0-7.2 at 55,
+    // a slide 8.4-10.2 from 55 to 0, and 11.4-12.6 at 0; the chart ends at 14.4 s.
+    static readonly string FirstThree = Toot(1.2f, 2.4f, 0f) + Toot(3.6f, 4.8f, 27.5f) + Toot(6f, 7.2f, 55f);
+
+    [Fact]
+    public void BaseTrackPlaysToPointsScoringWhatWasTooted()
+    {
+        using Run run = Ready();
+        run.PlayHome(37f, Run.ToGameplay + FirstThree);
+        Assert.Equal(new[] { "levelselect", "loader", "gameplay", "points" }, run.Scenes.Skip(4));
+        Assert.Equal(new[] { 2, 0, 0, 0, 3 }, GlobalVariables.gameplay_notescores);
+        Assert.Equal(26000 + 28600 + 31200, GlobalVariables.gameplay_scoretotal);
+        Assert.Equal(1.35f * 85800 / 166400, GlobalVariables.gameplay_scoreperc, 3);
+        Assert.Equal(5, GlobalVariables.gameplay_allnotescores.Count);
+        Assert.Equal(new[] { 100f, 1f, 4.8f }, GlobalVariables.gameplay_allnotescores[1]);
+        Assert.False(GlobalVariables.gameplay_perfect);
+
+        run.PlayHome(37f, Run.ToGameplay);
+        Assert.Equal("points", run.Scenes.Last());
+        Assert.Equal(0, GlobalVariables.gameplay_scoretotal);
+        Assert.Equal(new[] { 5, 0, 0, 0, 0 }, GlobalVariables.gameplay_notescores);
+    }
+
+    [Fact]
+    public void APerfectPlayReachesTheMaximumThatFindMaxScoreGivesAndNoMore()
+    {
+        using Run run = Ready();
+        StringBuilder slide = new StringBuilder();
+        for (float t = 8.4f; t < 10.2f; t += 1f / 60f) slide.Append($"{F(SongStart + t)} mouse 960 {F((-(55f - 55f * (t - 8.4f) / 1.8f) / 455f + 0.5f) * 1080f)}\n");
+        run.PlayHome(37f, Run.ToGameplay + FirstThree + $"{F(SongStart + 8.25f)} mouse 960 {F((-55f / 455f + 0.5f) * 1080f)}\n{F(SongStart + 8.3f)} mousebutton 0 down\n" + slide +
+            $"{F(SongStart + 10.3f)} mousebutton 0 up\n" + Toot(11.4f, 12.6f, 0f));
+        int played = GlobalVariables.gameplay_scoretotal;
+
+        run.Play(1f, scene: "TESTfindmaxscores");
+        TESTfindmaxscores finder = Run.Live<TESTfindmaxscores>();
+        var chart = new System.Collections.Generic.List<float[]> { new[] { 2f, 2f, 0f, 0f, 0f }, new[] { 6f, 2f, 27.5f, 0f, 27.5f }, new[] { 10f, 2f, 55f, 0f, 55f }, new[] { 14f, 3f, 55f, -55f, 0f }, new[] { 19f, 2f, 0f, 0f, 0f } };
+        typeof(TESTfindmaxscores).GetField("leveldata", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(finder, chart);
+        Engine.Call(finder, "findMaxScore", "warmup");
+        Assert.Contains("warmup / " + 166400.ToString("F"), Engine.LogLines);
+        Assert.Equal(166400, played);
+    }
+
+    [Fact]
+    public void AMissedNoteBreaksTheComboAndASlideCountsOnce()
+    {
+        using Run run = Ready();
+        run.PlayHome(37f, Run.ToGameplay + Toot(1.2f, 2.4f, 0f) + Toot(6f, 7.2f, 55f));
+        Assert.Equal(26000 + 26000, GlobalVariables.gameplay_scoretotal);
+        Assert.Equal(0f, GlobalVariables.gameplay_allnotescores[2][1]);
+
+        run.PlayHome(42f, Run.ToLevelSelect + "17.2 click LevelSelectController clickNext\n17.5 click LevelSelectController clickPlay\n");
+        Assert.Equal("ode", GlobalVariables.chosen_track);
+        Assert.Equal("points", run.Scenes.Last());
+        Assert.Equal(16, GlobalVariables.gameplay_allnotescores.Count);
+    }
+
+    [Fact]
+    public void CustomTrackPlaysFromItsFolder()
+    {
+        using Run run = Ready();
+        string chart = "{\"name\":\"Short\",\"shortName\":\"Short\",\"trackRef\":\"short\",\"tempo\":120,\"endpoint\":10,\"savednotespacing\":100,\"notes\":[[2,2,0,0,0]]}";
+        string dir = run.CustomTrack("short", chart);
+        System.IO.File.Copy(System.IO.Path.Combine(run.Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), System.IO.Path.Combine(dir, "song.ogg"));
+        string open = Run.ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";
+        run.PlayHome(18f, open);
+        int custom = GlobalVariables.all_track_collections.FindIndex(c => c._unique_id == "custom0");
+        run.PlayHome(31f, open + $"18 click CollectionBtn#{custom} clickCollectionBtn\n19 click CollectionChooser closeCollectionsWindow false\n20 click LevelSelectController clickPlay\n" +
+            $"21.5 mouse 960 540\n22 mousebutton 0 down\n29 mousebutton 0 up\n");
+        Assert.True(GlobalVariables.playing_custom_track);
+        Assert.Equal("points", run.Scenes.Last());
+        Assert.Equal(new[] { 0, 0, 0, 0, 1 }, GlobalVariables.gameplay_notescores);
+        Assert.True(GlobalVariables.gameplay_perfect);
+        Assert.Equal(1.35f, GlobalVariables.gameplay_scoreperc, 3);
+    }
+
+    [Fact]
+    public void PauseResumesAfterItsCountdownAndRetryAndQuitLeave()
+    {
+        using Run run = Ready();
+        string pause = Run.ToGameplay + $"{F(SongStart + 3f)} key Escape down\n{F(SongStart + 3.1f)} key Escape up\n";
+        run.PlayHome(SongStart + 4f, pause);
+        GameController game = Run.Live<GameController>();
+        Assert.True(game.paused);
+        Assert.True(Run.Live<PauseCanvasController>().gameObject.activeInHierarchy);
+        float held = (float)Run.Field(game, "songtime");
+        run.PlayHome(SongStart + 8f, pause + $"{F(SongStart + 4f)} click PauseCanvasController clickResume\n");
+        game = Run.Live<GameController>();
+        Assert.False(game.paused);
+        Assert.InRange((float)Run.Field(game, "songtime"), held + 1f, held + 2f);
+
+        run.PlayHome(SongStart + 8f, pause + $"{F(SongStart + 4f)} click PauseCanvasController clickButton1\n");
+        Assert.Equal(new[] { "gameplay", "gameplay" }, run.Scenes.Skip(6));
+        run.PlayHome(SongStart + 8f, pause + $"{F(SongStart + 4f)} click PauseCanvasController clickButton2\n");
+        Assert.Equal(new[] { "gameplay", "levelselect" }, run.Scenes.Skip(6));
+    }
+
+    [Fact]
+    public void FreeplayPlaysUntilQuitAndGoesHome()
+    {
+        using Run run = Ready();
+        run.PlayHome(30f, "13 click HomeController btnclick4\n15 click CharSelectController_new clickOk\n20 mousebutton 0 down\n21 mousebutton 0 up\n" +
+            "22 key Escape down\n22.1 key Escape up\n23 click PauseCanvasController clickButton2\n");
+        Assert.Equal(new[] { "charselect", "gameplay", "home" }, run.Scenes.Skip(3));
+    }
+
+    [Fact]
+    public void TutorialSlidesLeadToGameplay()
+    {
+        using Run run = Ready();
+        GlobalVariables.localsave.tracks_played = 0;
+        SaverLoader.updateSavedGame();
+        string tutorial = Run.ToGameplay + "19 click TutorialController nextSlide\n19.5 click TutorialController nextSlide\n20 click TutorialController prevSlide\n";
+        run.PlayHome(20.5f, tutorial);
+        Assert.Equal("2 / 5", ((UnityEngine.UI.Text)Run.Field(Run.Live<TutorialController>(), "tutorial_pagecounter")).text);
+        run.PlayHome(45f, tutorial + "21 click TutorialController nextSlide\n21.5 click TutorialController nextSlide\n22 click TutorialController nextSlide\n22.5 click TutorialController endTutorial\n");
+        Assert.Equal(new[] { "levelselect", "tutorial", "gameplay", "points" }, run.Scenes.Skip(4));
+    }
+}
