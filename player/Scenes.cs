@@ -134,7 +134,12 @@ public static class Scenes
         {
             name = "points", roots = new[] { typeof(PointSceneController) },
             arrays = { ["PointSceneController.txt_scores_mp"] = 4, ["PointSceneController.txt_scorelabels_mp"] = 4, ["LeaderboardManager.errors"] = 3 },
-            objects = { ["PointSceneController.sfxholder"] = Holding<AudioSource>(14) },
+            objects =
+            {
+                ["PointSceneController.sfxholder"] = Holding<AudioSource>(14),
+                // The score graph sits under the popup's camera and plots when it first shows.
+                ["PointSceneController.scorepopupcamera"] = o => GO(o).transform.GetChild(0).gameObject.AddComponent<ScoreGraph>(),
+            },
         },
     };
 

@@ -6,27 +6,10 @@ using Xunit;
 
 public class GameplayTests
 {
-    /// <summary>Game time at which a base track's song starts, after the level select play click and the curtains.</summary>
-    const float SongStart = 20.70f;
-
-    static Run Ready()
-    {
-        Run run = new Run();
-        run.BaseGameData();
-        run.SaveThenSkipTitle();
-        GlobalVariables.localsave.tracks_played = 1;
-        SaverLoader.updateSavedGame();
-        return run;
-    }
-
-    static string F(float f) => f.ToString("0.###", CultureInfo.InvariantCulture);
-
-    /// <summary>Toots from..to seconds into the song with the slide held at a pitch (chart units).</summary>
-    static string Toot(float from, float to, float pitch, float start = SongStart)
-    {
-        float y = (-pitch / 455f + 0.5f) * 1080f;
-        return $"{F(start + from - 0.15f)} mouse 960 {F(y)}\n{F(start + from - 0.1f)} mousebutton 0 down\n{F(start + to + 0.1f)} mousebutton 0 up\n";
-    }
+    static Run Ready() => Run.PlayedOnce();
+    const float SongStart = Run.SongStart;
+    static string F(float f) => Run.F(f);
+    static string Toot(float from, float to, float pitch) => Run.Toot(from, to, pitch);
 
     // The warm-up's notes in seconds (tempo 100): 1.2-2.4 at 0, 3.6-4.8 at 27.5, 6.0-7.2 at 55,
     // a slide 8.4-10.2 from 55 to 0, and 11.4-12.6 at 0; the chart ends at 14.4 s.
@@ -55,10 +38,7 @@ public class GameplayTests
     public void APerfectPlayReachesTheMaximumThatFindMaxScoreGivesAndNoMore()
     {
         using Run run = Ready();
-        StringBuilder slide = new StringBuilder();
-        for (float t = 8.4f; t < 10.2f; t += 1f / 60f) slide.Append($"{F(SongStart + t)} mouse 960 {F((-(55f - 55f * (t - 8.4f) / 1.8f) / 455f + 0.5f) * 1080f)}\n");
-        run.PlayHome(37f, Run.ToGameplay + FirstThree + $"{F(SongStart + 8.25f)} mouse 960 {F((-55f / 455f + 0.5f) * 1080f)}\n{F(SongStart + 8.3f)} mousebutton 0 down\n" + slide +
-            $"{F(SongStart + 10.3f)} mousebutton 0 up\n" + Toot(11.4f, 12.6f, 0f));
+        run.PlayHome(37f, Run.ToGameplay + FirstThree + Run.Slide(8.4f, 10.2f, 55f, 0f) + Toot(11.4f, 12.6f, 0f));
         int played = GlobalVariables.gameplay_scoretotal;
 
         run.Play(1f, scene: "TESTfindmaxscores");
@@ -88,14 +68,7 @@ public class GameplayTests
     public void CustomTrackPlaysFromItsFolder()
     {
         using Run run = Ready();
-        string chart = "{\"name\":\"Short\",\"shortName\":\"Short\",\"trackRef\":\"short\",\"tempo\":120,\"endpoint\":10,\"savednotespacing\":100,\"notes\":[[2,2,0,0,0]]}";
-        string dir = run.CustomTrack("short", chart);
-        System.IO.File.Copy(System.IO.Path.Combine(run.Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), System.IO.Path.Combine(dir, "song.ogg"));
-        string open = Run.ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";
-        run.PlayHome(18f, open);
-        int custom = GlobalVariables.all_track_collections.FindIndex(c => c._unique_id == "custom0");
-        run.PlayHome(31f, open + $"18 click CollectionBtn#{custom} clickCollectionBtn\n19 click CollectionChooser closeCollectionsWindow false\n20 click LevelSelectController clickPlay\n" +
-            $"21.5 mouse 960 540\n22 mousebutton 0 down\n29 mousebutton 0 up\n");
+        run.PlayOneNoteCustom(10f, 3, 31f);
         Assert.True(GlobalVariables.playing_custom_track);
         Assert.Equal("points", run.Scenes.Last());
         Assert.Equal(new[] { 0, 0, 0, 0, 1 }, GlobalVariables.gameplay_notescores);

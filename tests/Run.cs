@@ -75,6 +75,17 @@ public sealed class Run : IDisposable
         Play(12f, "11 click SaveSlotController clickBtn 1\n11.5 click SaveSlotController clickConfirmInPopUp\n");
         LaunchParameters("{\"skiptitlescreen\":true" + extra_parameters + "}");
     }
+    /// <summary>The base-game data, and a save (slot 1, title skipped) that has played a track, so level select shows all its controls.</summary>
+    public static Run PlayedOnce()
+    {
+        Run run = new Run();
+        run.BaseGameData();
+        run.SaveThenSkipTitle();
+        GlobalVariables.localsave.tracks_played = 1;
+        SaverLoader.updateSavedGame();
+        return run;
+    }
+
     public void PlayHome(float seconds, string script) => Play(seconds, "11 click SaveSlotController clickBtn 1\n" + script);
 
     /// <summary>From HomeAt: to character select, then level select, where the script's lines from SelectAt on run.</summary>
@@ -96,6 +107,41 @@ public sealed class Run : IDisposable
 
     /// <summary>From SelectAt: play the shown track; gameplay then loads at GameplayAt.</summary>
     public const string ToGameplay = ToLevelSelect + "17.5 click LevelSelectController clickPlay\n";
+
+    /// <summary>Game time at which a base track's song starts, after ToGameplay's click and the curtains.</summary>
+    public const float SongStart = 20.70f;
+
+    public static string F(float f) => f.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
+
+    /// <summary>Toots from..to seconds into the song with the slide held at a pitch (chart units).</summary>
+    public static string Toot(float from, float to, float pitch) =>
+        $"{F(SongStart + from - 0.15f)} mouse 960 {F((-pitch / 455f + 0.5f) * 1080f)}\n{F(SongStart + from - 0.1f)} mousebutton 0 down\n{F(SongStart + to + 0.1f)} mousebutton 0 up\n";
+
+    /// <summary>Toots along a slide from one pitch to another, following it each frame.</summary>
+    public static string Slide(float from, float to, float pitch_from, float pitch_to)
+    {
+        var lines = new System.Text.StringBuilder(Toot(from, to, pitch_from));
+        for (float t = from; t < to; t += 1f / 60f)
+            lines.Append($"{F(SongStart + t)} mouse 960 {F((-(pitch_from + (pitch_to - pitch_from) * (t - from) / (to - from)) / 455f + 0.5f) * 1080f)}\n");
+        return lines.ToString();
+    }
+
+    /// <summary>
+    /// Plays a custom track of one note (beat 2, two beats long, at the centre) with the base game's
+    /// silent song, chosen from level select's custom collection and tooted all through.
+    /// </summary>
+    public void PlayOneNoteCustom(float endpoint, int difficulty, float seconds, string extra = "")
+    {
+        string chart = "{\"name\":\"One\",\"shortName\":\"One\",\"trackRef\":\"one\",\"tempo\":120,\"endpoint\":" + F(endpoint) +
+            ",\"difficulty\":" + difficulty + ",\"savednotespacing\":100,\"notes\":[[2,2,0,0,0]]}";
+        string dir = CustomTrack("one", chart);
+        File.Copy(Path.Combine(Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(dir, "song.ogg"));
+        string open = ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";
+        PlayHome(18f, open);
+        int custom = GlobalVariables.all_track_collections.FindIndex(c => c._unique_id == "custom0");
+        PlayHome(seconds, open + $"18 click CollectionBtn#{custom} clickCollectionBtn\n19 click CollectionChooser closeCollectionsWindow false\n" + extra +
+            "20 click LevelSelectController clickPlay\n21.5 mouse 960 540\n22 mousebutton 0 down\n29 mousebutton 0 up\n");
+    }
 
     /// <summary>The scene was loaded, or asked for while it is not yet in the scene list.</summary>
     public bool Asked(string scene) => Scenes.Contains(scene) || Engine.LogLines.Contains("Error: Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings");

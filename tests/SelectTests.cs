@@ -8,15 +8,7 @@ using Xunit;
 public class SelectTests
 {
     /// <summary>A save that has played a track, so level select shows all its controls.</summary>
-    static Run Ready()
-    {
-        Run run = new Run();
-        run.BaseGameData();
-        run.SaveThenSkipTitle();
-        GlobalVariables.localsave.tracks_played = 1;
-        SaverLoader.updateSavedGame();
-        return run;
-    }
+    static Run Ready() => Run.PlayedOnce();
 
     static LevelSelectController Select => Run.Live<LevelSelectController>();
     static System.Collections.Generic.List<SingleTrackData> Shown => (System.Collections.Generic.List<SingleTrackData>)Run.Field(Select, "alltrackslist");
