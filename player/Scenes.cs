@@ -16,6 +16,7 @@ public static class Scenes
         public Type[] roots;
         public Dictionary<string, int> arrays = new Dictionary<string, int>();
         public Dictionary<string, Action<UnityEngine.Object>> objects = new Dictionary<string, Action<UnityEngine.Object>>();
+        public HashSet<string> empty = new HashSet<string>();
     }
 
     public static readonly List<Scene> All = new List<Scene>
@@ -141,11 +142,29 @@ public static class Scenes
                 ["PointSceneController.scorepopupcamera"] = o => GO(o).transform.GetChild(0).gameObject.AddComponent<ScoreGraph>(),
             },
         },
+        new Scene
+        {
+            name = "cards", roots = new[] { typeof(CardSceneController) },
+            arrays =
+            {
+                ["CardSceneController.confirmationbuttons"] = 3, ["CardSceneController.turd_amount_obj"] = 3, ["CardSceneController.turd_amount_txt"] = 2,
+                ["CardSceneController.large_card_art"] = 50, ["CardSceneController.large_card_flags"] = 50, ["CardContentSetter.card_objects"] = 6,
+            },
+            objects = { ["CardSceneController.sfxobj"] = ChildrenHolding<AudioSource>(9, 3, 8, 1, 2, 5, 2), ["CardSceneController.largecard_gold_overlay"] = Parented },
+            empty = { "ChestOpening.tsc" },
+        },
+        new Scene { name = "tootvessel", roots = new[] { typeof(TootVesselSceneScript) } },
+        new Scene { name = "lock", roots = new[] { typeof(LockController) } },
+        new Scene { name = "closing_credits", roots = new[] { typeof(ClosingCreditsController) } },
     };
 
     /// <summary>An object holding that many components of T.</summary>
     static Action<UnityEngine.Object> Holding<T>(int count) where T : Component =>
         o => { for (int i = 0; i < count; i++) GO(o).AddComponent<T>(); };
+
+    /// <summary>An object whose children hold these many components of T, child by child.</summary>
+    static Action<UnityEngine.Object> ChildrenHolding<T>(params int[] counts) where T : Component =>
+        o => { for (int i = 0; i < counts.Length; i++) Holding<T>(counts[i])(GO(o).transform.GetChild(i).gameObject); };
 
     /// <summary>The scene object that a serialized field's blank object is, or is on.</summary>
     static GameObject GO(UnityEngine.Object o) => (o as Component)?.gameObject ?? (GameObject)o;
@@ -178,6 +197,7 @@ public static class Scenes
     {
         foreach (var size in scene.arrays) Engine.SceneArraySizes[size.Key] = size.Value;
         foreach (var held in scene.objects) Engine.SceneObjects[held.Key] = held.Value;
+        Engine.SceneEmpty.UnionWith(scene.empty);
         foreach (Type root in scene.roots) new GameObject(root.Name).AddComponent(root);
     }
 }

@@ -143,6 +143,13 @@ public sealed class Run : IDisposable
             "20 click LevelSelectController clickPlay\n21.5 mouse 960 540\n22 mousebutton 0 down\n29 mousebutton 0 up\n");
     }
 
+    /// <summary>Changes the save in slot 1 (as a run left it) before the next run.</summary>
+    public void ChangeSave(Action<SavedCardCollection> change)
+    {
+        change(GlobalVariables.localsave);
+        SaverLoader.updateSavedGame();
+    }
+
     /// <summary>The scene was loaded, or asked for while it is not yet in the scene list.</summary>
     public bool Asked(string scene) => Scenes.Contains(scene) || Engine.LogLines.Contains("Error: Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings");
 

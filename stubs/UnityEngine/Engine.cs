@@ -23,6 +23,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> SceneArraySizes = new Dictionary<string, int>();
         /// <summary>What a scene's object in a serialized field (each, for an array) holds: components, children, values. Keyed "Type.field".</summary>
         public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
+        /// <summary>Serialized fields that the scene leaves empty, keyed "Type.field".</summary>
+        public static readonly HashSet<string> SceneEmpty = new HashSet<string>();
         public static bool QuitRequested { get; internal set; }
         public static int ActiveSceneIndex { get; private set; } = -1;
         /// <summary>Game time of the latest scene load.</summary>
@@ -40,7 +42,7 @@ namespace UnityEngine
         public static void Reset()
         {
             objects.Clear(); doomed.Clear(); operations.Clear(); invokes.Clear(); coroutines.Clear(); scenes.Clear();
-            LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear();
+            LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear(); SceneEmpty.Clear();
             pending_scene = -1; ActiveSceneIndex = -1; QuitRequested = false;
             Time.Reset();
             Screen.Reset();
@@ -75,7 +77,7 @@ namespace UnityEngine
             ActiveSceneIndex = index;
             SceneLoadedAt = Time.time;
             SceneArraySizes.Clear();
-            SceneObjects.Clear();
+            SceneObjects.Clear(); SceneEmpty.Clear();
             Write("scene: " + scenes[index].name);
             scenes[index].build();
             SceneManagement.SceneManager.RaiseLoaded();
@@ -217,6 +219,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (SceneEmpty.Contains(type.Name + "." + f.Name)) continue;
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     if (ft.IsArray && ft.GetArrayRank() == 1)

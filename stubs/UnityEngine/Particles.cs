@@ -74,3 +74,17 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>Physics is not simulated: a body keeps the velocities and forces it is given.</summary>
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public bool isSleeping { get; private set; }
+        public void Sleep() { isSleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public void WakeUp() => isSleeping = false;
+        public void AddForce(Vector3 force) { isSleeping = false; velocity += force * Time.fixedDeltaTime; }
+    }
+}

@@ -85,8 +85,26 @@ namespace UnityEngine.UI
         public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
+        /// <summary>Lines as laid out in the text's width, taking a character as half the font size wide.</summary>
+        public TextGenerator cachedTextGenerator => new TextGenerator(text, Mathf.Max(1, Mathf.FloorToInt(rectTransform.sizeDelta.x / (fontSize * 0.5f))));
         public float preferredWidth => text.Length * fontSize * 0.5f;
         public float preferredHeight => fontSize * 1.2f * (text.Split('\n').Length);
+    }
+
+    public struct UILineInfo { public int startCharIdx; }
+    public class TextGenerator
+    {
+        public IList<UILineInfo> lines { get; } = new List<UILineInfo>();
+        internal TextGenerator(string text, int per_line)
+        {
+            int start = 0;
+            foreach (string paragraph in (text ?? "").Split('\n'))
+            {
+                int count = Math.Max(1, (paragraph.Length + per_line - 1) / per_line);
+                for (int i = 0; i < count; i++) lines.Add(new UILineInfo { startCharIdx = start + i * per_line });
+                start += paragraph.Length + 1;
+            }
+        }
     }
 
     public class Selectable : UIBehaviour

@@ -1,0 +1,78 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CardsTests
+{
+    /// <summary>From HomeAt: the card collection, where the script's lines from CardsAt on run.</summary>
+    const string ToCards = "13 click HomeController btnclick2\n";
+    const float CardsAt = 15f;
+    const string Sack = "19 click CardSceneController clickTheSack\n19.3 click CardSceneController clickTheSack\n19.6 click CardSceneController clickTheSack\n" +
+                        "19.9 click CardSceneController clickTheSack\n20.2 click CardSceneController clickTheSack\n";
+
+    static Run WithSave(System.Action<SavedCardCollection> change)
+    {
+        Run run = new Run();
+        run.SaveThenSkipTitle();
+        run.ChangeSave(save => { save.first_time_in_cards = false; change(save); });
+        return run;
+    }
+
+    [Fact]
+    public void APackCosts499TootsAndGivesFourDifferentCards()
+    {
+        using Run run = WithSave(save => save.currency_toots = 600);
+        run.PlayHome(23f, ToCards + "15 click CardSceneController buyPack\n16 click CardSceneController clickConfirmationOK\n" + Sack);
+        SavedCardCollection save = SaverLoader.tempLoad(1);
+        Assert.Equal(101, save.currency_toots);
+        Assert.Equal(4, save.cardcollectionstatus.Take(50).Count(c => c == 1));
+        Assert.Equal(4, save.cardcollectionstatus.Sum());
+        Steamworks.SteamUserStats.GetAchievement("CARD_SACK", out bool sack);
+        Assert.True(sack);
+
+        run.ChangeSave(s => s.currency_toots = 400);
+        run.PlayHome(23f, ToCards + "15 click CardSceneController buyPack\n16 click CardSceneController clickConfirmationOK\n" + Sack);
+        Assert.Equal(400, SaverLoader.tempLoad(1).currency_toots);
+        Assert.Equal(4, SaverLoader.tempLoad(1).cardcollectionstatus.Sum());
+    }
+
+    [Fact]
+    public void AZoomedCardShowsBlankOwnedOrOnceOwned()
+    {
+        using Run run = WithSave(save => { save.cardcollectionstatus[1] = 2; save.cardcollectionstatus[2] = -1; });
+        foreach (var (card, alpha) in new[] { (0, 0f), (1, 1f), (2, 0.02f) })
+        {
+            run.PlayHome(18f, ToCards + $"17 click CardSceneController clickCard {card}\n");
+            CardContentSetter large = (CardContentSetter)Run.Field(Run.Live<CardSceneController>(), "large_card_script");
+            Assert.Equal(alpha, ((CanvasGroup)Run.Field(large, "my_canvasgroup")).alpha);
+        }
+    }
+
+    [Fact]
+    public void DuplicatesBecomeTurdsAndTurdsBuildCards()
+    {
+        using Run run = WithSave(save => save.cardcollectionstatus[1] = 3);
+        run.PlayHome(20f, ToCards + "15.5 click CardSceneController clickCard 1\n16.5 click CardSceneController clickTurdButton\n17 click CardSceneController clickConfirmationOkSecond\n");
+        SavedCardCollection save = SaverLoader.tempLoad(1);
+        Assert.Equal(1, save.cardcollectionstatus[1]);
+        Assert.InRange(save.currency_turds, 200, 398);
+
+        run.ChangeSave(s => s.currency_turds = 500);
+        run.PlayHome(25f, ToCards + "15.5 click CardSceneController clickCard 5\n16.5 click CardSceneController clickBuyCard\n17 click CardSceneController clickConfirmationOK\n");
+        save = SaverLoader.tempLoad(1);
+        Assert.Equal(1, save.cardcollectionstatus[5]);
+        Assert.Equal(101, save.currency_turds);
+    }
+
+    [Fact]
+    public void TenCopiesAfterTheFinalTrackMakeAGoldCard()
+    {
+        using Run run = WithSave(save => { save.cardcollectionstatus[7] = 10; save.progression_trombone_champ = true; });
+        run.PlayHome(24f, ToCards + "15.5 click CardSceneController clickCard 7\n16.5 click CardSceneController clickGoldCard\n17 click CardSceneController clickConfirmationOK\n");
+        SavedCardCollection save = SaverLoader.tempLoad(1);
+        Assert.Equal(1, save.cardcollectionstatus_gold[7]);
+        Assert.Equal(1, save.cardcollectionstatus[7]);
+        Steamworks.SteamUserStats.GetAchievement("CARD_GOLD_ONE", out bool gold);
+        Assert.True(gold);
+    }
+}
