@@ -44,8 +44,7 @@ public static class Scenes
             name = "first_time_story", roots = new[] { typeof(FirstTimeStoryAnims) },
             objects =
             {
-                // Seven slides, beside their drop shadow (the parent's first child).
-                ["TextSlidesController.textslides_obj"] = o => { Transform box = new GameObject("textslides_box").transform; box.GetChild(0); GO(o).transform.SetParent(box); Children(7)(o); },
+                ["TextSlidesController.textslides_obj"] = SlidesBesideShadow(7),
                 ["TextSlidesController.voiceovers_obj"] = Holding<AudioSource>(7),
             },
         },
@@ -150,12 +149,39 @@ public static class Scenes
                 ["CardSceneController.confirmationbuttons"] = 3, ["CardSceneController.turd_amount_obj"] = 3, ["CardSceneController.turd_amount_txt"] = 2,
                 ["CardSceneController.large_card_art"] = 50, ["CardSceneController.large_card_flags"] = 50, ["CardContentSetter.card_objects"] = 6,
             },
-            objects = { ["CardSceneController.sfxobj"] = ChildrenHolding<AudioSource>(9, 3, 8, 1, 2, 5, 2), ["CardSceneController.largecard_gold_overlay"] = Parented },
+            objects =
+            {
+                ["CardSceneController.sfxobj"] = ChildrenHolding<AudioSource>(9, 3, 8, 1, 2, 5, 2), ["CardSceneController.largecard_gold_overlay"] = Parented,
+                ["CardSceneController.unlockwindowscript"] = o => ((ChestOpening)o).unlock_location = "cards",
+            },
             empty = { "ChestOpening.tsc" },
         },
-        new Scene { name = "tootvessel", roots = new[] { typeof(TootVesselSceneScript) } },
-        new Scene { name = "lock", roots = new[] { typeof(LockController) } },
-        new Scene { name = "closing_credits", roots = new[] { typeof(ClosingCreditsController) } },
+        new Scene
+        {
+            name = "tootvessel", roots = new[] { typeof(TootVesselSceneScript), typeof(TootSceneButton) },
+            objects =
+            {
+                ["TootVesselSceneScript.sfxobj"] = Holding<AudioSource>(17), ["LatchController.latchsfx"] = Holding<AudioSource>(8),
+                ["TootVesselSceneScript.chestscript"] = o => ((ChestOpening)o).unlock_location = "treblebaboon",
+            },
+            empty = { "ChestOpening.csc" },
+        },
+        new Scene
+        {
+            name = "lock", roots = new[] { typeof(LockController) },
+            arrays = { ["LockController.keys"] = 2, ["LockController.glows"] = 2 },
+            objects = { ["LockController.sfxobjs"] = Holding<AudioSource>(10) },
+        },
+        new Scene
+        {
+            name = "closing_credits", roots = new[] { typeof(ClosingCreditsController) },
+            objects =
+            {
+                ["ClosingCreditsController.sfxobj"] = Holding<AudioSource>(8), ["ClosingCreditsController.music"] = Holding<AudioSource>(2),
+                ["TextSlidesController.textslides_obj"] = SlidesBesideShadow(7),
+                ["TextSlidesController.voiceovers_obj"] = Holding<AudioSource>(7),
+            },
+        },
     };
 
     /// <summary>An object holding that many components of T.</summary>
@@ -171,6 +197,10 @@ public static class Scenes
 
     /// <summary>An object with that many children.</summary>
     static Action<UnityEngine.Object> Children(int count) => o => GO(o).transform.GetChild(count - 1);
+
+    /// <summary>Text slides: that many children, beside their drop shadow (their parent's first child).</summary>
+    static Action<UnityEngine.Object> SlidesBesideShadow(int count) =>
+        o => { Transform box = new GameObject("textslides_box").transform; box.GetChild(0); GO(o).transform.SetParent(box); Children(count)(o); };
 
     /// <summary>An object under a parent of its own.</summary>
     static void Parented(UnityEngine.Object o) => GO(o).transform.SetParent(new GameObject(o.name + "_parent").transform);
