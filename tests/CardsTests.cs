@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -74,5 +75,25 @@ public class CardsTests
         Assert.Equal(1, save.cardcollectionstatus[7]);
         Steamworks.SteamUserStats.GetAchievement("CARD_GOLD_ONE", out bool gold);
         Assert.True(gold);
+    }
+
+    [Fact]
+    public void TheDemonTakesTheAskedCardsAndItsChestRaisesTheColourProgress()
+    {
+        using Run run = WithSave(save =>
+        {
+            save.progression_demon_sets = 1; save.progression_demon_met = true; save.lore_dump_demon = false; save.demonask = new[] { 3, 4, 5 };
+            save.cardcollectionstatus[3] = 1; save.cardcollectionstatus[4] = 1; save.cardcollectionstatus[5] = 2;
+        });
+        // Light the candle quickly enough to summon him, agree to the trade, then open the chest.
+        StringBuilder script = new StringBuilder(ToCards);
+        for (int i = 0; i < 12; i++) script.Append(Run.F(16f + i * 0.05f) + " click CardSceneController clickSummonDemon\n");
+        script.Append("20 click DemonDialogue clickbtn2\n21.5 click DemonDialogue clickbtn1\n23 click DemonDialogue clickbtn1\n24.5 click DemonDialogue clickbtn2\n");
+        for (int i = 0; i < 100; i++) script.Append(Run.F(45f + i * 0.12f) + " click ChestOpening clickChest\n");
+        run.PlayHome(75f, script.ToString());
+        SavedCardCollection save = SaverLoader.tempLoad(1);
+        Assert.Equal(new[] { -1, -1, 1 }, new[] { save.cardcollectionstatus[3], save.cardcollectionstatus[4], save.cardcollectionstatus[5] });
+        Assert.Empty(save.demonask.Intersect(new[] { 3, 4, 5 }));
+        Assert.Equal(2, save.progression_demon_sets);
     }
 }
