@@ -56,10 +56,14 @@ namespace UnityEngine
         public static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : "";
         public static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
+        /// <summary>Thread-safe: the game also logs from timer threads.</summary>
         internal static void Write(string line)
         {
-            LogLines.Add(line);
-            Echo?.Invoke(line);
+            lock (LogLines)
+            {
+                LogLines.Add(line);
+                Echo?.Invoke(line);
+            }
         }
 
         // ---- scenes ----
@@ -219,19 +223,19 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                    if (SceneEmpty.Contains(type.Name + "." + f.Name)) continue;
+                    if (SceneEmpty.Contains(t.Name + "." + f.Name)) continue;
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     if (ft.IsArray && ft.GetArrayRank() == 1)
                     {
                         Array arr = (Array)value ?? Array.CreateInstance(ft.GetElementType(), 0);
-                        if (SceneArraySizes.TryGetValue(type.Name + "." + f.Name, out int size) && size != arr.Length)
+                        if (SceneArraySizes.TryGetValue(t.Name + "." + f.Name, out int size) && size != arr.Length)
                         {
                             Array grown = Array.CreateInstance(ft.GetElementType(), size);
                             Array.Copy(arr, grown, Math.Min(size, arr.Length));
                             arr = grown;
                         }
-                        SceneObjects.TryGetValue(type.Name + "." + f.Name, out var each);
+                        SceneObjects.TryGetValue(t.Name + "." + f.Name, out var each);
                         if (typeof(Object).IsAssignableFrom(ft.GetElementType()))
                             for (int i = 0; i < arr.Length; i++)
                                 if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false, each), i);
@@ -240,7 +244,7 @@ namespace UnityEngine
                     else if (value != null) continue;
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        SceneObjects.TryGetValue(type.Name + "." + f.Name, out var held);
+                        SceneObjects.TryGetValue(t.Name + "." + f.Name, out var held);
                         f.SetValue(target, Blank(ft, f.Name, true, held));
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
