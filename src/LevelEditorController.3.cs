@@ -414,20 +414,20 @@ public partial class LevelEditorController : MonoBehaviour
             // Both position and length are converted from beats to x units. triggersaving is false
             // so bulk loading doesn't save once per note.
             createNewNote(
-                pos: convertBeatToXpos(level_data.savedleveldata[i][0]),
+                start_pos: convertBeatToXpos(level_data.savedleveldata[i][0]),
                 length: convertBeatToXpos(level_data.savedleveldata[i][1]),
-                type: level_data.savedleveldata[i][2],
-                direction: level_data.savedleveldata[i][3],
-                triggersaving: false
+                starting_pitch: level_data.savedleveldata[i][2],
+                change: level_data.savedleveldata[i][3],
+                create_undo_state: false
             );
         }
 
         for(int i = 0; i < level_data.bgdata.Count; i++){
             // Each bgdata entry stores the position in [2] and the effect index in [1].
             createNewBGEvent(
-                pos: level_data.bgdata[i][2],
-                effectindex: level_data.bgdata[i][1],
-                triggersaving: false
+                position_in_beats: level_data.bgdata[i][2],
+                event_type: level_data.bgdata[i][1],
+                create_undo_state: false
             );
         }
 
@@ -435,9 +435,9 @@ public partial class LevelEditorController : MonoBehaviour
             // lyricspos and lyricstxt are parallel lists read at the same index, so lyricstxt must
             // have at least as many entries as lyricspos.
             createNewLyric(
-                pos: level_data.lyricspos[i][0],
-                txt: level_data.lyricstxt[i],
-                triggersaving: false
+                position_in_beats: level_data.lyricspos[i][0],
+                lyric_text: level_data.lyricstxt[i],
+                create_undo_state: false
             ); //load lyrics
         }
 
@@ -450,9 +450,9 @@ public partial class LevelEditorController : MonoBehaviour
             // Improv zones are saved as [start, end] and created with a length, so a saved [4, 10]
             // becomes a zone at 4 with length 6.
             createNewImprovZone(
-                pos: level_data.improv_zones[i][0],
+                position_in_beats: level_data.improv_zones[i][0],
                 length: level_data.improv_zones[i][1] - level_data.improv_zones[i][0],
-                triggersaving: false
+                create_undo_state: false
             ); //load improv zones
         }
 
@@ -756,6 +756,9 @@ public partial class LevelEditorController : MonoBehaviour
     /// Volume and pitch are set on every call, so one sound's settings never carry over to the
     /// next.
     /// </summary>
+    public void playSFX(audio_editorsounds sound, float volume = 1f, float pitch = 1f){
+        playSFX((int)sound, volume, pitch);
+    }
     public void playSFX(int clip_index, float volume = 1f, float pitch = 1f){ //use this func instead of straight playing the sfx, that way it sets volume/pitch all the time
         obj_editorsfx.clip = allclips[clip_index];
         obj_editorsfx.volume = volume;

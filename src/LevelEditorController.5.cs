@@ -27,7 +27,7 @@ public partial class LevelEditorController : MonoBehaviour
 			//space = play and pause
 			if (Input.GetKeyDown(KeyCode.Space))
 			{
-				jukebox_script.clickJukeboxControl();
+				jukebox_script.clickJukeboxControl(0);
 			}
 			//a = autotoot
 			else if (Input.GetKeyDown(KeyCode.A))
@@ -169,7 +169,7 @@ public partial class LevelEditorController : MonoBehaviour
 					// arrow would still be scrolling.
 					timer_smoothscroll = 0f;
 					holding_arrowkey = false;
-					jukebox_script.clickJukeboxControl();
+					jukebox_script.clickJukeboxControl(0);
 				}
 			}
 			if (Input.GetKeyDown(KeyCode.Return) && popup_bgevent.activeSelf)
@@ -773,7 +773,7 @@ public partial class LevelEditorController : MonoBehaviour
 		// the list half-applied.
 		try //just in case if things get fucky
 		{
-			if (temp.type == undo_actions.create_note)
+			if (temp.type == undo_actions.delete_note)
 			{
 				tryToDeleteNote(temp.val_index,false);
 			}

@@ -9,51 +9,6 @@ using Steamworks;
 
 public partial class LevelEditorController : MonoBehaviour
 {
-    public LevelEditorController.editorstates current_editor_state; //if controller is in the typing state, most editing controls are locked
-    private bool ready_to_click;
-    private Dictionary<int, string> bgEventCodes; //dictionary holds all BGEvent codes and their string representations
-    public float current_time_interval; //the current editor timeline snap level (ie if grid is set to 1/16ths, this might be 0.25)
-    public float current_beat; //tracks the current beat
-    public float current_editor_length;
-    public int currently_selected_note_index; //the array-index (in list_allnotes) of the note that is currently selected
-    public int currently_selected_lyric_index; //the array-index (in list_alllyrics) of the lyric that is currently selected
-    public int currently_selected_bgevent_index; //the array-index (in list_allbgevents) of the bgevent that is currently selected
-    public int currently_selected_improvzone_index;
-    public bool using_vr_lanes;
-    public float lvl_endpoint;
-    public GameObject level_container; //canvas that holds the notes is positioned based on this
-    [SerializeField] Transform lyrics_container;
-    [SerializeField] Transform selectionmarkers_container;
-    [SerializeField] Transform vrlanes_container;
-    [SerializeField] RectTransform endpoint_rect;
-    [SerializeField] LETimelineControl script_timeline;
-    //text inputfield popup instances
-    [SerializeField] GameObject popup_lyric;
-    [SerializeField] GameObject popup_bgevent;
-    [SerializeField] GameObject[] popup_bgevent_fields;
-    [SerializeField] InputField bgevent_inputfield;
-    [SerializeField] GameObject menu_copy;
-
-    [SerializeField] GameObject prefab_lyric;
-    [SerializeField] GameObject prefab_bgevent;
-    [SerializeField] GameObject prefab_selectionmarker;
-    [SerializeField] GameObject prefab_vr_left;
-    [SerializeField] GameObject prefab_vr_right;
-    public float canvas_x_scale;
-
-    //this is the main data container - list for storing all notes
-    public List<LevelEditorNote> list_allnotes;
-    public List<LevelEditorController.LevelEditorSecondaryObject> list_alllyrics;
-    public List<LevelEditorController.LevelEditorSecondaryObject> list_allbgevents;
-    public List<LevelEditorController.LevelEditorSecondaryObject> list_allimprovzones;
-    public List<LevelEditorController.LevelEditorSecondaryObject> list_allselectionmarkers;
-    public List<LevelEditorController.LevelEditorSecondaryObject> list_allvrlanechanges;
-    public List<CopiedNote> list_copiednotes; //holds the copied notes
-    public List<CopiedSecondary> list_copiedsecondaries;
-    private float leftselector_copypos; //stores the original position of the left selection marker when a copy is made
-    private List<LevelEditorNote> list_notes_to_delete; //holds notes we want to delete in clickDeleteBetweenMarkers
-    private List<LevelEditorSecondaryObject> list_secondaries_to_delete; //lists for deleting selected objects
-    private List<undoAction> all_undo_actions;
 
     /// <summary>
     /// LevelEditorSecondaryObject is written back into its list after editing, so each change goes

@@ -106,6 +106,7 @@ public partial class LevelEditorController : MonoBehaviour
         building,
         quit_editor,
         new_track,
+        new_level,
         load_track,
         display_help,
         play_level,
@@ -209,6 +210,12 @@ public partial class LevelEditorController : MonoBehaviour
     /// <summary>
     /// Undo kinds come in pairs of delete and undelete, plus length change and moves.
     /// </summary>
+    /// <summary>Editor sounds by name, as indexes of the editor's clips.</summary>
+    public enum audio_editorsounds
+    {
+        button_click
+    }
+
     private enum undo_actions
     {
         delete_note,

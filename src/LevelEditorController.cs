@@ -677,8 +677,8 @@ public partial class LevelEditorController : MonoBehaviour
         btn_save_binary.SetActive(value: false);
         // The two selection markers (start and end) are created once here. resetLevelEditor only
         // hides them, so they must not be created a second time.
-        createNewSelectionMarker(lvl_end: false);
-        createNewSelectionMarker(lvl_end: true);
+        createNewSelectionMarker(endpoint: false);
+        createNewSelectionMarker(endpoint: true);
         if (!SteamManager.Initialized)
         {
             btn_steamworkshop.interactable = false;
@@ -805,7 +805,7 @@ public partial class LevelEditorController : MonoBehaviour
         val_info_maxscore_absmax.text = "---";
         all_undo_actions.Clear();
         // Only the waveform display is cleared; clear_file is false, so the file is kept.
-        clearWaveForm(clear_file: false);
+        clearWaveForm(show_animation: false);
         initializeEditorValues();
     }
 
@@ -822,7 +822,7 @@ public partial class LevelEditorController : MonoBehaviour
         updateTimeDisplay();
         // Time button 7 is the default snap interval. destroy_old is false because there is no
         // earlier selection to clear at this point.
-        selectTimeButton(7, destroy_old: false);
+        selectTimeButton(7, animate: false);
         settings_inp_meta_fullname.text = string.Empty;
         settings_inp_meta_shortname.text = string.Empty;
         settings_inp_meta_artist.text = string.Empty;
@@ -839,7 +839,7 @@ public partial class LevelEditorController : MonoBehaviour
         applyLoadedValuesToSlidersAndInputs();
         updateAllTrackInfo();
         refreshNextUndoTooltip();
-        setEndpointPos();
+        setEndpointPos(false);
         // -1 is passed as the argument when the beat lines are built from defaults.
         setBeatLines(-1f);
     }
@@ -897,7 +897,7 @@ public partial class LevelEditorController : MonoBehaviour
 
     public void clickLoadBGImg()
     {
-        setFileBrowserState(is_opened: true);
+        setFileBrowserState(filebrowser_open: true);
         GlobalVariables.setDefaultFilebrowserSettings();
         FileBrowser.SetFilters(showAllFilesFilter: false, new FileBrowser.Filter("Images", ".png", ".jpg"));
         FileBrowser.SetDefaultFilter("Images");
@@ -922,7 +922,7 @@ public partial class LevelEditorController : MonoBehaviour
 
     private void loadBGVid()
     {
-        setFileBrowserState(is_opened: true);
+        setFileBrowserState(filebrowser_open: true);
         GlobalVariables.setDefaultFilebrowserSettings();
         FileBrowser.SetFilters(showAllFilesFilter: false, new FileBrowser.Filter("Videos", ".mp4"));
         FileBrowser.SetDefaultFilter("Videos");
@@ -937,7 +937,7 @@ public partial class LevelEditorController : MonoBehaviour
     {
         // The browser is marked closed before the file is checked, so the editor's input state is
         // restored even when the path is missing.
-        setFileBrowserState(is_opened: false);
+        setFileBrowserState(filebrowser_open: false);
         string text = filepath[0];
         if (File.Exists(text))
         {

@@ -54,7 +54,7 @@ namespace Steamworks
     }
 
     /// <summary>Workshop items are the folders under [save path]/workshop/, named by their id.</summary>
-    public static class SteamUGC
+    public static partial class SteamUGC
     {
         internal static string Root => Application.persistentDataPath + "/workshop";
         static PublishedFileId_t[] Items() => !Directory.Exists(Root) ? new PublishedFileId_t[0] :
@@ -157,11 +157,12 @@ namespace Steamworks
             };
             Engine.ResetHooks += () => pending.Clear();
         }
-        public static CallResult<T> Create(APIDispatchDelegate func = null) => new CallResult<T>();
+        APIDispatchDelegate created;
+        public static CallResult<T> Create(APIDispatchDelegate func = null) => new CallResult<T> { created = func };
         public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
         {
             pending.RemoveAll(p => p.owner == this);
-            if (func != null) pending.Add((this, hAPICall, func));
+            if ((func ?? created) != null) pending.Add((this, hAPICall, func ?? created));
         }
     }
 
@@ -194,7 +195,7 @@ namespace Steamworks
         }
         internal static string NameOf(ulong id) => id == Me ? SteamFriends.GetPersonaName() : Boards().Values.SelectMany(b => b).FirstOrDefault(e => e.id == id)?.name ?? "";
 
-        static SteamAPICall_t Call(object result)
+        internal static SteamAPICall_t Call(object result)
         {
             ulong id = next_call++;
             calls[id] = (result, Time.frameCount);
@@ -266,5 +267,129 @@ namespace Steamworks
             pLeaderboardEntry = new LeaderboardEntry_t { m_steamIDUser = new CSteamID(e.id), m_nGlobalRank = ranks[d][index], m_nScore = e.score };
             return true;
         }
+    }
+}
+
+namespace Steamworks
+{
+    public enum EResult { k_EResultOK = 1, k_EResultFail = 2, k_EResultFileNotFound = 9 }
+    public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity = 0 }
+    public enum ERemoteStoragePublishedFileVisibility { k_ERemoteStoragePublishedFileVisibilityPublic, k_ERemoteStoragePublishedFileVisibilityFriendsOnly, k_ERemoteStoragePublishedFileVisibilityPrivate, k_ERemoteStoragePublishedFileVisibilityUnlisted }
+    public enum EUGCContentDescriptorID { k_EUGCContentDescriptor_AnyMatureContent = 5 }
+    public enum EUserUGCList { k_EUserUGCList_Published }
+    public enum EUGCMatchingUGCType { k_EUGCMatchingUGCType_Items }
+    public enum EUserUGCListSortOrder { k_EUserUGCListSortOrder_LastUpdatedDesc }
+    public enum EItemUpdateStatus { k_EItemUpdateStatusInvalid, k_EItemUpdateStatusCommittingChanges = 5 }
+    public struct UGCUpdateHandle_t { public ulong m_UGCUpdateHandle; }
+    public struct UGCQueryHandle_t { public ulong m_UGCQueryHandle; }
+    public struct AccountID_t { public uint m_AccountID; }
+    public struct CreateItemResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; }
+    public struct SubmitItemUpdateResult_t { public EResult m_eResult; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; public PublishedFileId_t m_nPublishedFileId; }
+    public struct SteamUGCQueryCompleted_t { public UGCQueryHandle_t m_handle; public EResult m_eResult; public uint m_unNumResultsReturned; public uint m_unTotalMatchingResults; }
+    public struct SteamUGCDetails_t { public PublishedFileId_t m_nPublishedFileId; public EResult m_eResult; public string m_rgchTitle; public string m_rgchDescription; public string m_rgchTags; }
+
+    public static class SteamUser
+    {
+        public static CSteamID GetSteamID() => new CSteamID(1);
+    }
+    public static class SteamUtils
+    {
+        public static AppId_t GetAppID() => new AppId_t(0);
+    }
+
+    /// <summary>The signed-in user's id.</summary>
+    public static class CSteamIDExtensions
+    {
+        public static AccountID_t GetAccountID(this CSteamID id) => new AccountID_t { m_AccountID = (uint)id.m_SteamID };
+    }
+
+    /// <summary>
+    /// Workshop items are folders under [save]/workshop/[id]: the uploaded content, with the item's
+    /// title, description, tags, preview and visibility in item.json beside it.
+    /// </summary>
+    public static partial class SteamUGC
+    {
+        public class Item { public string title = "", description = "", preview = "", video = "", visibility = "", tags = ""; public bool mature; }
+        static readonly Dictionary<ulong, (ulong id, Item item, string content)> updates = new Dictionary<ulong, (ulong, Item, string)>();
+        static readonly Dictionary<ulong, PublishedFileId_t[]> queries = new Dictionary<ulong, PublishedFileId_t[]>();
+        static ulong next_handle = 1;
+
+        static string ItemFile(ulong id) => Root + "/" + id + "/item.json";
+        static Item Read(ulong id) => File.Exists(ItemFile(id)) ? Newtonsoft.Json.JsonConvert.DeserializeObject<Item>(File.ReadAllText(ItemFile(id))) : new Item();
+
+        public static SteamAPICall_t CreateItem(AppId_t nConsumerAppId, EWorkshopFileType eFileType)
+        {
+            ulong id = Items().Select(i => i.m_PublishedFileId).DefaultIfEmpty(1000UL).Max() + 1;
+            Directory.CreateDirectory(Root + "/" + id);
+            File.WriteAllText(ItemFile(id), Newtonsoft.Json.JsonConvert.SerializeObject(new Item()));
+            Debug.Log("steam: workshop item " + id + " created");
+            return SteamUserStats.Call(new CreateItemResult_t { m_eResult = EResult.k_EResultOK, m_nPublishedFileId = new PublishedFileId_t(id) });
+        }
+        public static UGCUpdateHandle_t StartItemUpdate(AppId_t nConsumerAppId, PublishedFileId_t nPublishedFileID)
+        {
+            ulong handle = next_handle++;
+            updates[handle] = (nPublishedFileID.m_PublishedFileId, Read(nPublishedFileID.m_PublishedFileId), null);
+            return new UGCUpdateHandle_t { m_UGCUpdateHandle = handle };
+        }
+        static bool Change(UGCUpdateHandle_t handle, Action<Item> change, string content = null)
+        {
+            if (!updates.TryGetValue(handle.m_UGCUpdateHandle, out var u)) return false;
+            change(u.item);
+            updates[handle.m_UGCUpdateHandle] = (u.id, u.item, content ?? u.content);
+            return true;
+        }
+        public static bool SetItemContent(UGCUpdateHandle_t handle, string pszContentFolder) => Change(handle, i => { }, pszContentFolder);
+        public static bool SetItemTags(UGCUpdateHandle_t handle, IList<string> pTags) => Change(handle, i => i.tags = string.Join(",", pTags));
+        public static bool SetItemTitle(UGCUpdateHandle_t handle, string pchTitle) => Change(handle, i => i.title = pchTitle);
+        public static bool SetItemDescription(UGCUpdateHandle_t handle, string pchDescription) => Change(handle, i => i.description = pchDescription);
+        public static bool AddContentDescriptor(UGCUpdateHandle_t handle, EUGCContentDescriptorID descid) => Change(handle, i => i.mature = true);
+        public static bool SetItemPreview(UGCUpdateHandle_t handle, string pszPreviewFile) => Change(handle, i => i.preview = pszPreviewFile);
+        public static bool AddItemPreviewVideo(UGCUpdateHandle_t handle, string pszVideoID) => Change(handle, i => i.video = pszVideoID);
+        public static bool SetItemVisibility(UGCUpdateHandle_t handle, ERemoteStoragePublishedFileVisibility eVisibility) => Change(handle, i => i.visibility = eVisibility.ToString());
+
+        /// <summary>Copies the content folder into the item's folder and keeps its details.</summary>
+        public static SteamAPICall_t SubmitItemUpdate(UGCUpdateHandle_t handle, string pchChangeNote)
+        {
+            var (id, item, content) = updates[handle.m_UGCUpdateHandle];
+            updates.Remove(handle.m_UGCUpdateHandle);
+            EResult result = EResult.k_EResultOK;
+            if (content != null)
+            {
+                if (!Directory.Exists(content)) result = EResult.k_EResultFileNotFound;
+                else foreach (string file in Directory.GetFiles(content)) File.Copy(file, Root + "/" + id + "/" + Path.GetFileName(file), true);
+            }
+            if (result == EResult.k_EResultOK) File.WriteAllText(ItemFile(id), Newtonsoft.Json.JsonConvert.SerializeObject(item));
+            Debug.Log("steam: workshop item " + id + " submitted (" + pchChangeNote + "): " + result);
+            return SteamUserStats.Call(new SubmitItemUpdateResult_t { m_eResult = result, m_nPublishedFileId = new PublishedFileId_t(id) });
+        }
+        public static EItemUpdateStatus GetItemUpdateProgress(UGCUpdateHandle_t handle, out ulong punBytesProcessed, out ulong punBytesTotal)
+        {
+            punBytesProcessed = punBytesTotal = 0;
+            return updates.ContainsKey(handle.m_UGCUpdateHandle) ? EItemUpdateStatus.k_EItemUpdateStatusCommittingChanges : EItemUpdateStatus.k_EItemUpdateStatusInvalid;
+        }
+        public static SteamAPICall_t DeleteItem(PublishedFileId_t nPublishedFileID)
+        {
+            string dir = Root + "/" + nPublishedFileID.m_PublishedFileId;
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            return SteamUserStats.Call(new SubmitItemUpdateResult_t { m_eResult = EResult.k_EResultOK, m_nPublishedFileId = nPublishedFileID });
+        }
+
+        /// <summary>The user's items are every item folder, the newest first.</summary>
+        public static UGCQueryHandle_t CreateQueryUserUGCRequest(AccountID_t unAccountID, EUserUGCList eListType, EUGCMatchingUGCType eMatchingUGCType, EUserUGCListSortOrder eSortOrder, AppId_t nCreatorAppID, AppId_t nConsumerAppID, uint unPage)
+        {
+            ulong handle = next_handle++;
+            queries[handle] = Items().OrderByDescending(i => Directory.GetLastWriteTimeUtc(Root + "/" + i.m_PublishedFileId)).ToArray();
+            return new UGCQueryHandle_t { m_UGCQueryHandle = handle };
+        }
+        public static SteamAPICall_t SendQueryUGCRequest(UGCQueryHandle_t handle) =>
+            SteamUserStats.Call(new SteamUGCQueryCompleted_t { m_handle = handle, m_eResult = EResult.k_EResultOK, m_unNumResultsReturned = (uint)queries[handle.m_UGCQueryHandle].Length, m_unTotalMatchingResults = (uint)queries[handle.m_UGCQueryHandle].Length });
+        public static bool GetQueryUGCResult(UGCQueryHandle_t handle, uint index, out SteamUGCDetails_t pDetails)
+        {
+            PublishedFileId_t id = queries[handle.m_UGCQueryHandle][index];
+            Item item = Read(id.m_PublishedFileId);
+            pDetails = new SteamUGCDetails_t { m_nPublishedFileId = id, m_eResult = EResult.k_EResultOK, m_rgchTitle = item.title, m_rgchDescription = item.description, m_rgchTags = item.tags };
+            return true;
+        }
+        public static bool ReleaseQueryUGCRequest(UGCQueryHandle_t handle) => queries.Remove(handle.m_UGCQueryHandle);
     }
 }

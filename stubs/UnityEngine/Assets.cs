@@ -326,6 +326,37 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
         public bool useWorldSpace { get; set; } = true;
+        /// <summary>Its start and end colours are the gradient's ends.</summary>
+        public Gradient colorGradient
+        {
+            get { var g = new Gradient(); g.SetKeys(new[] { new GradientColorKey { color = startColor }, new GradientColorKey { color = endColor, time = 1f } }, new[] { new GradientAlphaKey { alpha = startColor.a }, new GradientAlphaKey { alpha = endColor.a, time = 1f } }); return g; }
+            set { startColor = value.Evaluate(0f); endColor = value.Evaluate(1f); }
+        }
+    }
+
+    public struct GradientColorKey { public Color color; public float time; }
+    public struct GradientAlphaKey { public float alpha; public float time; }
+    public class Gradient
+    {
+        GradientColorKey[] colors = new GradientColorKey[0];
+        GradientAlphaKey[] alphas = new GradientAlphaKey[0];
+        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { colors = colorKeys; alphas = alphaKeys; }
+        /// <summary>The colour and alpha at a time, between the keys around it.</summary>
+        public Color Evaluate(float time)
+        {
+            Color c = Pick(colors.Select(k => (k.time, k.color)).ToArray(), time, Color.white, Color.Lerp);
+            float a = Pick(alphas.Select(k => (k.time, k.alpha)).ToArray(), time, 1f, Mathf.Lerp);
+            return new Color(c.r, c.g, c.b, a);
+        }
+        static T Pick<T>((float time, T value)[] keys, float time, T fallback, Func<T, T, float, T> lerp)
+        {
+            if (keys.Length == 0) return fallback;
+            var sorted = keys.OrderBy(k => k.time).ToArray();
+            if (time <= sorted[0].time) return sorted[0].value;
+            for (int i = 1; i < sorted.Length; i++)
+                if (time <= sorted[i].time) return lerp(sorted[i - 1].value, sorted[i].value, (time - sorted[i - 1].time) / Math.Max(1e-6f, sorted[i].time - sorted[i - 1].time));
+            return sorted[sorted.Length - 1].value;
+        }
     }
 }
 
@@ -340,5 +371,20 @@ namespace UnityEngine.Audio
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
         public bool ClearFloat(string name) => values.Remove(name);
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Engine asset bundles are built by the editor and cannot be read here: loading one answers
+    /// null, as the engine does for a file that is not a bundle.
+    /// </summary>
+    public class AssetBundle : Object
+    {
+        public static AssetBundle LoadFromFile(string path) => null;
+        public string[] GetAllAssetNames() => new string[0];
+        public T LoadAsset<T>(string name) where T : Object => null;
+        public void Unload(bool unloadAllLoadedObjects) => destroyed = true;
     }
 }

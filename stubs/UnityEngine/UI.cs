@@ -70,6 +70,8 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
+        public Texture mainTexture => texture;
+        public void SetNativeSize() { if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
         public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
 
