@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,11 +38,14 @@ public partial class LevelEditorController : MonoBehaviour
 
     private bool holding_arrowkey;
 
-    private Dictionary<int, string> bgEventCodes;
+    // The background cues a custom chart can call (BGController.doTootmakerEffect, 50 to 61), named
+    // by their string-table keys.
+    private Dictionary<int, string> bgEventCodes = Enumerable.Range(50, 12).ToDictionary(code => code, code => "tootmaker_bgevent_" + code);
 
-    private float[] time_intervals;
+    // The snap grid in beats, one per interval button (LEGUIIntervals: 15, the middle one is 7).
+    private float[] time_intervals = { 4f, 3f, 2f, 1.5f, 1f, 0.75f, 0.5f, 0.25f, 1f / 6f, 0.125f, 1f / 12f, 0.0625f, 1f / 24f, 0.03125f, 0.015625f };
 
-    private string[] time_interval_strings;
+    private string[] time_interval_strings = { "4", "3", "2", "3/2", "1", "3/4", "1/2", "1/4", "1/6", "1/8", "1/12", "1/16", "1/24", "1/32", "1/64" };
 
     [SerializeField]
     private LEGUIIntervals interval_gui_script;
@@ -411,7 +415,8 @@ public partial class LevelEditorController : MonoBehaviour
     [SerializeField]
     private Text txt_undo_popup;
 
-    private Dictionary<popup_messagetypes, string> error_text;
+    // Each popup message's string-table key; Start swaps in the translations.
+    private Dictionary<popup_messagetypes, string> error_text = Enum.GetValues(typeof(popup_messagetypes)).Cast<popup_messagetypes>().ToDictionary(m => m, m => "tootmaker_popup_" + m);
 
     [Header("------ Track Info ------")]
     [SerializeField]
@@ -511,10 +516,11 @@ public partial class LevelEditorController : MonoBehaviour
 
     private bool dragging;
 
-    private float one_octave_range;
+    // Twelve half-steps of 13.75 chart units above the centre line.
+    private float one_octave_range = 165f;
 
     [HideInInspector]
-    public float one_half_step;
+    public float one_half_step = 13.75f;
 
     private float timer_beatlines;
 
@@ -540,17 +546,18 @@ public partial class LevelEditorController : MonoBehaviour
 
     private float leftselector_copypos;
 
-    private List<LevelEditorNote> list_notes_to_delete;
+    private List<LevelEditorNote> list_notes_to_delete = new List<LevelEditorNote>();
 
-    private List<LevelEditorSecondaryObject> list_secondaries_to_delete;
+    private List<LevelEditorSecondaryObject> list_secondaries_to_delete = new List<LevelEditorSecondaryObject>();
 
     public modal_actions current_modal_action;
 
     private float freescroll_speed;
 
-    private List<undoAction> all_undo_actions;
+    private List<undoAction> all_undo_actions = new List<undoAction>();
 
-    private Dictionary<undo_actions, string> undo_descriptions;
+    // Each undo action's string-table key, beside tootmaker_undo_none; Start swaps in the translations.
+    private Dictionary<undo_actions, string> undo_descriptions = Enum.GetValues(typeof(undo_actions)).Cast<undo_actions>().ToDictionary(a => a, a => "tootmaker_undo_" + a);
 
     public double jukebox_time;
 
