@@ -17,6 +17,7 @@ public static class Scenes
         public Dictionary<string, int> arrays = new Dictionary<string, int>();
         public Dictionary<string, Action<UnityEngine.Object>> objects = new Dictionary<string, Action<UnityEngine.Object>>();
         public HashSet<string> empty = new HashSet<string>();
+        public HashSet<string> inactive = new HashSet<string>();
     }
 
     public static readonly List<Scene> All = new List<Scene>
@@ -174,6 +175,41 @@ public static class Scenes
         },
         new Scene
         {
+            name = "tootmaker", roots = new[] { typeof(LevelEditorController), typeof(UnityEngine.EventSystems.EventSystem) },
+            // The side panels start closed.
+            inactive = { "LevelEditorController.editor_panels" },
+            arrays =
+            {
+                ["LevelEditorController.allclips"] = 15, ["LevelEditorController.all_noteline_rects"] = 15, ["LevelEditorController.selected_gridline_timestamps"] = 2,
+                ["LevelEditorController.popup_bgevent_fields"] = 3, ["LevelEditorController.editor_panels"] = 5, ["LevelEditorController.editor_tab_scripts"] = 5,
+                ["LevelEditorController.modal_windows"] = 10, ["LevelEditorController.error_popup_styles"] = 4, ["LEGUIIntervals.interval_buttons"] = 15,
+                ["LEJukeboxController.playing_graphical_elements"] = 4, ["LEJukeboxController.audio_graphics"] = 2, ["SingleNoteController.dot_rects"] = 4,
+                ["SingleNoteController.drag_handlers"] = 2, ["SingleNoteController.selected_states"] = 2, ["SteamWorkshopUploader.loading_icons"] = 7,
+            },
+            objects =
+            {
+                ["LevelEditorController.rainbow_effect"] = Parented,
+                // Zoom 4 shows the raw spacing (adjustSpacing); the colour sliders are colour channels.
+                ["LevelEditorController.prefab_note"] = NotePrefab,
+                ["LevelEditorController.prefab_lyric"] = HandleAt(LEHorizontalDragHandler.draggableType.lyric, 1),
+                ["LevelEditorController.prefab_bgevent"] = HandleAt(LEHorizontalDragHandler.draggableType.background_event, 1),
+                ["LevelEditorController.prefab_selectionmarker"] = HandleAt(LEHorizontalDragHandler.draggableType.selection_marker, 6),
+                ["LevelEditorController.prefab_improvzone"] = o => { HandleAt(LEHorizontalDragHandler.draggableType.improv_zone, 0, 2)(o); HandleAt(LEHorizontalDragHandler.draggableType.improv_zone, 1, 2)(o); },
+                ["LevelEditorController.settings_sld_spacing"] = Wired<LevelEditorController>(Range(50f, 500f, true), c => c.adjustSpacing()),
+                ["LevelEditorController.settings_sld_zoom"] = Wired<LevelEditorController>(Range(1f, 8f, true, 4f), c => c.adjustSpacing()),
+                ["LevelEditorController.settings_sld_timesig"] = Wired<LevelEditorController>(Range(1f, 12f, true), c => c.adjustTimesig()),
+                ["LevelEditorController.settings_sld_audiooffset"] = Wired<LevelEditorController>(Range(-500f, 500f, true), c => c.adjustTimeOffset()),
+                ["LevelEditorController.sld_dim_bg"] = Wired<LevelEditorController>(Range(0f, 100f, true), c => c.adjustCustomBGDim()),
+                ["LevelEditorController.sld_dim_vid"] = Wired<LevelEditorController>(Range(0f, 100f, true), c => c.adjustCustomBGVidDim()),
+                ["LevelEditorController.settings_sld_tromb_vol"] = Wired<LevelEditorController>(Range(0f, 10f, true, 10f), c => c.changeTrombVol(false)),
+                ["LevelEditorController.settings_sld_meta_difficulty"] = Range(1f, 10f, true),
+                ["LevelEditorController.settings_sld_color1_r"] = NoteColor, ["LevelEditorController.settings_sld_color1_g"] = NoteColor,
+                ["LevelEditorController.settings_sld_color1_b"] = NoteColor, ["LevelEditorController.settings_sld_color2_r"] = NoteColor,
+                ["LevelEditorController.settings_sld_color2_g"] = NoteColor, ["LevelEditorController.settings_sld_color2_b"] = NoteColor,
+            },
+        },
+        new Scene
+        {
             name = "closing_credits", roots = new[] { typeof(ClosingCreditsController) },
             objects =
             {
@@ -218,9 +254,59 @@ public static class Scenes
     static Action<UnityEngine.Object> Options(int count) =>
         o => ((UnityEngine.UI.Dropdown)o).AddOptions(System.Linq.Enumerable.Range(0, count).Select(i => "option" + i).ToList());
 
+    /// <summary>A widget set up so, whose value changes call the handler the scene wires to it on the live T.</summary>
+    static Action<UnityEngine.Object> Wired<T>(Action<UnityEngine.Object> setup, Action<T> handler) where T : UnityEngine.Object =>
+        o => { setup(o); ((UnityEngine.UI.Slider)o).onValueChanged.AddListener(_ => handler(UnityEngine.Object.FindObjectOfType<T>())); };
+
+    /// <summary>A level editor note-colour channel, recolouring the notes and the preview.</summary>
+    static readonly Action<UnityEngine.Object> NoteColor = Wired<LevelEditorController>(Range(0f, 1f), c => { c.refreshAllNoteColors(); c.updateColorPreview(); });
+
+    /// <summary>Sets a serialized field, private too, as the scene's inspector does.</summary>
+    static void Wire(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+
+    /// <summary>
+    /// The level editor's note: its start point and point two (children 0 and 1, each a drag handle,
+    /// point two placed relative to the start), the two line renderers of its line (2 and 3).
+    /// </summary>
+    static void NotePrefab(UnityEngine.Object o)
+    {
+        GameObject note = GO(o);
+        SingleNoteController script = note.AddComponent<SingleNoteController>();
+        RectTransform root = (RectTransform)note.transform, two = (RectTransform)note.transform.GetChild(1);
+        script.rectTransform_parent = root;
+        script.rectTransform_dottwo = two;
+        script.note_designer = note.AddComponent<NoteDesigner>();
+        var handlers = new LEDragHandler[2];
+        for (int i = 0; i < 2; i++)
+        {
+            handlers[i] = note.transform.GetChild(i).gameObject.AddComponent<LEDragHandler>();
+            handlers[i].is_point_two = i == 1;
+            Wire(handlers[i], "parent_script", script);
+            Wire(handlers[i], "rectTransform_parent", root);
+            Wire(handlers[i], "rectTransform_dottwo", two);
+        }
+        Wire(script, "drag_handlers", handlers);
+        note.transform.GetChild(2).gameObject.AddComponent<LineRenderer>();
+        note.transform.GetChild(3).gameObject.AddComponent<LineRenderer>();
+    }
+
+    /// <summary>A lyric, background event, marker or improv-zone edge: a horizontal drag handle on the child at that path, moving the object (an improv zone's second edge moves itself).</summary>
+    static Action<UnityEngine.Object> HandleAt(LEHorizontalDragHandler.draggableType type, params int[] path) => o =>
+    {
+        Transform at = GO(o).transform;
+        foreach (int i in path) at = at.GetChild(i);
+        LEHorizontalDragHandler handle = at.gameObject.AddComponent<LEHorizontalDragHandler>();
+        handle.object_type = type;
+        bool second = type == LEHorizontalDragHandler.draggableType.improv_zone && path[0] == 1;
+        Wire(handle, "rectTransform_parent", second ? at.parent : GO(o).transform);
+        Wire(handle, "is_second_improvzone_element", second);
+        Wire(handle, "rectTransform_fullObj", GO(o).transform);
+    };
+
     /// <summary>A slider over that range.</summary>
-    static Action<UnityEngine.Object> Range(float min, float max, bool whole = false) =>
-        o => { var slider = (UnityEngine.UI.Slider)o; slider.minValue = min; slider.maxValue = max; slider.wholeNumbers = whole; };
+    static Action<UnityEngine.Object> Range(float min, float max, bool whole = false, float start = float.NaN) =>
+        o => { var slider = (UnityEngine.UI.Slider)o; slider.minValue = min; slider.maxValue = max; slider.wholeNumbers = whole; if (!float.IsNaN(start)) slider.value = start; };
 
     /// <summary>Creates the scene's objects blank, its root controllers on them.</summary>
     public static void Build(Scene scene)
@@ -228,6 +314,7 @@ public static class Scenes
         foreach (var size in scene.arrays) Engine.SceneArraySizes[size.Key] = size.Value;
         foreach (var held in scene.objects) Engine.SceneObjects[held.Key] = held.Value;
         Engine.SceneEmpty.UnionWith(scene.empty);
+        Engine.SceneInactive.UnionWith(scene.inactive);
         foreach (Type root in scene.roots) new GameObject(root.Name).AddComponent(root);
     }
 }

@@ -30,7 +30,7 @@ public partial class LevelEditorController : MonoBehaviour
 
     public editorstates current_editor_state;
 
-    private bool ready_to_click;
+    private bool ready_to_click = true;
 
     private float left_bounds_xpos;
 
@@ -60,15 +60,16 @@ public partial class LevelEditorController : MonoBehaviour
 
     public float audio_offset;
 
-    private bool ready_to_animate;
+    private bool ready_to_animate = true;
 
-    public int currently_selected_note_index;
+    // -1 until something is selected, as the scene holds it.
+    public int currently_selected_note_index = -1;
 
-    public int currently_selected_lyric_index;
+    public int currently_selected_lyric_index = -1;
 
-    public int currently_selected_bgevent_index;
+    public int currently_selected_bgevent_index = -1;
 
-    public int currently_selected_improvzone_index;
+    public int currently_selected_improvzone_index = -1;
 
     public bool using_vr_lanes;
 

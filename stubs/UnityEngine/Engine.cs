@@ -25,6 +25,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
         /// <summary>Serialized fields that the scene leaves empty, keyed "Type.field".</summary>
         public static readonly HashSet<string> SceneEmpty = new HashSet<string>();
+        /// <summary>Serialized fields whose scene objects start inactive, keyed "Type.field".</summary>
+        public static readonly HashSet<string> SceneInactive = new HashSet<string>();
         public static bool QuitRequested { get; internal set; }
         public static int ActiveSceneIndex { get; private set; } = -1;
         /// <summary>Game time of the latest scene load.</summary>
@@ -42,7 +44,7 @@ namespace UnityEngine
         public static void Reset()
         {
             objects.Clear(); doomed.Clear(); operations.Clear(); invokes.Clear(); coroutines.Clear(); scenes.Clear();
-            LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear(); SceneEmpty.Clear();
+            LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear(); SceneEmpty.Clear(); SceneInactive.Clear();
             pending_scene = -1; ActiveSceneIndex = -1; QuitRequested = false;
             Time.Reset();
             Screen.Reset();
@@ -81,7 +83,7 @@ namespace UnityEngine
             ActiveSceneIndex = index;
             SceneLoadedAt = Time.time;
             SceneArraySizes.Clear();
-            SceneObjects.Clear(); SceneEmpty.Clear();
+            SceneObjects.Clear(); SceneEmpty.Clear(); SceneInactive.Clear();
             Write("scene: " + scenes[index].name);
             scenes[index].build();
             SceneManagement.SceneManager.RaiseLoaded();
@@ -238,14 +240,14 @@ namespace UnityEngine
                         SceneObjects.TryGetValue(t.Name + "." + f.Name, out var each);
                         if (typeof(Object).IsAssignableFrom(ft.GetElementType()))
                             for (int i = 0; i < arr.Length; i++)
-                                if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false, each), i);
+                                if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false, each, SceneInactive.Contains(t.Name + "." + f.Name)), i);
                         f.SetValue(target, arr);
                     }
                     else if (value != null) continue;
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
                         SceneObjects.TryGetValue(t.Name + "." + f.Name, out var held);
-                        f.SetValue(target, Blank(ft, f.Name, true, held));
+                        f.SetValue(target, Blank(ft, f.Name, true, held, SceneInactive.Contains(t.Name + "." + f.Name)));
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft.IsClass && ft != typeof(string) && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsSerializable && !ft.IsAbstract
@@ -259,7 +261,7 @@ namespace UnityEngine
         }
 
         /// <summary>A new blank object of the type, set up as the scene holds it before it wakes.</summary>
-        static Object Blank(Type type, string name, bool reuse_live, Action<Object> held)
+        static Object Blank(Type type, string name, bool reuse_live, Action<Object> held, bool inactive = false)
         {
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
             {
@@ -272,7 +274,7 @@ namespace UnityEngine
                 GameObject go = new GameObject(name) { active_self = false };
                 Object made = type == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
                 held?.Invoke(made);
-                go.SetActive(true);
+                go.SetActive(!inactive);
                 return made;
             }
             if (type.IsAbstract) return null;
@@ -575,7 +577,7 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogException(Exception e) => Engine.Write("Exception: " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+        public static void LogException(Exception e) => Engine.Write("Exception: " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault(l => !l.Contains(" System."))?.Trim());
         public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0f) { }
         public static void Assert(bool condition, object message = null) { if (!condition) LogError("Assertion failed: " + message); }
     }

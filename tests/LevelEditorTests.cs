@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+public class LevelEditorTests
+{
+    /// <summary>From home into the level editor, its welcome closed and a new track begun, so the script's lines from 18.5 on run there.</summary>
+    const string ToEditor = "13 click HomeController btnclick_leveleditor\n16 click LevelEditorController clickHideModalIntro true\n" +
+        "17 click LevelEditorController clickNewTrack\n17.5 click LevelEditorController clickModalConfirm\n";
+
+    static Run Editor(float seconds, string script) => Edit(new Run(), seconds, script);
+    static Run Edit(Run run, float seconds, string script)
+    {
+        if (!File.Exists(run.SaveFile(1))) run.SaveThenSkipTitle();
+        run.PlayHome(seconds, ToEditor + script);
+        return run;
+    }
+
+    static LevelEditorController Controller => Run.Live<LevelEditorController>();
+    static List<LevelEditorController.LevelEditorNote> Notes => (List<LevelEditorController.LevelEditorNote>)Run.Field(Controller, "list_allnotes");
+    static float[][] Chart => Notes.Select(n => new[] { n.note_controller.val_startpos, n.note_controller.val_length, n.note_controller.rectTransform_parent.anchoredPosition.y }).ToArray();
+    static string Key(float at, string key) => $"{Run.F(at)} key {key} down\n{Run.F(at + 0.05f)} key {key} up\n";
+    static string Ctrl(float at, string key) => $"{Run.F(at)} key LeftControl down\n" + Key(at + 0.05f, key) + $"{Run.F(at + 0.15f)} key LeftControl up\n";
+
+    /// <summary>Two notes, a beat apart, the second a half-step up and then moved a step right.</summary>
+    const string TwoNotes = "18.4 mouse 960 540\n18.5 key N down\n18.55 key N up\n18.7 key RightArrow down\n18.75 key RightArrow up\n" +
+        "18.8 key RightArrow down\n18.85 key RightArrow up\n18.9 key RightArrow down\n18.95 key RightArrow up\n19 key RightArrow down\n19.05 key RightArrow up\n" +
+        "19.2 click LevelEditorController clickNewNote\n19.4 key LeftControl down\n19.45 key UpArrow down\n19.5 key UpArrow up\n19.55 key RightArrow down\n19.6 key RightArrow up\n19.7 key LeftControl up\n";
+
+    [Fact]
+    public void NewTrackClearsTheChartToDefaults()
+    {
+        using Run run = Editor(21f, TwoNotes + "20 click LevelEditorController clickNewTrack\n20.5 click LevelEditorController clickModalConfirm\n");
+        Assert.Empty(Notes);
+        Assert.Equal((120f, 200f, 100f), (Controller.lvl_tempo, Controller.lvl_spacing, Controller.lvl_endpoint));
+    }
+
+    [Fact]
+    public void NotesArePlacedMovedDeletedAndEachChangeUndone()
+    {
+        using Run run = Editor(20f, TwoNotes);
+        Assert.Equal(new[] { new[] { 0f, 0.25f, 0f }, new[] { 1.25f, 0.25f, 13.75f } }, Chart);
+
+        using Run deleted = Editor(20.5f, TwoNotes + Key(20f, "Delete"));
+        Assert.Single(Notes);
+
+        // Undone: the delete, the move, the pitch change.
+        using Run undone = Editor(22f, TwoNotes + Key(20f, "Delete") + Ctrl(20.5f, "Z") + Ctrl(21f, "Z") + Ctrl(21.5f, "Z"));
+        Assert.Equal(new[] { new[] { 0f, 0.25f, 0f }, new[] { 1f, 0.25f, 0f } }, Chart);
+    }
+
+    /// <summary>The chart's path in the run's folder, the warm-up's song beside it.</summary>
+    static string ChartPath(Run run)
+    {
+        string folder = Path.Combine(run.Root, "mychart");
+        Directory.CreateDirectory(folder);
+        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "data", "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(folder, "song.ogg"), true);
+        return Path.Combine(folder, "mine.tmb");
+    }
+    static string SaveAs(string path, float at) => $"{Run.F(at)} pick {path}\n{Run.F(at)} click LevelEditorController clickSaveLevelAs\n";
+    static string Load(string path, float at) => $"{Run.F(at)} pick {path}\n{Run.F(at)} click LevelEditorController clickLoad\n";
+
+    [Fact]
+    public void SavedChartLoadsBackEqual()
+    {
+        using Run run = new Run();
+        string path = ChartPath(run);
+        Edit(run, 21f, TwoNotes + SaveAs(path, 20f));
+        float[][] saved = Chart;
+        var json = JsonConvert.DeserializeObject<SongDataCustom>(File.ReadAllText(path));
+        Assert.Equal(new[] { new[] { 0f, 0.25f, 0f, 0f, 0f }, new[] { 1.25f, 0.25f, 13.75f, 0f, 13.75f } }, json.notes);
+
+        Edit(run, 22f, Load(path, 18.5f));
+        Assert.Equal(saved, Chart);
+        Assert.Equal(path, Run.Field(Controller, "save_filepath"));
+    }
+
+    [Fact]
+    public void PlaytestRunsTheChartAndComesBack()
+    {
+        using Run run = new Run();
+        string path = ChartPath(run);
+        Edit(run, 21f, TwoNotes + SaveAs(path, 20f));
+        Edit(run, 95f, Load(path, 18.5f) + "20 click LevelEditorController clickQuitAndPlay\n20.5 click LevelEditorController clickModalConfirm\n" +
+            "85 click PointSceneController clickCont\n");
+        Assert.Equal(new[] { "tootmaker", "loader", "gameplay", "points", "tootmaker" }, run.Scenes.Skip(3));
+        Assert.Equal(path, Run.Field(Controller, "save_filepath"));
+        Assert.Equal(2, Notes.Count);
+        Assert.Null(GlobalVariables.customtrack_paths);
+    }
+
+    [Fact]
+    public void QuitReturnsHome()
+    {
+        using Run run = Editor(21f, "18.5 click LevelEditorController clickQuit\n19 click LevelEditorController clickModalConfirm\n");
+        Assert.Equal("home", run.Scenes.Last());
+    }
+}
