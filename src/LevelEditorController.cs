@@ -18,7 +18,7 @@ public partial class LevelEditorController : MonoBehaviour
 
     public LEJukeboxController jukebox_script;
 
-    private string save_filepath;
+    private string save_filepath = "";
 
     public bool lock_to_semitones;
 
@@ -195,7 +195,7 @@ public partial class LevelEditorController : MonoBehaviour
     [SerializeField]
     private GameObject bgimage_default_container;
 
-    private string loaded_bgvid_filepath;
+    private string loaded_bgvid_filepath = "";
 
     [SerializeField]
     private GameObject popup_lyric;
@@ -527,7 +527,7 @@ public partial class LevelEditorController : MonoBehaviour
 
     private float timer_newnotetoot;
 
-    private string loaded_bg_path;
+    private string loaded_bg_path = "";
 
     public List<LevelEditorNote> list_allnotes;
 

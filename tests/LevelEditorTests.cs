@@ -98,4 +98,41 @@ public class LevelEditorTests
         using Run run = Editor(21f, "18.5 click LevelEditorController clickQuit\n19 click LevelEditorController clickModalConfirm\n");
         Assert.Equal("home", run.Scenes.Last());
     }
+
+    static string Meta(float at) => string.Concat(new[] { "fullname", "shortname", "artist", "genre", "year", "charter", "description" }
+        .Select((field, i) => $"{Run.F(at + i * 0.1f)} text LevelEditorController settings_inp_meta_{field} My {field}\n")) +
+        $"{Run.F(at + 0.8f)} click LevelEditorController clickGenerateTrackTag\n";
+    static string Package(float at) => $"{Run.F(at)} click LevelEditorController clickPackageLevel\n{Run.F(at + 0.5f)} click LevelEditorController clickModalConfirm\n";
+    static string Popup => ((UnityEngine.UI.Text)Run.Field(Controller, "txt_error_popup")).text;
+
+    [Fact]
+    public void PackagedChartShowsInTheTootmakerCollection()
+    {
+        using Run run = new Run();
+        string path = ChartPath(run);
+        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "data", "StreamingAssets", "trackassets", "warmup", "sample.ogg"), Path.Combine(Path.GetDirectoryName(path), "sample.ogg"));
+        Edit(run, 21f, TwoNotes + SaveAs(path, 20f));
+        Edit(run, 22f, Load(path, 18.5f) + Meta(19f) + Package(20.5f));
+        string folder = Path.Combine(GlobalVariables.localsettings.collections_path_tootmaker, "my_shortname");
+        Assert.Equal(new[] { "preview.ogg", "song.ogg", "song.tmb" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
+        var packaged = JsonConvert.DeserializeObject<SongDataCustom>(File.ReadAllText(Path.Combine(folder, "song.tmb")));
+        Assert.Equal(("My fullname", "My charter", 2), (packaged.name, packaged.charter, packaged.notes.Length));
+
+        TrackCollection tootmaker = GlobalVariables.all_track_collections.Single(c => c._unique_id == "tootmaker");
+        Assert.Equal(packaged.trackRef, tootmaker.all_tracks.Single().trackref);
+    }
+
+    [Fact]
+    public void PackagingRefusesAnIncompleteChart()
+    {
+        using Run run = new Run();
+        Edit(run, 19f, Package(18.5f));
+        Assert.Equal("tootmaker_popup_no_notes", Popup);
+        Edit(run, 20f, TwoNotes + Package(19.8f));
+        Assert.Equal("tootmaker_popup_before_playing_no_saveload", Popup);
+        string path = ChartPath(run);
+        File.Delete(Path.Combine(Path.GetDirectoryName(path), "song.ogg"));
+        Edit(run, 22f, TwoNotes + SaveAs(path, 20f) + Package(21f));
+        Assert.Equal("tootmaker_popup_no_audio_loaded", Popup);
+    }
 }
