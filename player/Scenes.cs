@@ -18,6 +18,7 @@ public static class Scenes
         public Dictionary<string, Action<UnityEngine.Object>> objects = new Dictionary<string, Action<UnityEngine.Object>>();
         public HashSet<string> empty = new HashSet<string>();
         public HashSet<string> inactive = new HashSet<string>();
+        public Dictionary<string, object> values = new Dictionary<string, object>();
     }
 
     public static readonly List<Scene> All = new List<Scene>
@@ -178,6 +179,8 @@ public static class Scenes
             name = "tootmaker", roots = new[] { typeof(LevelEditorController), typeof(UnityEngine.EventSystems.EventSystem) },
             // The side panels start closed.
             inactive = { "LevelEditorController.editor_panels" },
+            // The editor canvas is 1072 units wide (as Awake sets it on ultrawide screens too).
+            values = { ["LevelEditorController.canvas_x_scale"] = 1072f },
             arrays =
             {
                 ["LevelEditorController.allclips"] = 15, ["LevelEditorController.all_noteline_rects"] = 15, ["LevelEditorController.selected_gridline_timestamps"] = 2,
@@ -315,6 +318,7 @@ public static class Scenes
         foreach (var held in scene.objects) Engine.SceneObjects[held.Key] = held.Value;
         Engine.SceneEmpty.UnionWith(scene.empty);
         Engine.SceneInactive.UnionWith(scene.inactive);
+        foreach (var value in scene.values) Engine.SceneValues[value.Key] = value.Value;
         foreach (Type root in scene.roots) new GameObject(root.Name).AddComponent(root);
     }
 }

@@ -25,8 +25,8 @@ public class LevelEditorTests
     static string Key(float at, string key) => $"{Run.F(at)} key {key} down\n{Run.F(at + 0.05f)} key {key} up\n";
     static string Ctrl(float at, string key) => $"{Run.F(at)} key LeftControl down\n" + Key(at + 0.05f, key) + $"{Run.F(at + 0.15f)} key LeftControl up\n";
 
-    /// <summary>Two notes, a beat apart, the second a half-step up and then moved a step right.</summary>
-    const string TwoNotes = "18.4 mouse 960 540\n18.5 key N down\n18.55 key N up\n18.7 key RightArrow down\n18.75 key RightArrow up\n" +
+    /// <summary>With the pointer on the playhead: two notes, a beat apart, the second a half-step up and then moved a step right.</summary>
+    const string TwoNotes = "18.4 mouse 0 540\n18.5 key N down\n18.55 key N up\n18.7 key RightArrow down\n18.75 key RightArrow up\n" +
         "18.8 key RightArrow down\n18.85 key RightArrow up\n18.9 key RightArrow down\n18.95 key RightArrow up\n19 key RightArrow down\n19.05 key RightArrow up\n" +
         "19.2 click LevelEditorController clickNewNote\n19.4 key LeftControl down\n19.45 key UpArrow down\n19.5 key UpArrow up\n19.55 key RightArrow down\n19.6 key RightArrow up\n19.7 key LeftControl up\n";
 
@@ -134,5 +134,18 @@ public class LevelEditorTests
         File.Delete(Path.Combine(Path.GetDirectoryName(path), "song.ogg"));
         Edit(run, 22f, TwoNotes + SaveAs(path, 20f) + Package(21f));
         Assert.Equal("tootmaker_popup_no_audio_loaded", Popup);
+    }
+
+    static string Keys(float at, string key, int times) => string.Concat(Enumerable.Range(0, times).Select(i => Key(at + i * 0.1f, key)));
+
+    [Fact]
+    public void MarkedNotesAreCopiedPastedAndDeleted()
+    {
+        // Markers at beats 0 and 1.5 around both notes; copied, pasted at beat 3.5 (under the pointer, on the playhead), the originals deleted.
+        string script = TwoNotes + Keys(20f, "LeftArrow", 4) + "20.5 click LevelEditorController setSelectionMarker -2\n" + Keys(20.6f, "RightArrow", 6) +
+            "21.3 click LevelEditorController setSelectionMarker -1\n21.5 click LevelEditorController tryToCopy all\n" + Keys(21.6f, "RightArrow", 8) +
+            "22.6 click LevelEditorController clickPasteAtPlayhead\n23 click LevelEditorController clickDeleteBetweenMarkers\n";
+        using Run run = Editor(23.5f, script);
+        Assert.Equal(new[] { new[] { 3.5f, 0.25f, 0f }, new[] { 4.75f, 0.25f, 13.75f } }, Chart);
     }
 }

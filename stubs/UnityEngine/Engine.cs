@@ -25,6 +25,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
         /// <summary>Serialized fields that the scene leaves empty, keyed "Type.field".</summary>
         public static readonly HashSet<string> SceneEmpty = new HashSet<string>();
+        /// <summary>Values that the scene gives serialized fields, keyed "Type.field".</summary>
+        public static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>();
         /// <summary>Serialized fields whose scene objects start inactive, keyed "Type.field".</summary>
         public static readonly HashSet<string> SceneInactive = new HashSet<string>();
         public static bool QuitRequested { get; internal set; }
@@ -44,7 +46,7 @@ namespace UnityEngine
         public static void Reset()
         {
             objects.Clear(); doomed.Clear(); operations.Clear(); invokes.Clear(); coroutines.Clear(); scenes.Clear();
-            LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear(); SceneEmpty.Clear(); SceneInactive.Clear();
+            LogLines.Clear(); SceneArraySizes.Clear(); SceneObjects.Clear(); SceneEmpty.Clear(); SceneInactive.Clear(); SceneValues.Clear();
             pending_scene = -1; ActiveSceneIndex = -1; QuitRequested = false;
             Time.Reset();
             Screen.Reset();
@@ -83,7 +85,7 @@ namespace UnityEngine
             ActiveSceneIndex = index;
             SceneLoadedAt = Time.time;
             SceneArraySizes.Clear();
-            SceneObjects.Clear(); SceneEmpty.Clear(); SceneInactive.Clear();
+            SceneObjects.Clear(); SceneEmpty.Clear(); SceneInactive.Clear(); SceneValues.Clear();
             Write("scene: " + scenes[index].name);
             scenes[index].build();
             SceneManagement.SceneManager.RaiseLoaded();
@@ -226,6 +228,7 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     if (SceneEmpty.Contains(t.Name + "." + f.Name)) continue;
+                    if (SceneValues.TryGetValue(t.Name + "." + f.Name, out object given)) { f.SetValue(target, given); continue; }
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     if (ft.IsArray && ft.GetArrayRank() == 1)
