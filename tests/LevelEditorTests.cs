@@ -148,4 +148,23 @@ public class LevelEditorTests
         using Run run = Editor(23.5f, script);
         Assert.Equal(new[] { new[] { 3.5f, 0.25f, 0f }, new[] { 4.75f, 0.25f, 13.75f } }, Chart);
     }
+
+    [Fact]
+    public void LyricsBackgroundEventsAndImprovZonesAreSaved()
+    {
+        using Run run = new Run();
+        string path = ChartPath(run);
+        string script = "18.4 mouse 0 540\n18.5 click LevelEditorController clickNewLyric\n18.7 text LevelEditorController lyric_inputfield Toot\n18.8 click LevelEditorController typeLyricText\n18.9 click LevelEditorController hideLyricPopup\n" +
+            Keys(19f, "RightArrow", 4) + "19.6 click LevelEditorController clickNewBGEvent\n19.8 text LevelEditorController bgevent_inputfield 52\n19.9 click LevelEditorController changeBGEvent -9999\n19.95 click LevelEditorController hideBGEventPopup\n" +
+            Keys(20f, "RightArrow", 4) + "20.6 click LevelEditorController clickNewImprovZone\n" + SaveAs(path, 21f);
+        Edit(run, 22f, script);
+        var json = JsonConvert.DeserializeObject<SongDataCustom>(File.ReadAllText(path));
+        Assert.Equal(("Toot", 0f), (json.lyrics.Single().text, json.lyrics.Single().bar));
+        Assert.Equal(new[] { new[] { 0.5f, 52f, 1f } }, json.bgdata);
+        Assert.Equal(new[] { new[] { 2f, 4f } }, json.improv_zones);
+
+        Edit(run, 20f, Load(path, 18.5f));
+        string Secondaries(string list) => string.Join(",", ((System.Collections.IList)Run.Field(Controller, list)).Cast<object>().Select(o => Run.Field(o, "_position")));
+        Assert.Equal(("0", "1", "2"), (Secondaries("list_alllyrics"), Secondaries("list_allbgevents"), Secondaries("list_allimprovzones")));
+    }
 }
