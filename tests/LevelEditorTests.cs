@@ -167,4 +167,17 @@ public class LevelEditorTests
         string Secondaries(string list) => string.Join(",", ((System.Collections.IList)Run.Field(Controller, list)).Cast<object>().Select(o => Run.Field(o, "_position")));
         Assert.Equal(("0", "1", "2"), (Secondaries("list_alllyrics"), Secondaries("list_allbgevents"), Secondaries("list_allimprovzones")));
     }
+
+    [Fact]
+    public void LoadedSongSetsTheEndpointAndPlaysTheChart()
+    {
+        using Run run = new Run();
+        string song = Path.Combine(Path.GetDirectoryName(ChartPath(run)), "song.ogg");
+        // The silent warm-up song is 15 s long: 30 beats at 120 BPM. Two seconds of play, after the load animation, is four beats; one more second from there, six.
+        string play = $"18.5 pick {song}\n18.5 click LEJukeboxController clickLoadAudio\n21.5 click LEJukeboxController clickJukeboxControl 0\n23.5 click LEJukeboxController clickJukeboxControl 0\n";
+        Edit(run, 24f, play);
+        Assert.Equal((song, 30f, 4f), (Run.Live<LEJukeboxController>().audio_filepath, Controller.lvl_endpoint, Controller.current_beat));
+        Edit(run, 25.5f, play + "24 click LEJukeboxController clickJukeboxControl 0\n25 click LEJukeboxController clickJukeboxControl 0\n");
+        Assert.Equal(6f, Controller.current_beat);
+    }
 }

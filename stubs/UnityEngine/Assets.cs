@@ -244,7 +244,7 @@ namespace UnityEngine
         public void PlayDelayed(float delay)
         {
             if (clip == null) return;
-            if (!paused) position = 0f;
+            if (is_playing && !paused) position = 0f;
             paused = false; is_playing = true; start_delay = delay;
             if (!playing.Contains(this)) playing.Add(this);
         }
