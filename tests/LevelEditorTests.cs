@@ -180,4 +180,16 @@ public class LevelEditorTests
         Edit(run, 25.5f, play + "24 click LEJukeboxController clickJukeboxControl 0\n25 click LEJukeboxController clickJukeboxControl 0\n");
         Assert.Equal(6f, Controller.current_beat);
     }
+
+    [Fact]
+    public void TempoZoomAndMaxScore()
+    {
+        using Run run = Editor(21f, TwoNotes + "20 text LevelEditorController settings_inp_tempo 150\n20.1 click LevelEditorController adjustTempo\n" +
+            "20.2 click LevelEditorController clickToggleZoomBtn\n20.3 click LevelEditorController clickCalculateHighScore\n");
+        Assert.Equal((150f, 400f), (Controller.lvl_tempo, Controller.lvl_spacing));
+        Assert.Equal(500f, Notes[1].note_controller.rectTransform_parent.anchoredPosition.x);
+        // Two lone quarter-beat notes: 15780 each toward the S rank; 12000, then 13200 with the syllable bonus, at most.
+        string Info(string field) => ((UnityEngine.UI.Text)Run.Field(Controller, field)).text;
+        Assert.Equal(("31560", "25200"), (Info("val_info_maxscore_srank"), Info("val_info_maxscore_absmax")));
+    }
 }
