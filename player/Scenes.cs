@@ -187,7 +187,7 @@ public static class Scenes
                 ["LevelEditorController.popup_bgevent_fields"] = 3, ["LevelEditorController.editor_panels"] = 5, ["LevelEditorController.editor_tab_scripts"] = 5,
                 ["LevelEditorController.modal_windows"] = 10, ["LevelEditorController.error_popup_styles"] = 4, ["LEGUIIntervals.interval_buttons"] = 15,
                 ["LEJukeboxController.playing_graphical_elements"] = 4, ["LEJukeboxController.audio_graphics"] = 2, ["SingleNoteController.dot_rects"] = 4,
-                ["SingleNoteController.drag_handlers"] = 2, ["SingleNoteController.selected_states"] = 2, ["SteamWorkshopUploader.loading_icons"] = 7,
+                ["SingleNoteController.drag_handlers"] = 2, ["SingleNoteController.selected_states"] = 2, ["SteamWorkshopUploader.loading_icons"] = 7, ["SteamWorkshopUploader.list_filecheck_objs"] = 9,
             },
             objects =
             {

@@ -192,4 +192,27 @@ public class LevelEditorTests
         string Info(string field) => ((UnityEngine.UI.Text)Run.Field(Controller, field)).text;
         Assert.Equal(("31560", "25200"), (Info("val_info_maxscore_srank"), Info("val_info_maxscore_absmax")));
     }
+
+    [Fact]
+    public void PackagedChartIsUploadedToTheWorkshop()
+    {
+        using Run run = new Run();
+        string path = ChartPath(run);
+        Edit(run, 21f, TwoNotes + SaveAs(path, 20f));
+        Edit(run, 22f, Load(path, 18.5f) + Meta(19f) + Package(20.5f));
+        string folder = Path.Combine(GlobalVariables.localsettings.collections_path_tootmaker, "my_shortname");
+        File.WriteAllBytes(Path.Combine(folder, "bg.png"), new byte[] { 1 });
+        string thumb = Path.Combine(run.Root, "thumb.jpg");
+        int toots_before = GlobalVariables.localsave.currency_toots, turds_before = GlobalVariables.localsave.currency_turds;
+        File.WriteAllBytes(thumb, new byte[1000]);
+        Edit(run, 26f, $"18.5 click LevelEditorController openWorkshopUploader\n19.5 pick {folder}\n19.5 click SteamWorkshopUploader setContentPath\n" +
+            $"20.5 pick {thumb}\n20.5 click SteamWorkshopUploader setThumbnailPath\n21.5 click SteamWorkshopUploader clickUpload\n22.5 click SteamWorkshopUploader clickConfirmConfirm\n");
+        string item = Path.Combine(run.Save, "workshop", "1001");
+        Assert.True(File.Exists(Path.Combine(item, "song.tmb")));
+        Assert.Contains("My fullname", File.ReadAllText(Path.Combine(item, "item.json")));
+        // A new item grants 400 to 600 toots and turds, saved.
+        SavedCardCollection save = SaverLoader.tempLoad(1);
+        Assert.InRange(save.currency_toots - toots_before, 400, 600);
+        Assert.InRange(save.currency_turds - turds_before, 400, 600);
+    }
 }

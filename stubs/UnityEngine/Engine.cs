@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
         static int pending_scene = -1;
         public static readonly List<string> LogLines = new List<string>();
-        /// <summary>Serialized arrays that a scene holds at a given size, keyed "Type.field".</summary>
+        /// <summary>Serialized arrays (and lists of objects) that a scene holds at a given size, keyed "Type.field".</summary>
         public static readonly Dictionary<string, int> SceneArraySizes = new Dictionary<string, int>();
         /// <summary>What a scene's object in a serialized field (each, for an array) holds: components, children, values. Keyed "Type.field".</summary>
         public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
@@ -245,6 +245,14 @@ namespace UnityEngine
                             for (int i = 0; i < arr.Length; i++)
                                 if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false, each, SceneInactive.Contains(t.Name + "." + f.Name)), i);
                         f.SetValue(target, arr);
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0])
+                             && SceneArraySizes.TryGetValue(t.Name + "." + f.Name, out int count))
+                    {
+                        var list = (System.Collections.IList)(value ?? Activator.CreateInstance(ft));
+                        SceneObjects.TryGetValue(t.Name + "." + f.Name, out var each);
+                        while (list.Count < count) list.Add(Blank(ft.GetGenericArguments()[0], f.Name + list.Count, false, each, SceneInactive.Contains(t.Name + "." + f.Name)));
+                        f.SetValue(target, list);
                     }
                     else if (value != null) continue;
                     else if (typeof(Object).IsAssignableFrom(ft))
