@@ -180,14 +180,21 @@ public static class Scenes
             // The side panels start closed.
             inactive = { "LevelEditorController.editor_panels" },
             // The editor canvas is 1072 units wide (as Awake sets it on ultrawide screens too).
-            values = { ["LevelEditorController.canvas_x_scale"] = 1072f },
+            // The scrolled level container is one object, moved as a GameObject and as a rect; the
+            // saver-loader sits on the controller's object (it looks the controller up there).
+            values =
+            {
+                ["LevelEditorController.saverloader_script"] = (Func<object, object>)(c => ((Component)c).gameObject.AddComponent<LESaverLoader>()),
+                ["LevelEditorController.canvas_x_scale"] = 1072f,
+                ["LevelEditorController.full_level_container_rect"] = (Func<object, object>)(c => ((LevelEditorController)c).level_container.transform),
+            },
             arrays =
             {
                 ["LevelEditorController.allclips"] = 15, ["LevelEditorController.all_noteline_rects"] = 15, ["LevelEditorController.selected_gridline_timestamps"] = 2,
                 ["LevelEditorController.popup_bgevent_fields"] = 3, ["LevelEditorController.editor_panels"] = 5, ["LevelEditorController.editor_tab_scripts"] = 5,
                 ["LevelEditorController.modal_windows"] = 10, ["LevelEditorController.error_popup_styles"] = 4, ["LEGUIIntervals.interval_buttons"] = 15,
                 ["LEJukeboxController.playing_graphical_elements"] = 4, ["LEJukeboxController.audio_graphics"] = 2, ["SingleNoteController.dot_rects"] = 4,
-                ["SingleNoteController.drag_handlers"] = 2, ["SingleNoteController.selected_states"] = 2, ["SteamWorkshopUploader.loading_icons"] = 7, ["SteamWorkshopUploader.list_filecheck_objs"] = 9,
+                ["SingleNoteController.selected_states"] = 2, ["SteamWorkshopUploader.loading_icons"] = 7, ["SteamWorkshopUploader.list_filecheck_objs"] = 9,
             },
             objects =
             {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -214,5 +215,19 @@ public class LevelEditorTests
         SavedCardCollection save = SaverLoader.tempLoad(1);
         Assert.InRange(save.currency_toots - toots_before, 400, 600);
         Assert.InRange(save.currency_turds - turds_before, 400, 600);
+    }
+
+    [Fact]
+    public void DraggedNoteMovesAndTheDragIsUndone()
+    {
+        // The prefab's two handles are made first; the first note's start handle is the third. The
+        // handle gets the pointer and drag events as the event system would send them.
+        // At beat 1 the view has scrolled 200 units: x 358 is beat 2, y 606 a pitch of 27.5.
+        string drag = TwoNotes + "20 pointer LEDragHandler#2 down\n20.1 click LEDragHandler#2 OnBeginDrag\n20.2 mouse 358.2 606\n" +
+            "20.3 click LEDragHandler#2 OnDrag\n20.4 click LEDragHandler#2 OnEndDrag\n20.5 pointer LEDragHandler#2 up\n";
+        using Run run = Editor(21f, drag);
+        Assert.Equal(new[] { new[] { 1.25f, 0.25f, 13.75f }, new[] { 2f, 0.25f, 27.5f } }, Chart.Select(n => n.Select(v => MathF.Round(v, 3)).ToArray()));
+        using Run undone = Editor(22f, drag + Ctrl(21f, "Z"));
+        Assert.Equal(new[] { new[] { 0f, 0.25f, 0f }, new[] { 1.25f, 0.25f, 13.75f } }, Chart);
     }
 }

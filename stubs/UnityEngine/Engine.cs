@@ -25,7 +25,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action<Object>> SceneObjects = new Dictionary<string, Action<Object>>();
         /// <summary>Serialized fields that the scene leaves empty, keyed "Type.field".</summary>
         public static readonly HashSet<string> SceneEmpty = new HashSet<string>();
-        /// <summary>Values that the scene gives serialized fields, keyed "Type.field".</summary>
+        /// <summary>Values that the scene gives serialized fields (a Func takes the component, for a reference to one of its other objects), keyed "Type.field".</summary>
         public static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>();
         /// <summary>Serialized fields whose scene objects start inactive, keyed "Type.field".</summary>
         public static readonly HashSet<string> SceneInactive = new HashSet<string>();
@@ -228,7 +228,7 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     if (SceneEmpty.Contains(t.Name + "." + f.Name)) continue;
-                    if (SceneValues.TryGetValue(t.Name + "." + f.Name, out object given)) { f.SetValue(target, given); continue; }
+                    if (SceneValues.TryGetValue(t.Name + "." + f.Name, out object given)) { f.SetValue(target, given is Func<object, object> of ? of(target) : given); continue; }
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     if (ft.IsArray && ft.GetArrayRank() == 1)
