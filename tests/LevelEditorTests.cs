@@ -230,4 +230,31 @@ public class LevelEditorTests
         using Run undone = Editor(22f, drag + Ctrl(21f, "Z"));
         Assert.Equal(new[] { new[] { 0f, 0.25f, 0f }, new[] { 1.25f, 0.25f, 13.75f } }, Chart);
     }
+
+    /// <summary>A 20-second mono wav held at a quarter of full scale, 8 kHz.</summary>
+    static void QuarterVolumeWav(string path)
+    {
+        using var w = new BinaryWriter(File.Create(path));
+        int samples = 8000 * 20;
+        w.Write("RIFF"u8); w.Write(36 + samples * 2); w.Write("WAVEfmt "u8); w.Write(16); w.Write((short)1); w.Write((short)1);
+        w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16); w.Write("data"u8); w.Write(samples * 2);
+        for (int i = 0; i < samples; i++) w.Write((short)8192);
+    }
+
+    [Fact]
+    public void BackgroundImageAndWaveform()
+    {
+        using Run run = new Run();
+        string folder = Path.GetDirectoryName(ChartPath(run)), song = Path.Combine(folder, "song.wav"), bg = Path.Combine(folder, "bg.png");
+        QuarterVolumeWav(song);
+        // One red pixel.
+        File.WriteAllBytes(bg, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+        Edit(run, 23f, $"18.5 pick {song}\n18.5 click LEJukeboxController clickLoadAudio\n21.5 click LevelEditorController clickShowWaveForm\n" +
+            $"22 pick {bg}\n22 click LevelEditorController clickLoadBGImg\n");
+        // A quarter of full scale reaches 256 pixels up and down from the 1024-pixel texture's middle.
+        Texture2D wave = (Texture2D)((UnityEngine.UI.RawImage)Run.Field(Controller, "waveform_display")).texture;
+        Assert.Equal((true, 0f), (wave.GetPixel(0, 512 + 250).a > 0f, wave.GetPixel(0, 512 + 260).a));
+        Assert.Equal(bg, Run.Field(Controller, "loaded_bg_path"));
+        Assert.Equal(Color.red, ((Texture2D)((UnityEngine.UI.RawImage)Run.Field(Controller, "bgimage_custom")).texture).GetPixel(0, 0));
+    }
 }
