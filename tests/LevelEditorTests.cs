@@ -150,23 +150,34 @@ public class LevelEditorTests
         Assert.Equal(new[] { new[] { 3.5f, 0.25f, 0f }, new[] { 4.75f, 0.25f, 13.75f } }, Chart);
     }
 
+    /// <summary>A lyric "Toot" at beat 0, background event 52 at beat 1, an improv zone from beat 2.</summary>
+    static readonly string Secondaries = "18.4 mouse 0 540\n18.5 click LevelEditorController clickNewLyric\n18.7 text LevelEditorController lyric_inputfield Toot\n18.8 click LevelEditorController typeLyricText\n18.9 click LevelEditorController hideLyricPopup\n" +
+            Keys(19f, "RightArrow", 4) + "19.6 click LevelEditorController clickNewBGEvent\n19.8 text LevelEditorController bgevent_inputfield 52\n19.9 click LevelEditorController changeBGEvent -9999\n19.95 click LevelEditorController hideBGEventPopup\n" +
+            Keys(20f, "RightArrow", 4) + "20.6 click LevelEditorController clickNewImprovZone\n";
+    static string Positions(string list) => string.Join(",", ((System.Collections.IList)Run.Field(Controller, list)).Cast<object>().Select(o => Run.Field(o, "_position")));
+
+    [Fact]
+    public void UndoTakesBackEachNewLyricEventAndZone()
+    {
+        using Run run = Editor(22.5f, Secondaries + Ctrl(21f, "Z"));
+        Assert.Equal(("0", "1", ""), (Positions("list_alllyrics"), Positions("list_allbgevents"), Positions("list_allimprovzones")));
+        using Run all = Editor(22.5f, Secondaries + Ctrl(21f, "Z") + Ctrl(21.5f, "Z") + Ctrl(22f, "Z"));
+        Assert.Equal(("", "", ""), (Positions("list_alllyrics"), Positions("list_allbgevents"), Positions("list_allimprovzones")));
+    }
+
     [Fact]
     public void LyricsBackgroundEventsAndImprovZonesAreSaved()
     {
         using Run run = new Run();
         string path = ChartPath(run);
-        string script = "18.4 mouse 0 540\n18.5 click LevelEditorController clickNewLyric\n18.7 text LevelEditorController lyric_inputfield Toot\n18.8 click LevelEditorController typeLyricText\n18.9 click LevelEditorController hideLyricPopup\n" +
-            Keys(19f, "RightArrow", 4) + "19.6 click LevelEditorController clickNewBGEvent\n19.8 text LevelEditorController bgevent_inputfield 52\n19.9 click LevelEditorController changeBGEvent -9999\n19.95 click LevelEditorController hideBGEventPopup\n" +
-            Keys(20f, "RightArrow", 4) + "20.6 click LevelEditorController clickNewImprovZone\n" + SaveAs(path, 21f);
-        Edit(run, 22f, script);
+        Edit(run, 22f, Secondaries + SaveAs(path, 21f));
         var json = JsonConvert.DeserializeObject<SongDataCustom>(File.ReadAllText(path));
         Assert.Equal(("Toot", 0f), (json.lyrics.Single().text, json.lyrics.Single().bar));
         Assert.Equal(new[] { new[] { 0.5f, 52f, 1f } }, json.bgdata);
         Assert.Equal(new[] { new[] { 2f, 4f } }, json.improv_zones);
 
         Edit(run, 20f, Load(path, 18.5f));
-        string Secondaries(string list) => string.Join(",", ((System.Collections.IList)Run.Field(Controller, list)).Cast<object>().Select(o => Run.Field(o, "_position")));
-        Assert.Equal(("0", "1", "2"), (Secondaries("list_alllyrics"), Secondaries("list_allbgevents"), Secondaries("list_allimprovzones")));
+        Assert.Equal(("0", "1", "2"), (Positions("list_alllyrics"), Positions("list_allbgevents"), Positions("list_allimprovzones")));
     }
 
     [Fact]
@@ -215,6 +226,18 @@ public class LevelEditorTests
         SavedCardCollection save = SaverLoader.tempLoad(1);
         Assert.InRange(save.currency_toots - toots_before, 400, 600);
         Assert.InRange(save.currency_turds - turds_before, 400, 600);
+
+        // The item is listed back as the user's; the update window sends the folder again, with credits now.
+        File.WriteAllText(Path.Combine(folder, "credits.txt"), "me");
+        Edit(run, 20f, "18.5 click LevelEditorController openWorkshopUploader\n");
+        var uploader = Run.Live<SteamWorkshopUploader>();
+        var items = (UnityEngine.UI.Dropdown)Run.Field(uploader, "field_itemid");
+        Assert.Equal("My fullname (1001)", items.options[1].text);
+        int dropdown = Array.IndexOf(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Dropdown>(true), items);
+        Edit(run, 24f, $"18.5 click LevelEditorController openWorkshopUploader\n19 click SteamWorkshopUploader openUpdateWindow\n19.5 pick {folder}\n19.5 click SteamWorkshopUploader setUpdateContentPath\n" +
+            $"20 click Dropdown#{dropdown} set_value 1\n20.1 text SteamWorkshopUploader field_changenote With credits\n20.2 click SteamWorkshopUploader checkUpdateWindowProgress\n" +
+            "20.5 click SteamWorkshopUploader clickBtnUpdateUpload\n21.5 click SteamWorkshopUploader clickConfirmConfirm\n");
+        Assert.Equal("me", File.ReadAllText(Path.Combine(item, "credits.txt")));
     }
 
     [Fact]
