@@ -96,4 +96,41 @@ public class CardsTests
         Assert.Empty(save.demonask.Intersect(new[] { 3, 4, 5 }));
         Assert.Equal(2, save.progression_demon_sets);
     }
+
+    [Fact]
+    public void DuplicatesNeverLiftTurdsPastTheCap()
+    {
+        using Run run = WithSave(save => { save.cardcollectionstatus[1] = 3; save.currency_turds = 999999900; });
+        run.PlayHome(20f, ToCards + "15.5 click CardSceneController clickCard 1\n16.5 click CardSceneController clickTurdButton\n17 click CardSceneController clickConfirmationOkSecond\n");
+        Assert.Equal(999999999, SaverLoader.tempLoad(1).currency_turds);
+    }
+
+    [Fact]
+    public void TheDemonReRollsHisAskForAHundredTurdsOnly()
+    {
+        // Lacking the asked cards: "um", then the offer to ask for others, which costs 100 turds.
+        static string ReRoll()
+        {
+            StringBuilder script = new StringBuilder(ToCards);
+            for (int i = 0; i < 12; i++) script.Append(Run.F(16f + i * 0.05f) + " click CardSceneController clickSummonDemon\n");
+            script.Append("20 click DemonDialogue clickbtn2\n21.5 click DemonDialogue clickbtn1\n23 click DemonDialogue clickbtn2\n24.5 click DemonDialogue clickbtn1\n" +
+                          "26 click DemonDialogue clickbtn2\n27.5 click DemonDialogue clickbtn1\n29 click DemonDialogue clickbtn1\n");
+            return script.ToString();
+        }
+        static System.Action<SavedCardCollection> Met(int turds) => save =>
+        {
+            save.progression_demon_sets = 1; save.progression_demon_met = true; save.lore_dump_demon = false; save.demonask = new[] { 3, 4, 5 }; save.currency_turds = turds;
+        };
+        using Run run = WithSave(Met(150));
+        run.PlayHome(31f, ReRoll());
+        SavedCardCollection save = SaverLoader.tempLoad(1);
+        Assert.Equal(50, save.currency_turds);
+        Assert.Empty(save.demonask.Intersect(new[] { 3, 4, 5 }));
+
+        using Run poor = WithSave(Met(99));
+        poor.PlayHome(31f, ReRoll());
+        save = SaverLoader.tempLoad(1);
+        Assert.Equal(99, save.currency_turds);
+        Assert.Equal(new[] { 3, 4, 5 }, save.demonask);
+    }
 }
