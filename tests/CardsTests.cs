@@ -77,20 +77,36 @@ public class CardsTests
         Assert.True(gold);
     }
 
-    [Fact]
-    public void TheDemonTakesTheAskedCardsAndItsChestRaisesTheColourProgress()
+    /// <summary>Lights the candle quickly enough to summon him, agrees to the trade, then clicks the chest so many times.</summary>
+    static string Trade(int chest_clicks)
     {
-        using Run run = WithSave(save =>
-        {
-            save.progression_demon_sets = 1; save.progression_demon_met = true; save.lore_dump_demon = false; save.demonask = new[] { 3, 4, 5 };
-            save.cardcollectionstatus[3] = 1; save.cardcollectionstatus[4] = 1; save.cardcollectionstatus[5] = 2;
-        });
-        // Light the candle quickly enough to summon him, agree to the trade, then open the chest.
         StringBuilder script = new StringBuilder(ToCards);
         for (int i = 0; i < 12; i++) script.Append(Run.F(16f + i * 0.05f) + " click CardSceneController clickSummonDemon\n");
         script.Append("20 click DemonDialogue clickbtn2\n21.5 click DemonDialogue clickbtn1\n23 click DemonDialogue clickbtn1\n24.5 click DemonDialogue clickbtn2\n");
-        for (int i = 0; i < 100; i++) script.Append(Run.F(45f + i * 0.12f) + " click ChestOpening clickChest\n");
-        run.PlayHome(75f, script.ToString());
+        for (int i = 0; i < chest_clicks; i++) script.Append(Run.F(45f + i * 0.12f) + " click ChestOpening clickChest\n");
+        return script.ToString();
+    }
+    static void Asked345(SavedCardCollection save, int sets)
+    {
+        save.progression_demon_sets = sets; save.progression_demon_met = true; save.lore_dump_demon = false; save.demonask = new[] { 3, 4, 5 };
+        save.cardcollectionstatus[3] = 1; save.cardcollectionstatus[4] = 1; save.cardcollectionstatus[5] = 2;
+    }
+
+    [Fact]
+    public void WithFewerChestClicksTheChestOpensAfterTen()
+    {
+        using Run run = WithSave(save => Asked345(save, 1));
+        GlobalVariables.localsettings.acc_reducechestclicks = true;
+        SaverLoader.saveUpdatedSettings(GlobalVariables.localsettings);
+        run.PlayHome(60f, Trade(10));
+        Assert.Equal(2, SaverLoader.tempLoad(1).progression_demon_sets);
+    }
+
+    [Fact]
+    public void TheDemonTakesTheAskedCardsAndItsChestRaisesTheColourProgress()
+    {
+        using Run run = WithSave(save => Asked345(save, 1));
+        run.PlayHome(75f, Trade(100));
         SavedCardCollection save = SaverLoader.tempLoad(1);
         Assert.Equal(new[] { -1, -1, 1 }, new[] { save.cardcollectionstatus[3], save.cardcollectionstatus[4], save.cardcollectionstatus[5] });
         Assert.Empty(save.demonask.Intersect(new[] { 3, 4, 5 }));
