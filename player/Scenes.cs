@@ -179,13 +179,13 @@ public static class Scenes
             name = "tootmaker", roots = new[] { typeof(LevelEditorController), typeof(UnityEngine.EventSystems.EventSystem) },
             // The side panels start closed.
             inactive = { "LevelEditorController.editor_panels" },
-            // The editor canvas is 1072 units wide (as Awake sets it on ultrawide screens too).
-            // The scrolled level container is one object, moved as a GameObject and as a rect; the
-            // saver-loader sits on the controller's object (it looks the controller up there).
             values =
             {
+                // The saver-loader sits on the controller's object (it looks the controller up there).
                 ["LevelEditorController.saverloader_script"] = (Func<object, object>)(c => ((Component)c).gameObject.AddComponent<LESaverLoader>()),
+                // The editor canvas is 1072 units wide (as Awake sets it on ultrawide screens too).
                 ["LevelEditorController.canvas_x_scale"] = 1072f,
+                // The scrolled level container is one object, moved as a GameObject and as a rect.
                 ["LevelEditorController.full_level_container_rect"] = (Func<object, object>)(c => ((LevelEditorController)c).level_container.transform),
             },
             arrays =
@@ -199,12 +199,12 @@ public static class Scenes
             objects =
             {
                 ["LevelEditorController.rainbow_effect"] = Parented,
-                // Zoom 4 shows the raw spacing (adjustSpacing); the colour sliders are colour channels.
                 ["LevelEditorController.prefab_note"] = NotePrefab,
                 ["LevelEditorController.prefab_lyric"] = HandleAt(LEHorizontalDragHandler.draggableType.lyric, 1),
                 ["LevelEditorController.prefab_bgevent"] = HandleAt(LEHorizontalDragHandler.draggableType.background_event, 1),
                 ["LevelEditorController.prefab_selectionmarker"] = HandleAt(LEHorizontalDragHandler.draggableType.selection_marker, 6),
                 ["LevelEditorController.prefab_improvzone"] = o => { HandleAt(LEHorizontalDragHandler.draggableType.improv_zone, 0, 2)(o); HandleAt(LEHorizontalDragHandler.draggableType.improv_zone, 1, 2)(o); },
+                // Zoom 4 shows the raw spacing (adjustSpacing); the colour sliders are colour channels.
                 ["LevelEditorController.settings_sld_spacing"] = Wired<LevelEditorController>(Range(50f, 500f, true), c => c.adjustSpacing()),
                 ["LevelEditorController.settings_sld_zoom"] = Wired<LevelEditorController>(Range(1f, 8f, true, 4f), c => c.adjustSpacing()),
                 ["LevelEditorController.settings_sld_timesig"] = Wired<LevelEditorController>(Range(1f, 12f, true), c => c.adjustTimesig()),
@@ -272,8 +272,7 @@ public static class Scenes
     static readonly Action<UnityEngine.Object> NoteColor = Wired<LevelEditorController>(Range(0f, 1f), c => { c.refreshAllNoteColors(); c.updateColorPreview(); });
 
     /// <summary>Sets a serialized field, private too, as the scene's inspector does.</summary>
-    static void Wire(object target, string field, object value) =>
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    static void Wire(object target, string field, object value) => InputScript.Field(target.GetType(), field).SetValue(target, value);
 
     /// <summary>
     /// The level editor's note: its start point and point two (children 0 and 1, each a drag handle,

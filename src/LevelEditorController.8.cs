@@ -207,15 +207,15 @@ public partial class LevelEditorController : MonoBehaviour
         public int val_improvzones_pasted;
     }
 
-    /// <summary>
-    /// Undo kinds come in pairs of delete and undelete, plus length change and moves.
-    /// </summary>
     /// <summary>Editor sounds by name, as indexes of the editor's clips.</summary>
     public enum audio_editorsounds
     {
         button_click
     }
 
+    /// <summary>
+    /// Undo kinds come in pairs of delete and undelete, plus length change and moves.
+    /// </summary>
     private enum undo_actions
     {
         delete_note,

@@ -58,9 +58,10 @@ public class LevelEditorTests
     {
         string folder = Path.Combine(run.Root, "mychart");
         Directory.CreateDirectory(folder);
-        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "data", "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(folder, "song.ogg"), true);
+        File.Copy(Warmup("song.ogg"), Path.Combine(folder, "song.ogg"), true);
         return Path.Combine(folder, "mine.tmb");
     }
+    static string Warmup(string file) => Path.Combine(System.AppContext.BaseDirectory, "data", "StreamingAssets", "trackassets", "warmup", file);
     static string SaveAs(string path, float at) => $"{Run.F(at)} pick {path}\n{Run.F(at)} click LevelEditorController clickSaveLevelAs\n";
     static string Load(string path, float at) => $"{Run.F(at)} pick {path}\n{Run.F(at)} click LevelEditorController clickLoad\n";
 
@@ -106,15 +107,21 @@ public class LevelEditorTests
     static string Package(float at) => $"{Run.F(at)} click LevelEditorController clickPackageLevel\n{Run.F(at + 0.5f)} click LevelEditorController clickModalConfirm\n";
     static string Popup => ((UnityEngine.UI.Text)Run.Field(Controller, "txt_error_popup")).text;
 
+    /// <summary>The two notes saved beside the song and its preview, loaded back, given metadata and packaged: the package's folder.</summary>
+    static string Packaged(Run run)
+    {
+        string path = ChartPath(run);
+        File.Copy(Warmup("sample.ogg"), Path.Combine(Path.GetDirectoryName(path), "sample.ogg"));
+        Edit(run, 21f, TwoNotes + SaveAs(path, 20f));
+        Edit(run, 22f, Load(path, 18.5f) + Meta(19f) + Package(20.5f));
+        return Path.Combine(GlobalVariables.localsettings.collections_path_tootmaker, "my_shortname");
+    }
+
     [Fact]
     public void PackagedChartShowsInTheTootmakerCollection()
     {
         using Run run = new Run();
-        string path = ChartPath(run);
-        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "data", "StreamingAssets", "trackassets", "warmup", "sample.ogg"), Path.Combine(Path.GetDirectoryName(path), "sample.ogg"));
-        Edit(run, 21f, TwoNotes + SaveAs(path, 20f));
-        Edit(run, 22f, Load(path, 18.5f) + Meta(19f) + Package(20.5f));
-        string folder = Path.Combine(GlobalVariables.localsettings.collections_path_tootmaker, "my_shortname");
+        string folder = Packaged(run);
         Assert.Equal(new[] { "preview.ogg", "song.ogg", "song.tmb" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
         var packaged = JsonConvert.DeserializeObject<SongDataCustom>(File.ReadAllText(Path.Combine(folder, "song.tmb")));
         Assert.Equal(("My fullname", "My charter", 2), (packaged.name, packaged.charter, packaged.notes.Length));
@@ -209,10 +216,7 @@ public class LevelEditorTests
     public void PackagedChartIsUploadedToTheWorkshop()
     {
         using Run run = new Run();
-        string path = ChartPath(run);
-        Edit(run, 21f, TwoNotes + SaveAs(path, 20f));
-        Edit(run, 22f, Load(path, 18.5f) + Meta(19f) + Package(20.5f));
-        string folder = Path.Combine(GlobalVariables.localsettings.collections_path_tootmaker, "my_shortname");
+        string folder = Packaged(run);
         File.WriteAllBytes(Path.Combine(folder, "bg.png"), new byte[] { 1 });
         string thumb = Path.Combine(run.Root, "thumb.jpg");
         int toots_before = GlobalVariables.localsave.currency_toots, turds_before = GlobalVariables.localsave.currency_turds;

@@ -227,39 +227,36 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                    if (SceneEmpty.Contains(t.Name + "." + f.Name)) continue;
-                    if (SceneValues.TryGetValue(t.Name + "." + f.Name, out object given)) { f.SetValue(target, given is Func<object, object> of ? of(target) : given); continue; }
+                    string key = t.Name + "." + f.Name;
+                    if (SceneEmpty.Contains(key)) continue;
+                    if (SceneValues.TryGetValue(key, out object given)) { f.SetValue(target, given is Func<object, object> of ? of(target) : given); continue; }
+                    SceneObjects.TryGetValue(key, out var held);
+                    bool inactive = SceneInactive.Contains(key);
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     if (ft.IsArray && ft.GetArrayRank() == 1)
                     {
                         Array arr = (Array)value ?? Array.CreateInstance(ft.GetElementType(), 0);
-                        if (SceneArraySizes.TryGetValue(t.Name + "." + f.Name, out int size) && size != arr.Length)
+                        if (SceneArraySizes.TryGetValue(key, out int size) && size != arr.Length)
                         {
                             Array grown = Array.CreateInstance(ft.GetElementType(), size);
                             Array.Copy(arr, grown, Math.Min(size, arr.Length));
                             arr = grown;
                         }
-                        SceneObjects.TryGetValue(t.Name + "." + f.Name, out var each);
                         if (typeof(Object).IsAssignableFrom(ft.GetElementType()))
                             for (int i = 0; i < arr.Length; i++)
-                                if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false, each, SceneInactive.Contains(t.Name + "." + f.Name)), i);
+                                if (arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, false, held, inactive), i);
                         f.SetValue(target, arr);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0])
-                             && SceneArraySizes.TryGetValue(t.Name + "." + f.Name, out int count))
+                             && SceneArraySizes.TryGetValue(key, out int count))
                     {
                         var list = (System.Collections.IList)(value ?? Activator.CreateInstance(ft));
-                        SceneObjects.TryGetValue(t.Name + "." + f.Name, out var each);
-                        while (list.Count < count) list.Add(Blank(ft.GetGenericArguments()[0], f.Name + list.Count, false, each, SceneInactive.Contains(t.Name + "." + f.Name)));
+                        while (list.Count < count) list.Add(Blank(ft.GetGenericArguments()[0], f.Name + list.Count, false, held, inactive));
                         f.SetValue(target, list);
                     }
                     else if (value != null) continue;
-                    else if (typeof(Object).IsAssignableFrom(ft))
-                    {
-                        SceneObjects.TryGetValue(t.Name + "." + f.Name, out var held);
-                        f.SetValue(target, Blank(ft, f.Name, true, held, SceneInactive.Contains(t.Name + "." + f.Name)));
-                    }
+                    else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(target, Blank(ft, f.Name, true, held, inactive));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft.IsClass && ft != typeof(string) && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsSerializable && !ft.IsAbstract
                              && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
