@@ -14,6 +14,9 @@ public class TitleAnimController : MonoBehaviour
         for(int i = 0; i < waveclips.Length; i++)
         {
         }
+        trombonept1();
+        champpt1();
+        trombonimgpt1();
     }
 
     void trombonept1()

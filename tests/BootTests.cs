@@ -50,4 +50,21 @@ public class BootTests
         var rows = Object.FindObjectsOfType<CustomTrackErrorDisplay>(true);
         Assert.Equal(errors.Count, rows.Length);
     }
+
+    [Fact]
+    public void TitleScreenAnimatesAndInputLinesAtOneTimeApplyInOrder()
+    {
+        using Run run = new Run();
+        string moves = string.Concat(Enumerable.Range(0, 20).Select(i => $"13 mouse {i} {i}\n"));
+        run.Play(12f, "11 click SaveSlotController clickBtn 1\n11.5 click SaveSlotController clickConfirmInPopUp\n");
+        run.Play(13.5f, moves + "11 click SaveSlotController clickBtn 1\n");
+        Assert.Equal("titlescreen", run.Scenes.Last());
+        Assert.Equal(new Vector3(19, 19, 0), Input.mousePosition);
+
+        TitleAnimController anim = Run.Live<TitleAnimController>();
+        GameObject[] parts = { anim.trombonetext, anim.champtext, anim.tromboneimg };
+        Vector3[] before = parts.Select(p => p.transform.position).ToArray();
+        for (int i = 0; i < 30; i++) Engine.Step();
+        Assert.All(parts.Zip(before), p => Assert.NotEqual(p.Second, p.First.transform.position));
+    }
 }
