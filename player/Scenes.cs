@@ -73,12 +73,14 @@ public static class Scenes
                 ["HomeController.set_drp_baboon_pref"] = Options(4), ["HomeController.set_drp_mousecontrol"] = Options(4),
                 ["HomeController.set_sld_mousespeed"] = Range(0.1f, 5f), ["HomeController.set_sld_mousesmooth"] = Range(0f, 100f),
                 ["HomeController.set_sld_buffer"] = Range(1f, 29f, true),
+                // Whole milliseconds, early (negative) or late, past what the calibration can reach (about ±167).
+                ["LatencyController.slider_latency"] = Range(-200f, 200f, true),
             },
         },
         new Scene { name = "language_changer", roots = new[] { typeof(LanguageChanger) } },
         new Scene
         {
-            name = "charselect", roots = new[] { typeof(CharSelectController_new), typeof(UITextToggle), typeof(CustomTrombSliderScript) },
+            name = "charselect", roots = new[] { typeof(CharSelectController_new), typeof(UITextToggle) },
             arrays =
             {
                 ["TromboneCustomizer.color_sliders"] = 17, ["TromboneCustomizer.tromb_mats"] = 3, ["TromboneCustomizer.texture_buttons"] = 12,
@@ -86,7 +88,23 @@ public static class Scenes
                 ["CharSelectController_new.bgobjs"] = 8, ["CharSelectController_new.music_audsource"] = 2, ["CharSelectController_new.text_labels"] = 4,
                 ["CharSelectController_new.text_label_gameobjects"] = 2, ["CharSelectController_new.ok_btn_elements"] = 4,
             },
-            objects = { ["CharSelectController_new.sfx_objs"] = Holding<AudioSource>(6), ["TromboneCustomizer.color_sliders"] = Range(0f, 100f) },
+            objects =
+            {
+                ["CharSelectController_new.sfx_objs"] = Holding<AudioSource>(6),
+                // Each colour slider's label script sits on the slider and follows its value.
+                ["TromboneCustomizer.color_sliders"] = o =>
+                {
+                    Range(0f, 100f)(o);
+                    CustomTrombSliderScript label = GO(o).AddComponent<CustomTrombSliderScript>();
+                    ((UnityEngine.UI.Slider)o).onValueChanged.AddListener(_ => label.updateSliderLabel());
+                },
+            },
+            values =
+            {
+                // The workshop window is one object: the customizer sits on it and hides it.
+                ["CharSelectController_new.tromb_workshop_script"] = (Func<object, object>)(c => ((CharSelectController_new)c).tromb_workshop.AddComponent<TromboneCustomizer>()),
+                ["TromboneCustomizer.full_window_gameobject"] = (Func<object, object>)(c => ((Component)c).gameObject),
+            },
         },
         new Scene
         {
@@ -124,6 +142,8 @@ public static class Scenes
                     GO(o).transform.SetParent(stage);
                 },
                 ["HumanPuppetController.bodymesh"] = o => ((Renderer)o).materials = new Material[2],
+                // The pause menu's audio box at its open height.
+                ["PauseCanvasController.box_audio_settings_rect"] = o => ((RectTransform)o).sizeDelta = new Vector2(100f, 140f),
             },
         },
         new Scene
@@ -154,6 +174,8 @@ public static class Scenes
             objects =
             {
                 ["CardSceneController.sfxobj"] = ChildrenHolding<AudioSource>(9, 3, 8, 1, 2, 5, 2), ["CardSceneController.largecard_gold_overlay"] = Parented,
+                // Each button label sits on its button object.
+                ["CardSceneController.confirmationbuttons"] = Parented,
                 ["CardSceneController.unlockwindowscript"] = o => ((ChestOpening)o).unlock_location = "cards",
             },
             empty = { "ChestOpening.tsc" },
@@ -164,6 +186,7 @@ public static class Scenes
             objects =
             {
                 ["TootVesselSceneScript.sfxobj"] = Holding<AudioSource>(17), ["LatchController.latchsfx"] = Holding<AudioSource>(8),
+                ["TootVesselSceneScript.fartsfxobj"] = Holding<AudioSource>(6),
                 ["TootVesselSceneScript.chestscript"] = o => ((ChestOpening)o).unlock_location = "treblebaboon",
             },
             empty = { "ChestOpening.csc" },
@@ -187,6 +210,13 @@ public static class Scenes
                 ["LevelEditorController.canvas_x_scale"] = 1072f,
                 // The scrolled level container is one object, moved as a GameObject and as a rect.
                 ["LevelEditorController.full_level_container_rect"] = (Func<object, object>)(c => ((LevelEditorController)c).level_container.transform),
+                // Closing the workshop uploader hands input back to the editor.
+                ["SteamWorkshopUploader.OnClose"] = (Func<object, object>)(c =>
+                {
+                    var close = new UnityEngine.Events.UnityEvent();
+                    close.AddListener(() => UnityEngine.Object.FindObjectOfType<LevelEditorController>().returnFromUploader());
+                    return close;
+                }),
             },
             arrays =
             {
@@ -195,6 +225,7 @@ public static class Scenes
                 ["LevelEditorController.modal_windows"] = 10, ["LevelEditorController.error_popup_styles"] = 4, ["LEGUIIntervals.interval_buttons"] = 15,
                 ["LEJukeboxController.playing_graphical_elements"] = 4, ["LEJukeboxController.audio_graphics"] = 2, ["SingleNoteController.dot_rects"] = 4,
                 ["SingleNoteController.selected_states"] = 2, ["SteamWorkshopUploader.loading_icons"] = 7, ["SteamWorkshopUploader.list_filecheck_objs"] = 9,
+                ["SteamWorkshopUploader.popup_usererror_messages"] = 3,
             },
             objects =
             {

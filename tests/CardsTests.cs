@@ -20,6 +20,18 @@ public class CardsTests
     }
 
     [Fact]
+    public void FirstVisitWelcomesOnceThenMarksTheTimeline()
+    {
+        using Run run = new Run();
+        run.SaveThenSkipTitle();
+        run.PlayHome(CardsAt + 0.5f, ToCards);
+        Assert.DoesNotContain(Engine.LogLines, l => l.StartsWith("Exception"));
+        Assert.True(Run.Live<CardSceneController>().confirmcanvasobj.activeSelf);
+        Assert.Contains(Engine.LogLines, l => l.StartsWith("steam timeline: cardcollection_cardcollection"));
+        Assert.False(SaverLoader.tempLoad(1).first_time_in_cards);
+    }
+
+    [Fact]
     public void APackCosts499TootsAndGivesFourDifferentCards()
     {
         using Run run = WithSave(save => save.currency_toots = 600);

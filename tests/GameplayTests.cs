@@ -86,6 +86,12 @@ public class GameplayTests
         Assert.True(game.paused);
         Assert.True(Run.Live<PauseCanvasController>().gameObject.activeInHierarchy);
         float held = (float)Run.Field(game, "songtime");
+        int master = Run.Index<UnityEngine.UI.Slider>(Run.Live<PauseCanvasController>(), "slider_vol_master");
+
+        // A volume set in the pause menu's audio box is saved as the box closes.
+        run.PlayHome(SongStart + 6f, pause + $"{F(SongStart + 4f)} click PauseCanvasController clickAudioSettingsBtn\n{F(SongStart + 4.5f)} click Slider#{master} set_value 0.3\n" +
+            $"{F(SongStart + 5f)} click PauseCanvasController closeAudioSettings\n");
+        Assert.Equal(0.3f, SaverLoader.tryToLoadSettings(false).maxvolume, 3);
         run.PlayHome(SongStart + 8f, pause + $"{F(SongStart + 4f)} click PauseCanvasController clickResume\n");
         game = Run.Live<GameController>();
         Assert.False(game.paused);

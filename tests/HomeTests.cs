@@ -154,6 +154,11 @@ public class HomeTests
         Assert.InRange(avg, 40, 200);
         run.PlayHome(16.5f, presses + "16 click LatencyController clickConfirm\n");
         Assert.Equal(avg, GlobalVariables.localsettings.latencyadjust);
+
+        // The slider dragged to 40 ms.
+        int slider = Run.Index<UnityEngine.UI.Slider>(Run.Live<LatencyController>(), "slider_latency");
+        run.PlayHome(15f, $"13 click HomeController openLatencyPanel\n14 click Slider#{slider} set_value 40\n14.1 click LatencyController adjustSlider\n14.5 click LatencyController clickConfirm\n");
+        Assert.Equal(40, GlobalVariables.localsettings.latencyadjust);
     }
 
     [Fact]

@@ -245,6 +245,20 @@ public class LevelEditorTests
     }
 
     [Fact]
+    public void UploaderShowsAFolderErrorAndClosingItHandsKeysBackToTheEditor()
+    {
+        using Run run = new Run();
+        string crowded = Path.Combine(run.Root, "crowded");
+        Directory.CreateDirectory(crowded);
+        for (int i = 0; i < 11; i++) File.WriteAllText(Path.Combine(crowded, i + ".txt"), "");
+        Edit(run, 21.5f, $"18.5 click LevelEditorController openWorkshopUploader\n19 pick {crowded}\n19 click SteamWorkshopUploader setContentPath\n" +
+            "19.5 click SteamWorkshopUploader hidePopupUserError\n20 click SteamWorkshopUploader openWorkshopUploader false\n20.8 mouse 0 540\n" + Key(21f, "N"));
+        var messages = (GameObject[])Run.Field(Run.Live<SteamWorkshopUploader>(), "popup_usererror_messages");
+        Assert.Equal(new[] { true, false, false }, messages.Select(m => m.activeSelf));
+        Assert.Single(Notes);
+    }
+
+    [Fact]
     public void DraggedNoteMovesAndTheDragIsUndone()
     {
         // The prefab's two handles are made first; the first note's start handle is the third. The

@@ -63,6 +63,16 @@ public class SelectTests
         SavedCardCollection save = SaverLoader.tempLoad(1);
         Assert.Equal(40f, save.chosen_custom_color_r);
         Assert.Equal(3, save.chosen_pattern);
+
+        // The closed workshop opens again with the saved colours, each label showing its slider's value; Return then goes on.
+        string again = edit + "16 click TromboneCustomizer saveAndExit\n17 click CharSelectController_new showTrombWorkshop\n";
+        run.PlayHome(17.5f, again);
+        customizer = Run.Live<TromboneCustomizer>();
+        Assert.True(customizer.gameObject.activeSelf);
+        Assert.Equal(40f, customizer.color_sliders[0].value);
+        Assert.Equal("40", customizer.color_sliders[0].GetComponent<CustomTrombSliderScript>().slider_val.text);
+        run.PlayHome(21f, again + "18 click TromboneCustomizer cancelAndExit\n18.6 key Return down\n");
+        Assert.Equal("levelselect", run.Scenes.Last());
     }
 
     [Fact]

@@ -35,6 +35,23 @@ public class StoryScenesTests
     }
 
     [Fact]
+    public void EachFullBassVesselAwakensTheBassBaboon()
+    {
+        using Run run = new Run();
+        run.SaveThenSkipTitle();
+        run.ChangeSave(save => { save.currency_turds = 3000; save.cardcollectionstatus[22] = 1; save.first_time_in_cards = false; save.baboons_bass_tootvessel_seen = true; save.baboons_latch_unlocked = true; });
+        // Ten knocks on card 22 open the bass vessel; knock the hatch, hold until 750 turds are in, then open the chest and go back.
+        string script = "13 click HomeController btnclick2\n17 click CardSceneController clickCard 22\n" + Repeat(18f, 0.3f, 10, "click CardSceneController clickSecretButton") +
+            Repeat(27f, 0.3f, 22, "click TootVesselSceneScript clickHatch") + "40 pointer TootSceneButton down\n55 pointer TootSceneButton up\n62 click TootVesselSceneScript click_btn_cont_diag\n" +
+            Repeat(70f, 0.12f, 100, "click ChestOpening clickChest") + "90 click ChestOpening showOK\n100 click TootVesselSceneScript returnToHome\n";
+        for (int i = 0; i < 4; i++) run.PlayHome(106f, script);
+        SavedCardCollection save = SaverLoader.tempLoad(1);
+        Assert.Equal(4, save.progression_bass_awakenings);
+        Assert.Equal(0, save.currency_turds);
+        Assert.Equal(new[] { "cards", "tootvessel", "cards" }, run.Scenes.Skip(3));
+    }
+
+    [Fact]
     public void LatchesOpenOneForEachSRankedTrack()
     {
         using Run run = new Run();
