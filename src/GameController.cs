@@ -54,6 +54,10 @@ public class GameController : MonoBehaviour
     const float slide_gap = 0.025f;
     /// <summary>A perfect play's share of the S line: the wall in the points scene.</summary>
     const float perfect_ratio = 1.35f;
+    /// <summary>Seconds of tooting in a full breath, longer than any note of the base charts.</summary>
+    const float breath_seconds = 4f;
+    /// <summary>How many times faster resting refills breath than tooting spends it.</summary>
+    const float breath_refill = 4f;
 
     class NoteGroup
     {
@@ -83,6 +87,7 @@ public class GameController : MonoBehaviour
     float mouse_rel_pos = 0.5f;
     float pitch;
     bool tooting;
+    float breath = breath_seconds;
 
     void Start()
     {
@@ -125,8 +130,14 @@ public class GameController : MonoBehaviour
         string audio = null;
         if (GlobalVariables.playing_custom_track && GlobalVariables.customtrack_paths != null)
         {
-            readCustomChart(GlobalVariables.customtrack_paths[0]);
+            SongDataCustom chart = readCustomChart(GlobalVariables.customtrack_paths[0]);
             audio = GlobalVariables.customtrack_paths[2];
+            // The chart's own details are the chosen track's, as the editor's load sets them.
+            GlobalVariables.chosen_track_data = new SingleTrackData
+            {
+                trackref = chart.trackRef, trackname_long = chart.name, trackname_short = chart.shortName, artist = chart.author,
+                desc = chart.description, genre = chart.genre, year = chart.year, difficulty = Mathf.Clamp(chart.difficulty, 1, 10),
+            };
         }
         else if (track.json_format)
         {
@@ -148,10 +159,11 @@ public class GameController : MonoBehaviour
         }
     }
 
-    void readCustomChart(string path)
+    SongDataCustom readCustomChart(string path)
     {
         SongDataCustom chart = JsonConvert.DeserializeObject<SongDataCustom>(File.ReadAllText(path));
         setChart(chart.tempo, chart.endpoint, chart.savednotespacing, new List<float[]>(chart.notes), chart.bgdata == null ? new List<float[]>() : new List<float[]>(chart.bgdata), chart.note_color_start, chart.note_color_end);
+        return chart;
     }
 
     static string findAudio(string folder)
@@ -254,6 +266,7 @@ public class GameController : MonoBehaviour
 
         songtime += Time.deltaTime * speed;
         readInput();
+        breathe();
         puppet_controller.shaking = tooting;
         puppet_controller.doPuppetControl(pitch / pitch_range);
         pointer.transform.localPosition = new Vector3(pointer.transform.localPosition.x, pitch, 0f);
@@ -319,6 +332,25 @@ public class GameController : MonoBehaviour
         if (settings.mousecontrolmode == 1 || settings.mousecontrolmode == 2) { useval *= -1f; }
         // As the controls test does: pushing forward moves the slide out, to a lower note.
         pitch = Mathf.Clamp(useval * -350f, -pitch_range, pitch_range);
+    }
+
+    /// <summary>
+    /// Tooting spends breath and resting refills it. Spent, the player is out of breath and can't
+    /// toot until it is full again.
+    /// </summary>
+    void breathe()
+    {
+        if (tooting && !puppet_controller.outofbreath)
+        {
+            breath -= Time.deltaTime;
+            if (breath <= 0f) { puppet_controller.outofbreath = true; }
+        }
+        else
+        {
+            breath = Mathf.Min(breath + Time.deltaTime * breath_refill, breath_seconds);
+            if (breath >= breath_seconds) { puppet_controller.outofbreath = false; }
+        }
+        if (puppet_controller.outofbreath) { tooting = false; }
     }
 
     NoteGroup activeGroup(float time)

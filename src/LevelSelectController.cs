@@ -760,6 +760,7 @@ public class LevelSelectController : MonoBehaviour {
 			this.doSfx(this.sfx_click, 1f, 1f);
 			this.doConfirmationModal(false, LevelSelectController.modal_actions.delete_track);
 			GlobalVariables.track_collection_loader.deleteTrack(this.alltrackslist[this.songindex]);
+			this.alltrackslist.RemoveAt(this.songindex);
 			// After the delete the list may be shorter. The index is pulled back if it now points
 			// past the end, and advanceSongs(0) just redraws.
 			if (this.songindex >= this.alltrackslist.Count) {

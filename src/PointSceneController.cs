@@ -170,14 +170,8 @@ public class PointSceneController : MonoBehaviour {
             GlobalVariables.gameplay_perfect = true;
 
             SaverLoader.loadLevelData();
-            SaverLoader.tryToLoadSettings(false);
-            // Run on its own, the scene has no collections from the boot scene, which loading the
-            // save and recording the score read.
-            if (GlobalVariables.track_collection_loader == null) {
-                new GameObject("track_collections").AddComponent<TrackCollections>().buildTrackCollections(false);
-            }
             SaverLoader.loadSavedGame();
-            SaverLoader.loadAllSaveHighScores();
+            SaverLoader.tryToLoadSettings(false);
             SaverLoader.loadTrackData("chopsticks");
         }
     }

@@ -48,6 +48,44 @@ public class GameplayTests
         Engine.Call(finder, "findMaxScore", "warmup");
         Assert.Contains("warmup / " + 166400.ToString("F"), Engine.LogLines);
         Assert.Equal(166400, played);
+
+        // Ode (tempo 120): fifteen flat notes of 1.5 beats every 2 beats from beat 4, each tooted
+        // whole and let go in the gap, then a half-beat note joined to a slide down to 0.
+        float[] pitches = { 55f, 55f, 68.75f, 96.25f, 96.25f, 68.75f, 55f, 27.5f, 0f, 0f, 27.5f, 55f, 55f, 27.5f, 27.5f };
+        StringBuilder ode = new StringBuilder(Run.ToLevelSelect + "17.2 click LevelSelectController clickNext\n17.5 click LevelSelectController clickPlay\n");
+        for (int i = 0; i < pitches.Length; i++) ode.Append(Whole(2f + i, 2.75f + i, pitches[i]));
+        run.PlayHome(42f, ode + Whole(17f, 17.75f, 55f) + Run.Slide(17.25f, 17.75f, 55f, 0f));
+        played = GlobalVariables.gameplay_scoretotal;
+        using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(run.Data, "StreamingAssets", "trackassets", "ode", "trackdata.tmb")))
+            chart = ((SavedLevel)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file)).savedleveldata;
+        run.Play(1f, scene: "TESTfindmaxscores");
+        finder = Run.Live<TESTfindmaxscores>();
+        typeof(TESTfindmaxscores).GetField("leveldata", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(finder, chart);
+        Engine.Call(finder, "findMaxScore", "ode");
+        Assert.Contains("ode / " + played.ToString("F"), Engine.LogLines);
+    }
+
+    /// <summary>Toots from just before to just after a note, as a player who lets go in the gaps.</summary>
+    static string Whole(float from, float to, float pitch) =>
+        $"{F(SongStart + from - 0.05f)} mouse 960 {F((-pitch / 455f + 0.5f) * 1080f)}\n{F(SongStart + from - 0.03f)} mousebutton 0 down\n{F(SongStart + to + 0.03f)} mousebutton 0 up\n";
+
+    [Fact]
+    public void ATootHeldPastTheBreathRunsOutAndEarnsNothingUntilBreathIsBack()
+    {
+        using Run run = Ready();
+        // A note of 16 beats (1 s to 9 s into the song), tooted from before the song starts (about 23.2) to 29: the breath runs out 4 s into the song.
+        run.PlayOneNoteCustom(24f, 3, 27.5f, beats: 16f);
+        GameController game = Run.Live<GameController>();
+        object note = ((System.Collections.IList)Run.Field(game, "groups"))[0];
+        float credit = (float)Run.Field(note, "credit");
+        Assert.True(game.puppet_controller.outofbreath);
+        Assert.True(game.toot_sound.mute);
+        for (int i = 0; i < 20; i++) Engine.Step();
+        Assert.True(game.puppet_controller.outofbreath);
+        Assert.Equal(credit, (float)Run.Field(note, "credit"));
+        for (int i = 0; i < 30; i++) Engine.Step();
+        Assert.False(game.puppet_controller.outofbreath);
+        Assert.True((float)Run.Field(note, "credit") > credit);
     }
 
     [Fact]

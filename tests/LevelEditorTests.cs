@@ -92,6 +92,18 @@ public class LevelEditorTests
         Assert.Equal(path, Run.Field(Controller, "save_filepath"));
         Assert.Equal(2, Notes.Count);
         Assert.Null(GlobalVariables.customtrack_paths);
+
+        // A new chart, saved with its song but not loaded, plays under its own name and its score is kept.
+        string mine = Path.Combine(Path.GetDirectoryName(path), "new.tmb");
+        string made = TwoNotes + Meta(20f) + $"21 pick {Path.Combine(Path.GetDirectoryName(path), "song.ogg")}\n21 click LEJukeboxController clickLoadAudio\n" + SaveAs(mine, 22f) +
+            "23 click LevelEditorController clickQuitAndPlay\n23.5 click LevelEditorController clickModalConfirm\n27 mouse 960 540\n27.5 mousebutton 0 down\n29 mousebutton 0 up\n";
+        Edit(run, 87f, made);
+        PointSceneController points = Run.Live<PointSceneController>();
+        Assert.Equal("My fullname", ((UnityEngine.UI.Text)Run.Field(points, "txt_trackname")).text);
+        Assert.NotEqual("", ((UnityEngine.UI.Text)Run.Field(points, "giantscoretext")).text);
+        Edit(run, 98f, made + "88 click PointSceneController clickCont\n");
+        Assert.Equal("tootmaker", run.Scenes.Last());
+        Assert.Contains(SaverLoader.tempLoad(1).data_trackscores, s => s[0] == GlobalVariables.chosen_track_data.trackref);
     }
 
     [Fact]

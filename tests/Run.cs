@@ -127,13 +127,13 @@ public sealed class Run : IDisposable
     }
 
     /// <summary>
-    /// Plays a custom track of one note (beat 2, two beats long, at the centre) with the base game's
+    /// Plays a custom track of one note (beat 2, two beats long unless given, at the centre) with the base game's
     /// silent song, chosen from level select's custom collection and tooted all through.
     /// </summary>
-    public void PlayOneNoteCustom(float endpoint, int difficulty, float seconds, string extra = "")
+    public void PlayOneNoteCustom(float endpoint, int difficulty, float seconds, string extra = "", float beats = 2f)
     {
         string chart = "{\"name\":\"One\",\"shortName\":\"One\",\"trackRef\":\"one\",\"tempo\":120,\"endpoint\":" + F(endpoint) +
-            ",\"difficulty\":" + difficulty + ",\"savednotespacing\":100,\"notes\":[[2,2,0,0,0]]}";
+            ",\"difficulty\":" + difficulty + ",\"savednotespacing\":100,\"notes\":[[2," + F(beats) + ",0,0,0]]}";
         string dir = CustomTrack("one", chart);
         File.Copy(Path.Combine(Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(dir, "song.ogg"));
         string open = ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";

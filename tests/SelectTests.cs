@@ -76,6 +76,18 @@ public class SelectTests
     }
 
     [Fact]
+    public void InFrenchLevelSelectListsTheBaseTracksAndPlaysOne()
+    {
+        using Run run = Ready();
+        run.PlayHome(25f, "13 click HomeController changeLanguage 4\n14 click HomeController confirmLangPopup\n");
+        run.PlayHome(18f, Run.ToLevelSelect);
+        Assert.Equal("fr", UnityEngine.Localization.Settings.LocalizationSettings.SelectedLocale.Identifier.Code);
+        Assert.Equal(new[] { "warmup", "ode" }, Shown.Select(t => t.trackref));
+        run.PlayHome(37f, Run.ToGameplay);
+        Assert.Equal(new[] { "levelselect", "loader", "gameplay", "points" }, run.Scenes.Skip(4));
+    }
+
+    [Fact]
     public void BrowsingSortingAndSearchingMoveThroughTheCollection()
     {
         using Run run = Ready();
@@ -164,15 +176,23 @@ public class SelectTests
         run.PlayHome(21f, Run.ToLevelSelect + "18 click LevelSelectController clickDeleteScoresButton\n19 click LevelSelectController clickConfirmationOK\n");
         Assert.Empty(SaverLoader.tempLoad(1).data_trackscores);
 
-        string keep = run.CustomTrack("a", Run.SongJson("keep", "Keep"), "song.ogg");
+        string keep = run.CustomTrack("a", "{\"name\":\"Keep\",\"shortName\":\"Keep\",\"trackRef\":\"keep\",\"tempo\":120,\"endpoint\":10,\"difficulty\":3,\"savednotespacing\":100,\"notes\":[[2,2,0,0,0]]}");
+        File.Copy(Path.Combine(run.Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(keep, "song.ogg"));
         string gone = run.CustomTrack("b", Run.SongJson("gone", "Gone"), "song.ogg");
         string open = Run.ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";
         run.PlayHome(18f, open);
         int custom = GlobalVariables.all_track_collections.FindIndex(c => c._unique_id == "custom0");
-        run.PlayHome(24f, open + $"18 click CollectionBtn#{custom} clickCollectionBtn\n19 click CollectionChooser closeCollectionsWindow false\n" +
-            "21 click LevelSelectController clickDeleteTrackButton\n22 click LevelSelectController clickConfirmationOK\n");
+        string delete = open + $"18 click CollectionBtn#{custom} clickCollectionBtn\n19 click CollectionChooser closeCollectionsWindow false\n" +
+            "21 click LevelSelectController clickDeleteTrackButton\n22 click LevelSelectController clickConfirmationOK\n";
+        run.PlayHome(24f, delete);
         Assert.False(Directory.Exists(gone));
         Assert.True(Directory.Exists(keep));
+        Assert.Equal(new[] { "keep" }, Shown.Select(t => t.trackref));
+
+        // The next track is the one played, through to the results.
+        run.PlayHome(36f, delete + "24 click LevelSelectController clickPlay\n");
+        Assert.Equal("keep", GlobalVariables.chosen_track);
+        Assert.Equal("points", run.Scenes.Last());
     }
 
     [Fact]
