@@ -9,7 +9,7 @@ public class GameplayTests
     static Run Ready() => Run.PlayedOnce();
     const float SongStart = Run.SongStart;
     static string F(float f) => Run.F(f);
-    static string Toot(float from, float to, float pitch) => Run.Toot(from, to, pitch);
+    static string Toot(float from, float to, float pitch, float margin = 0.1f) => Run.Toot(from, to, pitch, margin);
 
     // The warm-up's notes in seconds (tempo 100): 1.2-2.4 at 0, 3.6-4.8 at 27.5, 6.0-7.2 at 55,
     // a slide 8.4-10.2 from 55 to 0, and 11.4-12.6 at 0; the chart ends at 14.4 s.
@@ -41,11 +41,7 @@ public class GameplayTests
         run.PlayHome(37f, Run.ToGameplay + FirstThree + Run.Slide(8.4f, 10.2f, 55f, 0f) + Toot(11.4f, 12.6f, 0f));
         int played = GlobalVariables.gameplay_scoretotal;
 
-        run.Play(1f, scene: "TESTfindmaxscores");
-        TESTfindmaxscores finder = Run.Live<TESTfindmaxscores>();
-        var chart = new System.Collections.Generic.List<float[]> { new[] { 2f, 2f, 0f, 0f, 0f }, new[] { 6f, 2f, 27.5f, 0f, 27.5f }, new[] { 10f, 2f, 55f, 0f, 55f }, new[] { 14f, 3f, 55f, -55f, 0f }, new[] { 19f, 2f, 0f, 0f, 0f } };
-        typeof(TESTfindmaxscores).GetField("leveldata", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(finder, chart);
-        Engine.Call(finder, "findMaxScore", "warmup");
+        FindMaxScore(run, "warmup", new System.Collections.Generic.List<float[]> { new[] { 2f, 2f, 0f, 0f, 0f }, new[] { 6f, 2f, 27.5f, 0f, 27.5f }, new[] { 10f, 2f, 55f, 0f, 55f }, new[] { 14f, 3f, 55f, -55f, 0f }, new[] { 19f, 2f, 0f, 0f, 0f } });
         Assert.Contains("warmup / " + 166400.ToString("F"), Engine.LogLines);
         Assert.Equal(166400, played);
 
@@ -53,21 +49,22 @@ public class GameplayTests
         // whole and let go in the gap, then a half-beat note joined to a slide down to 0.
         float[] pitches = { 55f, 55f, 68.75f, 96.25f, 96.25f, 68.75f, 55f, 27.5f, 0f, 0f, 27.5f, 55f, 55f, 27.5f, 27.5f };
         StringBuilder ode = new StringBuilder(Run.ToLevelSelect + "17.2 click LevelSelectController clickNext\n17.5 click LevelSelectController clickPlay\n");
-        for (int i = 0; i < pitches.Length; i++) ode.Append(Whole(2f + i, 2.75f + i, pitches[i]));
-        run.PlayHome(42f, ode + Whole(17f, 17.75f, 55f) + Run.Slide(17.25f, 17.75f, 55f, 0f));
+        for (int i = 0; i < pitches.Length; i++) ode.Append(Toot(2f + i, 2.75f + i, pitches[i], 0.03f));
+        run.PlayHome(42f, ode + Toot(17f, 17.75f, 55f, 0.03f) + Run.Slide(17.25f, 17.75f, 55f, 0f));
         played = GlobalVariables.gameplay_scoretotal;
         using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(run.Data, "StreamingAssets", "trackassets", "ode", "trackdata.tmb")))
-            chart = ((SavedLevel)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file)).savedleveldata;
-        run.Play(1f, scene: "TESTfindmaxscores");
-        finder = Run.Live<TESTfindmaxscores>();
-        typeof(TESTfindmaxscores).GetField("leveldata", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(finder, chart);
-        Engine.Call(finder, "findMaxScore", "ode");
+            FindMaxScore(run, "ode", ((SavedLevel)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file)).savedleveldata);
         Assert.Contains("ode / " + played.ToString("F"), Engine.LogLines);
     }
 
-    /// <summary>Toots from just before to just after a note, as a player who lets go in the gaps.</summary>
-    static string Whole(float from, float to, float pitch) =>
-        $"{F(SongStart + from - 0.05f)} mouse 960 {F((-pitch / 455f + 0.5f) * 1080f)}\n{F(SongStart + from - 0.03f)} mousebutton 0 down\n{F(SongStart + to + 0.03f)} mousebutton 0 up\n";
+    /// <summary>Has the project's TESTfindmaxscores log the chart's maximum score under the name.</summary>
+    static void FindMaxScore(Run run, string name, System.Collections.Generic.List<float[]> chart)
+    {
+        run.Play(1f, scene: "TESTfindmaxscores");
+        TESTfindmaxscores finder = Run.Live<TESTfindmaxscores>();
+        typeof(TESTfindmaxscores).GetField("leveldata", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(finder, chart);
+        Engine.Call(finder, "findMaxScore", name);
+    }
 
     [Fact]
     public void ATootHeldPastTheBreathRunsOutAndEarnsNothingUntilBreathIsBack()

@@ -113,9 +113,9 @@ public sealed class Run : IDisposable
 
     public static string F(float f) => f.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
 
-    /// <summary>Toots from..to seconds into the song with the slide held at a pitch (chart units).</summary>
-    public static string Toot(float from, float to, float pitch) =>
-        $"{F(SongStart + from - 0.15f)} mouse 960 {F((-pitch / 455f + 0.5f) * 1080f)}\n{F(SongStart + from - 0.1f)} mousebutton 0 down\n{F(SongStart + to + 0.1f)} mousebutton 0 up\n";
+    /// <summary>Toots from..to seconds into the song (held that margin before and after) with the slide held at a pitch (chart units).</summary>
+    public static string Toot(float from, float to, float pitch, float margin = 0.1f) =>
+        $"{F(SongStart + from - margin - 0.05f)} mouse 960 {F((-pitch / 455f + 0.5f) * 1080f)}\n{F(SongStart + from - margin)} mousebutton 0 down\n{F(SongStart + to + margin)} mousebutton 0 up\n";
 
     /// <summary>Toots along a slide from one pitch to another, following it each frame.</summary>
     public static string Slide(float from, float to, float pitch_from, float pitch_to)
@@ -132,15 +132,22 @@ public sealed class Run : IDisposable
     /// </summary>
     public void PlayOneNoteCustom(float endpoint, int difficulty, float seconds, string extra = "", float beats = 2f)
     {
-        string chart = "{\"name\":\"One\",\"shortName\":\"One\",\"trackRef\":\"one\",\"tempo\":120,\"endpoint\":" + F(endpoint) +
-            ",\"difficulty\":" + difficulty + ",\"savednotespacing\":100,\"notes\":[[2," + F(beats) + ",0,0,0]]}";
-        string dir = CustomTrack("one", chart);
-        File.Copy(Path.Combine(Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(dir, "song.ogg"));
+        OneNoteTrack("one", "One", endpoint, difficulty, beats);
         string open = ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";
         PlayHome(18f, open);
         int custom = GlobalVariables.all_track_collections.FindIndex(c => c._unique_id == "custom0");
         PlayHome(seconds, open + $"18 click CollectionBtn#{custom} clickCollectionBtn\n19 click CollectionChooser closeCollectionsWindow false\n" + extra +
             "20 click LevelSelectController clickPlay\n21.5 mouse 960 540\n22 mousebutton 0 down\n29 mousebutton 0 up\n");
+    }
+
+    /// <summary>A custom track folder holding a chart of one note (beat 2, that many beats long, at the centre) and the base game's silent song.</summary>
+    public string OneNoteTrack(string trackref, string name, float endpoint, int difficulty, float beats = 2f)
+    {
+        string chart = "{\"name\":\"" + name + "\",\"shortName\":\"" + name + "\",\"trackRef\":\"" + trackref + "\",\"tempo\":120,\"endpoint\":" + F(endpoint) +
+            ",\"difficulty\":" + difficulty + ",\"savednotespacing\":100,\"notes\":[[2," + F(beats) + ",0,0,0]]}";
+        string dir = CustomTrack(trackref, chart);
+        File.Copy(Path.Combine(Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(dir, "song.ogg"));
+        return dir;
     }
 
     /// <summary>Changes the save in slot 1 (as a run left it) before the next run.</summary>

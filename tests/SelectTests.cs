@@ -176,8 +176,7 @@ public class SelectTests
         run.PlayHome(21f, Run.ToLevelSelect + "18 click LevelSelectController clickDeleteScoresButton\n19 click LevelSelectController clickConfirmationOK\n");
         Assert.Empty(SaverLoader.tempLoad(1).data_trackscores);
 
-        string keep = run.CustomTrack("a", "{\"name\":\"Keep\",\"shortName\":\"Keep\",\"trackRef\":\"keep\",\"tempo\":120,\"endpoint\":10,\"difficulty\":3,\"savednotespacing\":100,\"notes\":[[2,2,0,0,0]]}");
-        File.Copy(Path.Combine(run.Data, "StreamingAssets", "trackassets", "warmup", "song.ogg"), Path.Combine(keep, "song.ogg"));
+        string keep = run.OneNoteTrack("keep", "Keep", 10f, 3);
         string gone = run.CustomTrack("b", Run.SongJson("gone", "Gone"), "song.ogg");
         string open = Run.ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";
         run.PlayHome(18f, open);
