@@ -57,7 +57,7 @@ public class GameController : MonoBehaviour
     /// <summary>Seconds of tooting in a full breath, longer than any note of the base charts.</summary>
     const float breath_seconds = 4f;
     /// <summary>How many times faster resting refills breath than tooting spends it.</summary>
-    const float breath_refill = 4f;
+    const float breath_refill = 8f;
 
     class NoteGroup
     {

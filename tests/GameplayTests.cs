@@ -49,8 +49,8 @@ public class GameplayTests
         // whole and let go in the gap, then a half-beat note joined to a slide down to 0.
         float[] pitches = { 55f, 55f, 68.75f, 96.25f, 96.25f, 68.75f, 55f, 27.5f, 0f, 0f, 27.5f, 55f, 55f, 27.5f, 27.5f };
         StringBuilder ode = new StringBuilder(Run.ToLevelSelect + "17.2 click LevelSelectController clickNext\n17.5 click LevelSelectController clickPlay\n");
-        for (int i = 0; i < pitches.Length; i++) ode.Append(Toot(2f + i, 2.75f + i, pitches[i], 0.03f));
-        run.PlayHome(42f, ode + Toot(17f, 17.75f, 55f, 0.03f) + Run.Slide(17.25f, 17.75f, 55f, 0f));
+        for (int i = 0; i < pitches.Length; i++) ode.Append(Toot(2f + i, 2.75f + i, pitches[i], 0.05f));
+        run.PlayHome(42f, ode + Toot(17f, 17.75f, 55f, 0.05f) + Run.Slide(17.25f, 17.75f, 55f, 0f));
         played = GlobalVariables.gameplay_scoretotal;
         using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(run.Data, "StreamingAssets", "trackassets", "ode", "trackdata.tmb")))
             FindMaxScore(run, "ode", ((SavedLevel)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(file)).savedleveldata);
@@ -70,8 +70,9 @@ public class GameplayTests
     public void ATootHeldPastTheBreathRunsOutAndEarnsNothingUntilBreathIsBack()
     {
         using Run run = Ready();
-        // A note of 16 beats (1 s to 9 s into the song), tooted from before the song starts (about 23.2) to 29: the breath runs out 4 s into the song.
-        run.PlayOneNoteCustom(24f, 3, 27.5f, beats: 16f);
+        // A note of 16 beats (1 s to 9 s into the song), tooted from before the song starts (about 23.2) to 29: the breath runs out 4 s into the song
+        // and, let go, comes back in half a second.
+        run.PlayOneNoteCustom(24f, 3, 27.3f, beats: 16f);
         GameController game = Run.Live<GameController>();
         object note = ((System.Collections.IList)Run.Field(game, "groups"))[0];
         float credit = (float)Run.Field(note, "credit");
