@@ -71,7 +71,7 @@ public class GameplayTests
     {
         using Run run = Ready();
         // A note of 16 beats (1 s to 9 s into the song), tooted from before the song starts (about 23.2) to 29: the breath runs out 4 s into the song
-        // and, let go, comes back in half a second.
+        // and, since running out stops the toot, comes back in half a second.
         run.PlayOneNoteCustom(24f, 3, 27.3f, beats: 16f);
         GameController game = Run.Live<GameController>();
         object note = ((System.Collections.IList)Run.Field(game, "groups"))[0];
