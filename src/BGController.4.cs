@@ -260,6 +260,7 @@ public partial class BGController : MonoBehaviour
                 for (int i2 = 0; i2 < 3; i2++)
                 {
                     mi.transform.GetChild(i2).gameObject.SetActive(true);
+                    mi.transform.GetChild(i2).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                 }
                 for (int i2 = 0; i2 < 3; i2++)
                 {
