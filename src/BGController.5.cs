@@ -241,6 +241,7 @@ public partial class BGController : MonoBehaviour
     	else if(i == 5)	// Spotlight effects
     	{
     		LeanTween.cancel(fg8);
+    		LeanTween.cancel(fg8.transform.GetChild(1).gameObject);
     		if(bg_vars[1] == 0)
     		{
     			bg_vars[1] = 1;
