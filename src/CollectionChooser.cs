@@ -191,7 +191,7 @@ public class CollectionChooser : MonoBehaviour
             return;
         }
 
-        if(Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) {
+        if((Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) && all_collections[chosen_index].all_tracks.Count > 0) {
             closeCollectionsWindow(false);
             return;
         }
