@@ -43,13 +43,14 @@ public class ControllerManager : MonoBehaviour
 
     void Update()
     {
+        float gyro_y = 0f;
         if (has_ds4)
         {
             Quaternion orient = ds4.GetOrientation();
 
-            // Orientation x of 0.05 puts the dot 60 units below centre; this position is
-            // overwritten later in the same frame.
-            dot_rect.anchoredPosition = new Vector2(60f, orient.x * -1200f);
+            // Orientation x of 0.05 puts the dot 60 units below centre; this offset is
+            // added to the stick position later in the same frame.
+            gyro_y = orient.x * -1200f;
         }
 
         if (player.GetButtonDown("Toot"))
@@ -65,7 +66,7 @@ public class ControllerManager : MonoBehaviour
 
         // Both sticks add together, so each stick at full tilt gives 180 and opposite tilts cancel
         // to 0.
-        dot_rect.anchoredPosition = new Vector2(60f, left_y * 90f + right_y * 90f);
+        dot_rect.anchoredPosition = new Vector2(60f, left_y * 90f + right_y * 90f + gyro_y);
 
 
     }
