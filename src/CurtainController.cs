@@ -274,11 +274,11 @@ public class CurtainController : MonoBehaviour
             wasplaying = gamec_switch.quitting;
             retrying = gamec_switch.retrying;
         }
-        if (retrying)
+        if (gamec != null && retrying)
         {
-            // Reads gamec even when only gamec_switch was set.
+            // Reads gamec, so the event is skipped when only gamec_switch was set.
             GlobalVariables.doSteamTimelineEvent(GlobalVariables.timeline_event_types.restart_song, gamec.string_localizer.getLocalizedText("gameplay_restart"));
-        } else if(!retrying)
+        } else if(gamec != null && !retrying)
         {
             GlobalVariables.doSteamTimelineEvent(GlobalVariables.timeline_event_types.song_end, gamec.string_localizer.getLocalizedText("gameplay_finish"));
         }
