@@ -583,6 +583,10 @@ public class HomeController : MonoBehaviour
         }
 
         last_chosen_framerate = set_drp_framerate.value;
+        last_chosen_screenmode = set_drp_fullscreenmode.value;
+        last_chosen_antialiasing = set_drp_antialiasing.value;
+        last_chosen_vsync = set_tog_vsync.isOn;
+        last_chosen_motionblur = set_tog_motionblur.isOn;
 
 
     	// latency
