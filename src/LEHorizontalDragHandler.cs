@@ -61,11 +61,11 @@ public class LEHorizontalDragHandler : MonoBehaviour, IPointerDownHandler, IPoin
 
         LeanTween.cancel(parent_gameobject);
 
-        float original_scale = parent_gameobject.transform.localScale.x;
+        float original_scale = Mathf.Sign(parent_gameobject.transform.localScale.x);
         if (object_type != draggableType.improv_zone) {
 
-            // Width is stretched from the current scale and eased back; improv zones squash
-            // vertically instead.
+            // Width is stretched from the resting scale, 1 or -1 for a mirrored selection marker,
+            // and eased back; improv zones squash vertically instead.
             parent_gameobject.transform.localScale = new Vector3(original_scale * 1.75f, 1f, 1);
             LeanTween.scaleX(parent_gameobject, original_scale, 0.1f).setEaseOutQuart();
         } else if (object_type == draggableType.improv_zone) {
