@@ -408,6 +408,7 @@ public class LEJukeboxController : MonoBehaviour
                 } else if (myClip.length <= 0)
                 {
                     music_audiosource.clip = null;
+                    audio_loaded = false;
                     audio_filepath = string.Empty;
                     level_editor_script.showErrorOrConfirmation(LevelEditorController.popup_messagetypes.unable_to_load_audio, false);
                 }
@@ -682,7 +683,7 @@ public class LEJukeboxController : MonoBehaviour
             music_audiosource.time = (new_time + additional_offset);
         }
         track_playhead_timer = new_time;
-        last_clip_time = new_time;
+        last_clip_time = new_time + additional_offset;
     }
 
     [SerializeField] private Text text_volume_level;
@@ -733,7 +734,7 @@ public class LEJukeboxController : MonoBehaviour
                 //Make sure time has sync
                 if (Mathf.Abs((float)(local_time - track_playhead_timer) - additional_offset) > maximum_allowed_desync  )
                 {
-                    track_playhead_timer = local_time;
+                    track_playhead_timer = local_time - additional_offset;
                 }
             }
 
