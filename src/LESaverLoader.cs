@@ -163,6 +163,7 @@ public class LESaverLoader : MonoBehaviour
         level_data.tempo = loaded_data.tempo;
         level_data.savednotespacing = loaded_data.savednotespacing;
         level_data.timesig = loaded_data.timesig;
+        level_data.audio_offset = (int)loaded_data.audio_offset;
 
         loaded_customtrack = loaded_data;
         loaded_data = null;
