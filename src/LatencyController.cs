@@ -168,11 +168,11 @@ public class LatencyController : MonoBehaviour
             float input_delta = beat_timer - 0.5f; //if positive, input was late, if negative, input was early
 
 
-            // Adds the press error in ms to the current value and keeps a quarter of the sum. With
-            // avg_latency 40 and a press 0.02 s late: (40 + 20) * 0.25 = 15, so 15 is stored.
-            float delta = (float)avg_latency + input_delta * 1000;
+            // Moves the current value a quarter of the way toward the press error in ms. With
+            // avg_latency 40 and a press 0.02 s late: 40 + (20 - 40) * 0.25 = 35, so 35 is stored.
+            float delta = input_delta * 1000 - (float)avg_latency;
             delta *= 0.5f * 0.5f; //quarter
-            avg_latency = (int)Mathf.Floor(delta);
+            avg_latency = (int)Mathf.Floor(avg_latency + delta);
 
         }
 
