@@ -498,7 +498,7 @@ public partial class LevelEditorController : MonoBehaviour
         if (first_creation == true) { created_bgevent._selectedstate_obj.SetActive(true); } else { created_bgevent._selectedstate_obj.SetActive(false); }
         //determine which submenu we clicked into
         if (event_type == 50f && popup_bgevent_fields[1].activeSelf == true) { event_type = -100f; } //here we're trying to place a vr left lane toggle
-        else if (event_type == 50f && popup_bgevent_fields[2].activeSelf == true) { event_type = int.Parse(bgevent_inputfield.text); } //here we're trying to place a custom bgevent
+        else if (event_type == 50f && popup_bgevent_fields[2].activeSelf == true) { int custom_event_type; if (!int.TryParse(bgevent_inputfield.text, out custom_event_type)) { Destroy(new_bgevent); return; } event_type = custom_event_type; } //here we're trying to place a custom bgevent
         created_bgevent._eventtype = (int)event_type;
         // Known codes show their name, and unknown ones show the number.
         if (bgEventCodes.ContainsKey((int)event_type)) { created_bgevent._text1.text = bgEventCodes[created_bgevent._eventtype]; } else { created_bgevent._text1.text = created_bgevent._eventtype.ToString(); }
@@ -572,11 +572,11 @@ public partial class LevelEditorController : MonoBehaviour
 
     public void changeBGEvent(int event_type)
     {
-        // -9999 means "use the custom input field", and an empty field does nothing.
+        // -9999 means "use the custom input field", and an empty or non-numeric field does nothing.
         if (event_type == -9999)
         {
             if (bgevent_inputfield.text == "" || bgevent_inputfield.text == string.Empty || bgevent_inputfield.text == null) { return; }
-            event_type = int.Parse(bgevent_inputfield.text);
+            if (!int.TryParse(bgevent_inputfield.text, out event_type)) { return; }
         }
         playSFX(3, 1.0f, 1.0f);
         // This edits the currently selected bgevent, so currently_selected_bgevent_index must be
