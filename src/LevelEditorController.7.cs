@@ -158,7 +158,7 @@ public partial class LevelEditorController : MonoBehaviour
         bool overlap = false;
         foreach (LevelEditorSecondaryObject sec in list_allimprovzones)
         {
-            if (position_in_beats == sec._position)
+            if (convertXPosToBeat(position_in_beats) == sec._position)
             {
                 overlap = true;
                 break;
