@@ -260,8 +260,8 @@ public class LevelSelectClipPlayer : MonoBehaviour
                     clipPlayer.volume = val;
                 });
             }
-            // The menu music fade always starts from 0, whatever its current volume.
-            crossfade_tweens[1] = LeanTween.value(0f, default_bgmus_volume, 1f).setOnUpdate(delegate (float val)
+            // The menu music fade starts from its current volume.
+            crossfade_tweens[1] = LeanTween.value(bgMusPlayer.volume, default_bgmus_volume, 1f).setOnUpdate(delegate (float val)
             {
                 bgMusPlayer.volume = val;
             });
