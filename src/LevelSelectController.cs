@@ -263,6 +263,8 @@ public class LevelSelectController : MonoBehaviour {
 				// The two final tracks stay hidden until progression_trombone_champ is set.
 				if (!GlobalVariables.localsave.progression_trombone_champ) {
 					this.alltrackslist.RemoveAt(i);
+					i--;
+					continue;
 				}
 			}
 			if (test && test2) {
@@ -273,6 +275,7 @@ public class LevelSelectController : MonoBehaviour {
 					}
 					if (array[j] == this.alltrackslist[i].trackref) {
 						this.alltrackslist.RemoveAt(i);
+						i--;
 						break;
 					}
 				}
@@ -1203,6 +1206,9 @@ public class LevelSelectController : MonoBehaviour {
 		}
 		else {
 			this.songindex = GlobalVariables.levelselect_index;
+			if (this.songindex >= this.alltrackslist.Count) {
+				this.songindex = 0;
+			}
 		}
 		this.populateSongNames(anim);
 	}
