@@ -212,7 +212,7 @@ public class PauseCanvasController : MonoBehaviour
         // Rescales the live music volume relative to the old saved maximum. Volume 0.4 under an
         // old max of 0.8 is a ratio of 0.5, so a new slider value of 0.6 gives 0.3. This needs the
         // old maxvolume_music, so it must run before the settings are overwritten.
-        float val_adjust = music_player.volume / GlobalVariables.localsettings.maxvolume_music;
+        float val_adjust = GlobalVariables.localsettings.maxvolume_music > 0 ? music_player.volume / GlobalVariables.localsettings.maxvolume_music : 1f;
         music_player.volume = val_adjust * slider_vol_music.value;
         
     }
@@ -288,7 +288,7 @@ public class PauseCanvasController : MonoBehaviour
         panelrect.anchoredPosition3D = new Vector3(0, 0, 0);
 
         LeanTween.rotateZ(control_hint_box, -90, 0.21f).setEaseInQuart();
-        LeanTween.rotateZ(box_audio_settings, -90, 0.21f).setEaseInQuart();
+        LeanTween.rotateZ(btn_audio_settings, 90, 0.21f).setEaseInQuart();
 
         LeanTween.value(0, 400, 0.4f).setEaseInQuart().setOnUpdate((float val) =>
         {
@@ -453,7 +453,7 @@ public class PauseCanvasController : MonoBehaviour
                 gc_switch.pauseRetryLevel();
             }
 
-            if (gc.track_is_pausable)
+            if (gc != null && gc.track_is_pausable)
             {
                 // The curtain closes only on tracks that can be paused.
                 curtaincontroller.closeCurtain(false);
@@ -507,7 +507,7 @@ public class PauseCanvasController : MonoBehaviour
                 gc_switch.pauseQuitLevel();
             }
 
-            if (gc.track_is_pausable)
+            if (gc != null && gc.track_is_pausable)
             {
                 curtaincontroller.closeCurtain(false);
               
