@@ -765,8 +765,8 @@ public class TrackCollections : MonoBehaviour
 
         //sort alphabetically (only for custom, workshop and tootmaker tracks, standard default tracks are pre-sorted in unity)
         if (trackformat == track_formats.json) {
-            // Sorting throws when a trackname_short is null, since CompareTo is called on it.
-            collected_tracks.Sort(delegate (SingleTrackData t1, SingleTrackData t2) { return t1.trackname_short.CompareTo(t2.trackname_short); });
+            // A null trackname_short sorts before any other name.
+            collected_tracks.Sort(delegate (SingleTrackData t1, SingleTrackData t2) { return string.Compare(t1.trackname_short, t2.trackname_short); });
             // sort_order is set to the position after the sort, replacing the read order.
             for (int i = 0; i < collected_tracks.Count; i++) {
                 collected_tracks[i].sort_order = i;
