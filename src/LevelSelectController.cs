@@ -1189,7 +1189,7 @@ public class LevelSelectController : MonoBehaviour {
 		}
 		else if (sortcriteria == "alpha" || sortcriteria == "favorites") {
 			text = this.sort_text_localized[2];
-			this.alltrackslist.Sort((SingleTrackData t1, SingleTrackData t2) => t1.trackname_short.CompareTo(t2.trackname_short));
+			this.alltrackslist.Sort((SingleTrackData t1, SingleTrackData t2) => string.Compare(t1.trackname_short, t2.trackname_short));
 		}
 		else if (sortcriteria == "length") {
 			text = this.sort_text_localized[3];
