@@ -84,8 +84,12 @@ public class HomeTests
         string change = $"13 click HomeController btnclick7\n14 click Dropdown#{res} set_value 0\n14.1 click HomeController changeGraphicSetting\n";
         run.PlayHome(15f, change);
         Assert.Equal(1280, Screen.width);
+        // The saved vsync comes back too.
+        GlobalVariables.localsettings.vsync = true;
+        SaverLoader.saveUpdatedSettings(GlobalVariables.localsettings);
         run.PlayHome(23f, change);
         Assert.Equal(1920, Screen.width);
+        Assert.Equal(1, QualitySettings.vSyncCount);
         Assert.Equal(6, ((Dropdown)Run.Field(Run.Live<HomeController>(), "set_drp_resolution")).value);
         run.PlayHome(23f, change + "20 click HomeController confirmResChange\n");
         Assert.Equal(1280, Screen.width);
@@ -150,8 +154,9 @@ public class HomeTests
         string presses = "13 click HomeController openLatencyPanel\n14.7 key A down\n14.75 key A up\n15.7 key A down\n15.75 key A up\n";
         run.PlayHome(16.5f, presses + "16 click LatencyController clickCancel\n");
         Assert.Equal(15, GlobalVariables.localsettings.latencyadjust);
+        // Each press moves the value a quarter of the way to its error, so two take 15 past 80.
         int avg = Run.Live<LatencyController>().avg_latency;
-        Assert.InRange(avg, 40, 200);
+        Assert.InRange(avg, 80, 200);
         run.PlayHome(16.5f, presses + "16 click LatencyController clickConfirm\n");
         Assert.Equal(avg, GlobalVariables.localsettings.latencyadjust);
 

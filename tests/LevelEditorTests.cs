@@ -210,6 +210,10 @@ public class LevelEditorTests
         Assert.Equal((song, 30f, 4f), (Run.Live<LEJukeboxController>().audio_filepath, Controller.lvl_endpoint, Controller.current_beat));
         Edit(run, 25.5f, play + "24 click LEJukeboxController clickJukeboxControl 0\n25 click LEJukeboxController clickJukeboxControl 0\n");
         Assert.Equal(6f, Controller.current_beat);
+
+        // An audio offset of -100 ms keeps the chart 0.1 s, 0.2 beats, ahead of the song.
+        Edit(run, 24f, "18.6 text LevelEditorController settings_inp_audiooffset -100\n18.7 click LevelEditorController adjustAudioOffset\n" + play);
+        Assert.InRange(Controller.current_beat, 4.15f, 4.3f);
     }
 
     [Fact]

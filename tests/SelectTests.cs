@@ -148,6 +148,43 @@ public class SelectTests
         Assert.Equal(custom, GlobalVariables.chosen_collection_index);
         Assert.Equal("custom0", GlobalVariables.localsave.chosen_collection);
         Assert.Equal(new[] { "mine" }, Shown.Select(t => t.trackref));
+
+        // Enter on an empty collection (favourites, none chosen) keeps the window and the collection.
+        int favourites = GlobalVariables.all_track_collections.FindIndex(c => c._unique_id == "favorites");
+        run.PlayHome(21f, open + $"18 click CollectionBtn#{favourites} clickCollectionBtn\n19 key Return down\n");
+        Assert.Equal("all", GlobalVariables.all_track_collections[GlobalVariables.chosen_collection_index]._unique_id);
+        Assert.Equal(CollectionChooser.window_states.open, Run.Live<CollectionChooser>().window_state);
+        Assert.DoesNotContain(Engine.LogLines, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void CustomTracksWithoutAShortNameAreListedAndSortByName()
+    {
+        using Run run = Ready();
+        run.CustomTrack("c", Run.SongJson("mine", "Mine").Replace("\"shortName\":\"Mine\",", ""), "song.ogg");
+        run.CustomTrack("d", Run.SongJson("bare", "Bare").Replace("\"shortName\":\"Bare\",", ""), "song.ogg");
+        string open = Run.ToLevelSelect + "17.5 click CollectionChooser openCollectionsWindow\n";
+        run.PlayHome(18f, open);
+        int custom = GlobalVariables.all_track_collections.FindIndex(c => c._unique_id == "custom0");
+        run.PlayHome(22f, open + $"18 click CollectionBtn#{custom} clickCollectionBtn\n19 click CollectionChooser closeCollectionsWindow false\n" +
+            "20 click LevelSelectController clickSortDrop\n20.5 click LevelSelectController clickSortAlpha\n");
+        Assert.Equal(new[] { "bare", "mine" }, Shown.Select(t => t.trackref).OrderBy(t => t));
+        Assert.DoesNotContain(Engine.LogLines, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void StreamerModeHidesItsTracksAndTheLockedFinaleAndTheShownTrackStaysInTheList()
+    {
+        using Run run = Ready();
+        run.PlayHome(13.5f, "");
+        int streamer = Run.Index<Toggle>(Run.Live<HomeController>(), "set_tog_streamer_mode");
+        // Ode chosen, then back home to turn streamer mode on, then to level select again.
+        run.PlayHome(31f, Run.ToLevelSelect + "18 click LevelSelectController clickNext\n19 click LevelSelectController clickBack\n21 click CharSelectController_new clickBack\n" +
+            $"24 click HomeController btnclick7\n25 click Toggle#{streamer} set_isOn true\n26 click HomeController hideSettings\n" +
+            "28 click HomeController btnclick1\n30 click CharSelectController_new clickOk\n");
+        Assert.Equal(new[] { "warmup" }, Shown.Select(t => t.trackref));
+        Assert.Equal(0, SongIndex);
+        Assert.DoesNotContain(Engine.LogLines, l => l.StartsWith("Exception"));
     }
 
     [Fact]
