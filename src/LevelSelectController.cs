@@ -206,16 +206,16 @@ public class LevelSelectController : MonoBehaviour {
 		});
 		// The prev and next buttons slide in from the edges to mirrored y targets, which are 213,
 		// or 232 on 1610 screens.
-		int num = 213;
+		int button_y = 213;
 		if (GlobalVariables.testScreenRatio() == 1610) {
-			num = 232;
+			button_y = 232;
 		}
 		this.nextbtn.anchoredPosition3D = new Vector3(-209f, -245f, 0f);
-		LeanTween.value(-245f, -num, 1.5f).setEaseOutQuart().setOnUpdate(delegate(float val) {
+		LeanTween.value(-245f, -button_y, 1.5f).setEaseOutQuart().setOnUpdate(delegate(float val) {
 			this.nextbtn.anchoredPosition3D = new Vector3(-209f, val, 0f);
 		});
 		this.prevbtn.anchoredPosition3D = new Vector3(-86f, 245f, 0f);
-		LeanTween.value(245f, num, 1.5f).setEaseOutQuart().setOnUpdate(delegate(float val) {
+		LeanTween.value(245f, button_y, 1.5f).setEaseOutQuart().setOnUpdate(delegate(float val) {
 			this.prevbtn.anchoredPosition3D = new Vector3(-86f, val, 0f);
 		});
 		this.flashPlay();
@@ -246,20 +246,20 @@ public class LevelSelectController : MonoBehaviour {
 	}
 
 	public void checkForSongsToHide() {
-		bool test = GlobalVariables.localsettings.streamer_mode;
-		string text = GlobalVariables.all_track_collections[GlobalVariables.chosen_collection_index]._unique_id;
-		bool test2 = false;
+		bool streamer_mode = GlobalVariables.localsettings.streamer_mode;
+		string collection_id = GlobalVariables.all_track_collections[GlobalVariables.chosen_collection_index]._unique_id;
+		bool hides_tracks = false;
 		// Progression-locked tracks are hidden only in the default, all and favourites
 		// collections. Streaming-unfriendly tracks are hidden in those same collections when
 		// streamer mode is on.
-		if (text == "default" || text == "all" || text == "favorites") {
-			test2 = true;
+		if (collection_id == "default" || collection_id == "all" || collection_id == "favorites") {
+			hides_tracks = true;
 		}
 		for (int i = 0; i < this.alltrackslist.Count; i++) {
 			if (i >= this.alltrackslist.Count) {
 				break;
 			}
-			if ((text == "default" || text == "all" || text == "favorites") && (this.alltrackslist[i].trackref == "einefinal" || this.alltrackslist[i].trackref == "tchampmedley")) {
+			if ((collection_id == "default" || collection_id == "all" || collection_id == "favorites") && (this.alltrackslist[i].trackref == "einefinal" || this.alltrackslist[i].trackref == "tchampmedley")) {
 				// The two final tracks stay hidden until progression_trombone_champ is set.
 				if (!GlobalVariables.localsave.progression_trombone_champ) {
 					this.alltrackslist.RemoveAt(i);
@@ -267,13 +267,12 @@ public class LevelSelectController : MonoBehaviour {
 					continue;
 				}
 			}
-			if (test && test2) {
-				string[] array = this.streaming_unfriendly_songs;
-				for (int j = 0; j < array.Length; j++) {
+			if (streamer_mode && hides_tracks) {
+				for (int j = 0; j < this.streaming_unfriendly_songs.Length; j++) {
 					if (i >= this.alltrackslist.Count) {
 						break;
 					}
-					if (array[j] == this.alltrackslist[i].trackref) {
+					if (this.streaming_unfriendly_songs[j] == this.alltrackslist[i].trackref) {
 						this.alltrackslist.RemoveAt(i);
 						i--;
 						break;
@@ -315,56 +314,56 @@ public class LevelSelectController : MonoBehaviour {
 		if (!show) {
 			return;
 		}
-		GameObject gameObject = this.btn_collections_s_nub.transform.GetChild(1).gameObject;
-		GameObject gameObject2 = this.btn_collections_s_nub.transform.GetChild(2).gameObject;
+		GameObject spinner = this.btn_collections_s_nub.transform.GetChild(1).gameObject;
+		GameObject counter_spinner = this.btn_collections_s_nub.transform.GetChild(2).gameObject;
 		// Earlier spins are cancelled and the rotation reset, so repeated calls do not stack
 		// rotations.
-		LeanTween.cancel(gameObject);
-		LeanTween.cancel(gameObject2);
-		gameObject.transform.localEulerAngles = Vector3.zero;
-		gameObject2.transform.localEulerAngles = Vector3.zero;
-		LeanTween.rotateAroundLocal(gameObject, new Vector3(0f, 0f, 1f), 360f, 12f).setEaseLinear().setLoopClamp();
-		LeanTween.rotateAroundLocal(gameObject2, new Vector3(0f, 0f, 1f), -360f, 12f).setEaseLinear().setLoopClamp();
+		LeanTween.cancel(spinner);
+		LeanTween.cancel(counter_spinner);
+		spinner.transform.localEulerAngles = Vector3.zero;
+		counter_spinner.transform.localEulerAngles = Vector3.zero;
+		LeanTween.rotateAroundLocal(spinner, new Vector3(0f, 0f, 1f), 360f, 12f).setEaseLinear().setLoopClamp();
+		LeanTween.rotateAroundLocal(counter_spinner, new Vector3(0f, 0f, 1f), -360f, 12f).setEaseLinear().setLoopClamp();
 	}
 	private void logMessage(string msg) {
 	}
 	public void hoverSmallButton(int whichstate) {
-		GameObject gameObject = null;
-		bool flag = true;
-		int num = 99;
+		GameObject button = null;
+		bool hovering = true;
+		int tooltip_index = 99;
 		// Even states are hover-in and odd states hover-out. Pairs 0/1, 2/3 and 4/5 map to random,
 		// turbo and practice. Only turbo and practice have tooltips, at indexes 1 and 2.
 		if (whichstate == 0 || whichstate == 1) {
-			gameObject = this.btnrandom;
+			button = this.btnrandom;
 		}
 		else if (whichstate == 2 || whichstate == 3) {
-			gameObject = this.btnturbo;
-			num = 1;
+			button = this.btnturbo;
+			tooltip_index = 1;
 		}
 		else if (whichstate == 4 || whichstate == 5) {
-			gameObject = this.btnpractice;
-			num = 2;
+			button = this.btnpractice;
+			tooltip_index = 2;
 		}
 
 		switch (whichstate) {
 			case 1:
 			case 3:
 			case 5:
-				flag = false;
+				hovering = false;
 				break;
 		}
-		Vector3 a = new Vector3(0.33f, 0.33f, 1f);
-		if (gameObject == this.btnturbo || gameObject == this.btnpractice) {
-			a = new Vector3(0.24f, 0.24f, 1f);
+		Vector3 button_scale = new Vector3(0.33f, 0.33f, 1f);
+		if (button == this.btnturbo || button == this.btnpractice) {
+			button_scale = new Vector3(0.24f, 0.24f, 1f);
 		}
-		if (num != 99) {
-			this.showToolTip(num, flag);
+		if (tooltip_index != 99) {
+			this.showToolTip(tooltip_index, hovering);
 		}
-		if (flag) {
-			LeanTween.scale(gameObject, a * 1.1f, 0.1f).setEaseOutQuart();
+		if (hovering) {
+			LeanTween.scale(button, button_scale * 1.1f, 0.1f).setEaseOutQuart();
 		}
 		else {
-			LeanTween.scale(gameObject, a, 0.1f).setEaseOutQuart();
+			LeanTween.scale(button, button_scale, 0.1f).setEaseOutQuart();
 		}
 	}
 	public void toggleTurboMode() {
@@ -464,17 +463,17 @@ public class LevelSelectController : MonoBehaviour {
 		LeanTween.scale(this.icon_nostream_icon, new Vector3(0.2f, 0.2f, 1f), 0.08f).setEaseOutQuint();
 	}
 	private void showToolTip(int tooltipindex, bool show) {
-		GameObject gameObject = this.tooltips[tooltipindex];
+		GameObject tooltip = this.tooltips[tooltipindex];
 		if (show) {
-			gameObject.transform.localScale = new Vector3(0.001f, 0.001f, 1f);
-			gameObject.transform.localEulerAngles = new Vector3(0f, 0f, -30f);
-			gameObject.SetActive(true);
-			LeanTween.cancel(gameObject);
-			LeanTween.scale(gameObject, new Vector3(1f, 1f, 1f), 0.12f).setEaseOutQuart();
-			LeanTween.rotateZ(gameObject, 0f, 0.12f).setEaseOutQuart();
+			tooltip.transform.localScale = new Vector3(0.001f, 0.001f, 1f);
+			tooltip.transform.localEulerAngles = new Vector3(0f, 0f, -30f);
+			tooltip.SetActive(true);
+			LeanTween.cancel(tooltip);
+			LeanTween.scale(tooltip, new Vector3(1f, 1f, 1f), 0.12f).setEaseOutQuart();
+			LeanTween.rotateZ(tooltip, 0f, 0.12f).setEaseOutQuart();
 			return;
 		}
-		gameObject.SetActive(false);
+		tooltip.SetActive(false);
 	}
 
 	public void clickRandomTrack() {
@@ -656,24 +655,24 @@ public class LevelSelectController : MonoBehaviour {
 			this.modal_confirm_body.transform.localScale = new Vector3(0.5f, 0.0001f, 1f);
 			LeanTween.scale(this.modal_confirm_body, Vector3.one, 0.19f).setEaseOutBack();
 			if (modal_action == LevelSelectController.modal_actions.delete_track) {
-				bool test = false;
+				bool is_workshop_item = false;
 				// A track counts as a workshop item when it is in the workshop collection, or is
 				// viewed from all/favourites and its parent folder is named STEAM_APP_ID, or its
 				// parent folder matches the configured workshop folder. Paths are sanitized before
 				// comparing.
 				if (GlobalVariables.all_track_collections[GlobalVariables.chosen_collection_index]._unique_id == "steamworkshop") {
-					test = true;
+					is_workshop_item = true;
 				}
 				else if (GlobalVariables.all_track_collections[GlobalVariables.chosen_collection_index]._unique_id == "all" || GlobalVariables.all_track_collections[GlobalVariables.chosen_collection_index]._unique_id == "favorites") {
 					if (Directory.GetParent(this.alltrackslist[this.songindex].track_folder).Name == "STEAM_APP_ID") {
-						test = true;
+						is_workshop_item = true;
 					}
 				}
 				else if (GlobalVariables.workshop_folder != string.Empty && SaverLoader.sanitizeFilepath(GlobalVariables.workshop_folder) == SaverLoader.sanitizeFilepath(Directory.GetParent(this.alltrackslist[this.songindex].track_folder).FullName)) {
-					test = true;
+					is_workshop_item = true;
 				}
 				this.modal_confirm_body.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(1440f, 510f);
-				if (test) {
+				if (is_workshop_item) {
 					if (!this.modal_confirm_body_content_workshop.activeSelf) {
 						if (this.modal_confirm_body_content_default.activeSelf) {
 							this.modal_confirm_body_content_default.SetActive(false);
@@ -692,7 +691,7 @@ public class LevelSelectController : MonoBehaviour {
 						return;
 					}
 				}
-				else if (!test) {
+				else if (!is_workshop_item) {
 					if (this.modal_confirm_body_content_workshop.activeSelf) {
 						this.modal_confirm_body_content_workshop.SetActive(false);
 					}
@@ -798,8 +797,8 @@ public class LevelSelectController : MonoBehaviour {
 		if (!this.update_save_on_back) {
 			this.update_save_on_back = true;
 		}
-		bool flag = this.isFavorite(this.alltrackslist[this.songindex]);
-		if (flag) {
+		bool was_favorite = this.isFavorite(this.alltrackslist[this.songindex]);
+		if (was_favorite) {
 			this.alltrackslist[this.songindex].is_favorite = false;
 			this.doSfx(this.sfx_click, 1f, 0.5f);
 			this.btn_fav_on.alpha = 0f;
@@ -830,7 +829,7 @@ public class LevelSelectController : MonoBehaviour {
 			}
 			return;
 		}
-		else if (!flag) {
+		else if (!was_favorite) {
 			this.alltrackslist[this.songindex].is_favorite = true;
 			this.particles_favorite.Play();
 			this.doSfx(this.sfx_favorite, 0.35f, UnityEngine.Random.Range(1f, 1.1f));
@@ -875,12 +874,12 @@ public class LevelSelectController : MonoBehaviour {
 	}
 
 	private void checkForFavoriteButtonActivation() {
-		bool flag = this.isFavorite(this.alltrackslist[this.songindex]);
-		if (flag) {
+		bool is_favorite = this.isFavorite(this.alltrackslist[this.songindex]);
+		if (is_favorite) {
 			this.btn_fav_on.alpha = 1f;
 			return;
 		}
-		if (!flag) {
+		if (!is_favorite) {
 			this.btn_fav_on.alpha = 0f;
 		}
 	}
@@ -898,12 +897,12 @@ public class LevelSelectController : MonoBehaviour {
 
 	public void changeSpeedSlider() {
 		GlobalVariables.gamescrollspeed = this.gamespeedslider.value;
-		float num = Mathf.Round(this.gamespeedslider.value * 100f);
-		this.label_speed_slider.text = num.ToString() + "%";
+		float percent = Mathf.Round(this.gamespeedslider.value * 100f);
+		this.label_speed_slider.text = percent.ToString() + "%";
 		// Worked example: a slider value of 1.0 rounds to 100 and gets the localized default label
 		// appended.
-		if (num > 99f) {
-			this.label_speed_slider.text = num.ToString() + "% (" + this.string_localizer.getLocalizedText("trackselect_sort_default") + ")";
+		if (percent > 99f) {
+			this.label_speed_slider.text = percent.ToString() + "% (" + this.string_localizer.getLocalizedText("trackselect_sort_default") + ")";
 		}
 	}
 
@@ -967,31 +966,31 @@ public class LevelSelectController : MonoBehaviour {
 		// scene stays fixed.
 		if (!this.back_clicked) {
 			this.lastindex = this.songindex;
-			int num = 1;
+			int step = 1;
 			if (dir > 0) {
-				num = 1;
+				step = 1;
 			}
 			else {
-				num = -1;
+				step = -1;
 			}
-			if (do_full_anim && num == 1) {
+			if (do_full_anim && step == 1) {
 				this.doSfx(this.sfx_click, 0.75f, 1f);
 			}
-			else if (do_full_anim && num == -1) {
+			else if (do_full_anim && step == -1) {
 				this.doSfx(this.sfx_click, 0.75f, 1.05f);
 			}
 			if (!GlobalVariables.localsettings.acc_reduceflashing) {
-				float test = 0f;
+				float offset = 0f;
 				if (dir < 0) {
-					test = 60f;
+					offset = 60f;
 				}
 				else {
-					test = -60f;
+					offset = -60f;
 				}
 				float xmult = 0.4f;
-				this.btnspanelr.anchoredPosition3D = new Vector3(test * xmult, test, 0f);
+				this.btnspanelr.anchoredPosition3D = new Vector3(offset * xmult, offset, 0f);
 				this.ready_for_hoversfx = false;
-				LeanTween.value(test, 0f, 0.08f).setEaseOutQuart().setOnUpdate(delegate(float val) {
+				LeanTween.value(offset, 0f, 0.08f).setEaseOutQuart().setOnUpdate(delegate(float val) {
 					this.btnspanelr.anchoredPosition3D = new Vector3(val * xmult, val, 0f);
 				}).setOnComplete(delegate {
 					this.ready_for_hoversfx = true;
@@ -1002,14 +1001,14 @@ public class LevelSelectController : MonoBehaviour {
 			});
 			// Stepping one at a time lets a move of any size wrap at both ends. Worked example:
 			// with 10 tracks, index 8 and dir 3 lands on 1.
-			int num2 = this.alltrackslist.Count - 1;
+			int last_index = this.alltrackslist.Count - 1;
 			for (int i = 0; i < Mathf.Abs(dir); i++) {
-				this.songindex += num;
-				if (this.songindex > num2) {
+				this.songindex += step;
+				if (this.songindex > last_index) {
 					this.songindex = 0;
 				}
 				else if (this.songindex < 0) {
-					this.songindex = num2;
+					this.songindex = last_index;
 				}
 			}
 			// A player who has not yet played a track is pinned to the first track, except in
@@ -1144,7 +1143,7 @@ public class LevelSelectController : MonoBehaviour {
 	}
 
 	public void openedCollectionsWindow(bool opened) {
-		float num = 0.25f;
+		float collections_volume = 0.25f;
 		if (opened) {
 			this.closeSortDropdown();
 			this.clipPlayer.forgetLastLoadedClip();
@@ -1154,13 +1153,13 @@ public class LevelSelectController : MonoBehaviour {
 				LeanTween.value(this.bgmus.volume, 0f, 0.18f).setOnUpdate(delegate(float val) {
 					this.bgmus.volume = val;
 				});
-				LeanTween.value(0f, num, 0.18f).setOnUpdate(delegate(float val) {
+				LeanTween.value(0f, collections_volume, 0.18f).setOnUpdate(delegate(float val) {
 					this.collectionsmus.volume = val;
 				});
 			}
 		}
 		else if (GlobalVariables.menu_music) {
-			LeanTween.value(num, 0f, 0.18f).setOnUpdate(delegate(float val) {
+			LeanTween.value(collections_volume, 0f, 0.18f).setOnUpdate(delegate(float val) {
 				this.collectionsmus.volume = val;
 			});
 			LeanTween.value(0f, 1f, 0.18f).setOnUpdate(delegate(float val) {
@@ -1178,28 +1177,28 @@ public class LevelSelectController : MonoBehaviour {
 			this.btnspanel.transform.localScale = new Vector3(0.001f, 1f, 1f);
 			LeanTween.scaleX(this.btnspanel, 1f, 0.2f).setEaseOutQuart();
 		}
-		string text = "";
+		string sort_name = "";
 		if (sortcriteria == "default") {
-			text = this.sort_text_localized[0];
+			sort_name = this.sort_text_localized[0];
 			this.alltrackslist.Sort((SingleTrackData t1, SingleTrackData t2) => t1.sort_order.CompareTo(t2.sort_order));
 		}
 		else if (sortcriteria == "difficulty") {
-			text = this.sort_text_localized[1];
+			sort_name = this.sort_text_localized[1];
 			this.alltrackslist.Sort((SingleTrackData t1, SingleTrackData t2) => t1.difficulty.CompareTo(t2.difficulty));
 		}
 		else if (sortcriteria == "alpha" || sortcriteria == "favorites") {
-			text = this.sort_text_localized[2];
+			sort_name = this.sort_text_localized[2];
 			this.alltrackslist.Sort((SingleTrackData t1, SingleTrackData t2) => string.Compare(t1.trackname_short, t2.trackname_short));
 		}
 		else if (sortcriteria == "length") {
-			text = this.sort_text_localized[3];
+			sort_name = this.sort_text_localized[3];
 			this.alltrackslist.Sort((SingleTrackData t1, SingleTrackData t2) => t1.length.CompareTo(t2.length));
 		}
 		else if (sortcriteria == "tag") {
-			text = this.sort_text_localized[4];
+			sort_name = this.sort_text_localized[4];
 			this.alltrackslist.Sort((SingleTrackData t1, SingleTrackData t2) => t1.trackref.CompareTo(t2.trackref));
 		}
-		this.sortlabel.text = this.sort_text_localized[5] + " " + text;
+		this.sortlabel.text = this.sort_text_localized[5] + " " + sort_name;
 		// A user-chosen sort jumps to the first track. The initial sort keeps the saved position.
 		if (anim) {
 			this.songindex = 0;
@@ -1274,7 +1273,7 @@ public class LevelSelectController : MonoBehaviour {
 	}
 
 	private void searchForSongName(string startingletter) {
-		bool flag = false;
+		bool found = false;
 		// The search wraps around. It first scans forward from the entry after the current one to
 		// the end, then scans from the start up to the current one. Pressing the same letter again
 		// therefore cycles through matching tracks, and the current track is only matched last.
@@ -1286,19 +1285,19 @@ public class LevelSelectController : MonoBehaviour {
 					continue;
 				}
 			}
-			flag = true;
+			found = true;
 			this.songindex = i;
 			this.advanceSongs(0, true);
 			break;
 		}
-		if (!flag) {
+		if (!found) {
 			for (int j = 0; j < this.songindex; j++) {
 				if (this.alltrackslist[j].trackname_short[0].ToString().ToUpper() != startingletter.ToUpper()) {
 					if (this.alltrackslist[j].trackname_long[0].ToString().ToUpper() != startingletter.ToUpper()) {
 						continue;
 					}
 				}
-				flag = true;
+				found = true;
 				this.songindex = j;
 				this.advanceSongs(0, true);
 				return;
@@ -1310,7 +1309,7 @@ public class LevelSelectController : MonoBehaviour {
 		if (do_full_anim) {
 			this.veryQuickFlash();
 		}
-		int num = this.songindex;
+		int slot_index = this.songindex;
 		this.longsongtitle.text = this.alltrackslist[this.songindex].trackname_long;
 		this.longsongtitle_dropshadow.text = this.alltrackslist[this.songindex].trackname_long;
 		this.songdesctext.text = this.alltrackslist[this.songindex].desc;
@@ -1318,29 +1317,29 @@ public class LevelSelectController : MonoBehaviour {
 		this.songyear.text = this.alltrackslist[this.songindex].year;
 		this.songgenre.text = this.alltrackslist[this.songindex].genre;
 		this.songtempo.text = this.alltrackslist[this.songindex].tempo.ToString() + "<size=14>bpm</size>";
-		int num2 = this.alltrackslist[this.songindex].length;
-		float num3 = Mathf.Floor((float) num2 / 60f);
+		int length_seconds = this.alltrackslist[this.songindex].length;
+		float minutes = Mathf.Floor(length_seconds / 60f);
 		// Worked example: a length of 125 seconds gives 2 minutes and 5 seconds. The seconds are
 		// padded to "05", so the label reads "2:05".
-		int num4 = num2 - (int) num3 * 60;
-		string text = num4.ToString();
-		if (num4 < 10) {
-			text = "0" + text;
+		int seconds = length_seconds - (int) minutes * 60;
+		string seconds_text = seconds.ToString();
+		if (seconds < 10) {
+			seconds_text = "0" + seconds_text;
 		}
-		this.songduration.text = string.Concat(num3, ":", text);
+		this.songduration.text = string.Concat(minutes, ":", seconds_text);
 		// The star count is clamped to 1..10, so a difficulty of 0 still lights one star and
 		// anything above 10 lights all ten. The excess is shown separately as "+N" text below.
-		int num5 = Mathf.CeilToInt((float) Mathf.Clamp(this.alltrackslist[this.songindex].difficulty, 1, 10));
+		int stars = Mathf.CeilToInt(Mathf.Clamp(this.alltrackslist[this.songindex].difficulty, 1, 10));
 		foreach (Image image in this.diffstars) {
 			image.color = new Color(1f, 1f, 1f, 0f);
 			image.fillAmount = 1f;
 		}
-		for (int j = 0; j < num5; j++) {
+		for (int j = 0; j < stars; j++) {
 			this.diffstars[j].color = new Color(1f, 1f, 1f, 1f);
 			if (do_full_anim) {
 				this.diffstars_bgs[j].transform.localScale = new Vector3(0.5f, 0.0001f, 1f);
 				LeanTween.cancel(this.diffstars_bgs[j].gameObject);
-				LeanTween.scale(this.diffstars_bgs[j].gameObject, Vector3.one, 0.1f).setDelay((float) j * 0.01f).setEaseOutQuart();
+				LeanTween.scale(this.diffstars_bgs[j].gameObject, Vector3.one, 0.1f).setDelay(j * 0.01f).setEaseOutQuart();
 			}
 			else if (!do_full_anim) {
 				this.diffstars_bgs[j].transform.localScale = Vector3.one;
@@ -1349,9 +1348,9 @@ public class LevelSelectController : MonoBehaviour {
 		if (this.alltrackslist[this.songindex].difficulty > 10) {
 			// Worked example: difficulty 13 shows "+3". The value is capped at 9999 so the label
 			// cannot grow without bound.
-			int num6 = Mathf.RoundToInt((float)(this.alltrackslist[this.songindex].difficulty - 10));
-			if (num6 > 9999) {
-				num6 = 9999;
+			int extra_difficulty = Mathf.RoundToInt(this.alltrackslist[this.songindex].difficulty - 10);
+			if (extra_difficulty > 9999) {
+				extra_difficulty = 9999;
 			}
 			this.diff_txt[0].gameObject.SetActive(true);
 			if (do_full_anim) {
@@ -1362,65 +1361,64 @@ public class LevelSelectController : MonoBehaviour {
 			else if (!do_full_anim) {
 				this.diff_txt[0].transform.localScale = Vector3.one;
 			}
-			this.diff_txt[0].text = "+" + num6.ToString();
-			this.diff_txt[1].text = "+" + num6.ToString();
+			this.diff_txt[0].text = "+" + extra_difficulty.ToString();
+			this.diff_txt[1].text = "+" + extra_difficulty.ToString();
 		}
 		else if (this.alltrackslist[this.songindex].difficulty <= 10 && this.diff_txt[0].gameObject.activeSelf) {
 			this.diff_txt[0].gameObject.SetActive(false);
 		}
-		bool flag = false;
+		bool show_nostream = false;
 		// Paid tracks, and custom tracks while streamer mode is on, swap the stream flag text and
 		// always show the no-stream icon. Other tracks show the icon only when their trackref is
 		// in streaming_unfriendly_songs.
 		if (this.alltrackslist[this.songindex].is_paid_dlc || (GlobalVariables.localsettings.streamer_mode && this.alltrackslist[this.songindex].json_format)) {
 			this.stream_flag_txt[0].SetActive(false);
 			this.stream_flag_txt[1].SetActive(true);
-			flag = true;
+			show_nostream = true;
 		}
 		else {
 			this.stream_flag_txt[1].SetActive(false);
 			this.stream_flag_txt[0].SetActive(true);
-			string[] array = this.streaming_unfriendly_songs;
-			for (int i = 0; i < array.Length; i++) {
-				if (array[i] == this.alltrackslist[this.songindex].trackref) {
-					flag = true;
+			for (int i = 0; i < this.streaming_unfriendly_songs.Length; i++) {
+				if (this.streaming_unfriendly_songs[i] == this.alltrackslist[this.songindex].trackref) {
+					show_nostream = true;
 					break;
 				}
 			}
 		}
-		this.icon_nostream.SetActive(flag);
-		if (flag && do_full_anim) {
+		this.icon_nostream.SetActive(show_nostream);
+		if (show_nostream && do_full_anim) {
 			LeanTween.cancel(this.icon_nostream_icon);
 			this.icon_nostream_icon.transform.localScale = new Vector3(0.35f, 0.35f, 1f);
 			this.icon_nostream_icon.transform.localEulerAngles = new Vector3(0f, 0f, -5f);
 			LeanTween.scale(this.icon_nostream_icon, new Vector3(0.2f, 0.2f, 1f), 0.15f).setEaseOutQuint();
 			LeanTween.rotateZ(this.icon_nostream_icon, -1f, 0.15f).setEaseInOutQuint().setLoopPingPong().setLoopCount(5);
 		}
-		this.btnlabels[0].text = this.alltrackslist[num].trackname_short;
-		this.btnscores[0].text = this.pullLetterScore(this.alltrackslist[num]);
-		this.btns[0].gameObject.transform.GetChild(1).gameObject.SetActive(this.checkForS(this.alltrackslist[num]));
-		this.btnhearts[0].SetActive(this.isFavorite(this.alltrackslist[num]));
+		this.btnlabels[0].text = this.alltrackslist[slot_index].trackname_short;
+		this.btnscores[0].text = this.pullLetterScore(this.alltrackslist[slot_index]);
+		this.btns[0].gameObject.transform.GetChild(1).gameObject.SetActive(this.checkForS(this.alltrackslist[slot_index]));
+		this.btnhearts[0].SetActive(this.isFavorite(this.alltrackslist[slot_index]));
 		this.checkForFavoriteButtonActivation();
 		this.showDeleteButtonIfCustomtrack();
 		// Slots 1..3 show the tracks after the current one and slots 6..4 the tracks before it,
 		// both wrapping around the list. Slot 0 is always the selected track, and that matches the
 		// offsets clickTestButton uses.
 		for (int k = 1; k < 4; k++) {
-			num = this.incrementIndexCounter(num, 1);
-			this.btnlabels[k].text = this.alltrackslist[num].trackname_short;
-			this.btnscores[k].text = this.pullLetterScore(this.alltrackslist[num]);
-			this.btnhearts[k].SetActive(this.isFavorite(this.alltrackslist[num]));
-			this.btns[k].gameObject.transform.GetChild(1).gameObject.SetActive(this.checkForS(this.alltrackslist[num]));
+			slot_index = this.incrementIndexCounter(slot_index, 1);
+			this.btnlabels[k].text = this.alltrackslist[slot_index].trackname_short;
+			this.btnscores[k].text = this.pullLetterScore(this.alltrackslist[slot_index]);
+			this.btnhearts[k].SetActive(this.isFavorite(this.alltrackslist[slot_index]));
+			this.btns[k].gameObject.transform.GetChild(1).gameObject.SetActive(this.checkForS(this.alltrackslist[slot_index]));
 		}
-		// num is reset to the selected index so the backward walk starts from the current track,
+		// slot_index is reset to the selected index so the backward walk starts from the current track,
 		// not from where the forward walk stopped.
-		num = this.songindex;
+		slot_index = this.songindex;
 		for (int l = 6; l > 3; l--) {
-			num = this.incrementIndexCounter(num, -1);
-			this.btnlabels[l].text = this.alltrackslist[num].trackname_short;
-			this.btnscores[l].text = this.pullLetterScore(this.alltrackslist[num]);
-			this.btnhearts[l].SetActive(this.isFavorite(this.alltrackslist[num]));
-			this.btns[l].gameObject.transform.GetChild(1).gameObject.SetActive(this.checkForS(this.alltrackslist[num]));
+			slot_index = this.incrementIndexCounter(slot_index, -1);
+			this.btnlabels[l].text = this.alltrackslist[slot_index].trackname_short;
+			this.btnscores[l].text = this.pullLetterScore(this.alltrackslist[slot_index]);
+			this.btnhearts[l].SetActive(this.isFavorite(this.alltrackslist[slot_index]));
+			this.btns[l].gameObject.transform.GetChild(1).gameObject.SetActive(this.checkForS(this.alltrackslist[slot_index]));
 		}
 		this.updateGraph(do_full_anim);
 		this.populateScores(do_full_anim);
@@ -1491,20 +1489,20 @@ public class LevelSelectController : MonoBehaviour {
 				this.topscores[4].text = "-";
 			}
 			else {
-				bool flag = true;
+				bool no_scores = true;
 				// user_scores.scores is read at indices 0..4, so it must hold at least five
 				// entries. Zero or negative entries show "-". The delete-scores button appears
 				// only if at least one score is positive.
 				for (int i = 0; i < 5; i++) {
 					if (singleTrackData.user_scores.scores[i] > 0) {
-						flag = false;
+						no_scores = false;
 						this.topscores[i].text = singleTrackData.user_scores.scores[i].ToString("n0");
 					}
 					else {
 						this.topscores[i].text = "-";
 					}
 				}
-				if (flag) {
+				if (no_scores) {
 					this.btn_del_scores.SetActive(false);
 				}
 				else {
@@ -1533,80 +1531,80 @@ public class LevelSelectController : MonoBehaviour {
 	}
 
 	private void updateGraph(bool do_full_anim) {
-		int[] array = new int[5];
+		int[] from_points = new int[5];
 		if (do_full_anim) {
 			// The previous track's graph is the start of the morph animation. If lastindex is now
 			// out of range (the list shrank) or that track has no graph yet, the morph starts from
 			// the centre instead.
 			if (this.lastindex >= this.alltrackslist.Count) {
-				array = new int[5];
+				from_points = new int[5];
 			}
 			else if (this.alltrackslist[this.lastindex].graphpoints == null) {
-				array = new int[5];
+				from_points = new int[5];
 			}
 			else {
-				array = this.alltrackslist[this.lastindex].graphpoints;
+				from_points = this.alltrackslist[this.lastindex].graphpoints;
 			}
 		}
-		int[] array2 = this.alltrackslist[this.songindex].graphpoints;
+		int[] to_points = this.alltrackslist[this.songindex].graphpoints;
 		// A missing graph is generated once from the difficulty and stored on the track, so later
 		// visits reuse it.
-		if (array2 == null) {
+		if (to_points == null) {
 			this.alltrackslist[this.songindex].graphpoints = GlobalVariables.track_collection_loader.makeSongGraph(this.alltrackslist[this.songindex].difficulty, "");
-			array2 = this.alltrackslist[this.songindex].graphpoints;
+			to_points = this.alltrackslist[this.songindex].graphpoints;
 		}
-		float num = 0.1f;
-		// Only the five points from array2 are used. graphpoints arrays are assumed to hold at
+		float morph_time = 0.1f;
+		// Only the five points from to_points are used. graphpoints arrays are assumed to hold at
 		// least five entries.
-		if (do_full_anim && array != null) {
-			LeanTween.value((float)array[0], (float)array2[0], num).setEaseOutBack().setOnUpdate(delegate(float val) {
+		if (do_full_anim && from_points != null) {
+			LeanTween.value(from_points[0], to_points[0], morph_time).setEaseOutBack().setOnUpdate(delegate(float val) {
 				this.graphline.SetPosition(0, this.getGraphVector(0, val));
 			});
-			LeanTween.value((float)array[1], (float)array2[1], num).setEaseOutBack().setOnUpdate(delegate(float val) {
+			LeanTween.value(from_points[1], to_points[1], morph_time).setEaseOutBack().setOnUpdate(delegate(float val) {
 				this.graphline.SetPosition(1, this.getGraphVector(1, val));
 			});
-			LeanTween.value((float)array[2], (float)array2[2], num).setEaseOutBack().setOnUpdate(delegate(float val) {
+			LeanTween.value(from_points[2], to_points[2], morph_time).setEaseOutBack().setOnUpdate(delegate(float val) {
 				this.graphline.SetPosition(2, this.getGraphVector(2, val));
 			});
-			LeanTween.value((float)array[3], (float)array2[3], num).setEaseOutBack().setOnUpdate(delegate(float val) {
+			LeanTween.value(from_points[3], to_points[3], morph_time).setEaseOutBack().setOnUpdate(delegate(float val) {
 				this.graphline.SetPosition(3, this.getGraphVector(3, val));
 			});
-			LeanTween.value((float)array[4], (float)array2[4], num).setEaseOutBack().setOnUpdate(delegate(float val) {
+			LeanTween.value(from_points[4], to_points[4], morph_time).setEaseOutBack().setOnUpdate(delegate(float val) {
 				this.graphline.SetPosition(4, this.getGraphVector(4, val));
 			});
 			return;
 		}
 		for (int i = 0; i < 5; i++) {
-			this.graphline.SetPosition(i, this.getGraphVector(i, (float)array2[i]));
+			this.graphline.SetPosition(i, this.getGraphVector(i, to_points[i]));
 		}
 	}
 
 	private Vector3 getGraphVector(int whichpoint, float pointval) {
-		int num = 0;
-		int num2 = 0;
+		int spoke_x = 0;
+		int spoke_y = 0;
 		if (whichpoint == 0) {
-			num = -60;
-			num2 = 20;
+			spoke_x = -60;
+			spoke_y = 20;
 		}
 		else if (whichpoint == 1) {
-			num = 0;
-			num2 = 64;
+			spoke_x = 0;
+			spoke_y = 64;
 		}
 		else if (whichpoint == 2) {
-			num = 61;
-			num2 = 20;
+			spoke_x = 61;
+			spoke_y = 20;
 		}
 		else if (whichpoint == 3) {
-			num = 38;
-			num2 = -50;
+			spoke_x = 38;
+			spoke_y = -50;
 		}
 		else if (whichpoint == 4) {
-			num = -38;
-			num2 = -50;
+			spoke_x = -38;
+			spoke_y = -50;
 		}
 		// Each graph point lies on a fixed spoke from the centre, and pointval is treated as a
 		// percentage of that spoke. Worked example: point 1 with pointval 50 sits at (0, 32).
-		return new Vector3((float) num * (pointval * 0.01f), (float) num2 * (pointval * 0.01f), 0f);
+		return new Vector3(spoke_x * (pointval * 0.01f), spoke_y * (pointval * 0.01f), 0f);
 	}
 
 	private int incrementIndexCounter(int indexcounter, int addnum) {
@@ -1615,13 +1613,13 @@ public class LevelSelectController : MonoBehaviour {
 		if (GlobalVariables.localsave.tracks_played == 0 && !GlobalVariables.classroom_mode) {
 			return 0;
 		}
-		int num = this.alltrackslist.Count - 1;
+		int last_index = this.alltrackslist.Count - 1;
 		indexcounter += addnum;
-		if (indexcounter > num) {
+		if (indexcounter > last_index) {
 			indexcounter = 0;
 		}
 		else if (indexcounter < 0) {
-			indexcounter = num;
+			indexcounter = last_index;
 		}
 		return indexcounter;
 	}
