@@ -37,17 +37,17 @@ public class LESaverLoader : MonoBehaviour
         string filepath = filename;
         if (File.Exists(filepath))
         {
-            bool boof = true;
+            bool loaded_json = true;
             try
             {
                 loadLevelJson(filepath);
             }
             catch
             {
-                boof = false;
+                loaded_json = false;
             }
 
-            if (!boof)
+            if (!loaded_json)
             {
                 if (!editor_script.enable_developer_features)
                 {

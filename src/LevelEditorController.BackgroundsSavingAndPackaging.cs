@@ -114,7 +114,7 @@ public partial class LevelEditorController : MonoBehaviour {
             else
             {
                 loaded_bg_path = filepath;
-                var text = DownloadHandlerTexture.GetContent(www);
+                var texture = DownloadHandlerTexture.GetContent(www);
                 bgimage_default_container.SetActive(false);
 
                 //set bgimage_custom, which is a RawImage, to the loaded texture
@@ -122,7 +122,7 @@ public partial class LevelEditorController : MonoBehaviour {
                 
                 bgimage_custom.gameObject.SetActive(true);
                 bgimage_custom.color = new Color(1f, 1f, 1f, 1f);
-                bgimage_custom.texture = text;
+                bgimage_custom.texture = texture;
                 bgimage_custom.SetNativeSize();
 
                 //resize the image to 1080p based on the original's height
@@ -136,7 +136,7 @@ public partial class LevelEditorController : MonoBehaviour {
                 
                 //pop-in animation
                 LeanTween.scaleY(bgimage_custom.gameObject, scale_ratio, 0.25f).setEaseOutBack();
-                text = null; //free up the memory
+                texture = null; //free up the memory
 
                 //file name text only
                 text_bgimg_path.text = Path.GetFileName(filepath);

@@ -596,20 +596,20 @@ public partial class LevelEditorController : MonoBehaviour
         // Replaces each localization key in error_text with its translated text, in place. Keys
         // must be present beforehand; enum values with no entry are skipped and not added. Running
         // this a second time would pass already-translated text back in as a key.
-        foreach (popup_messagetypes value in Enum.GetValues(typeof(popup_messagetypes)))
+        foreach (popup_messagetypes message_type in Enum.GetValues(typeof(popup_messagetypes)))
         {
-            if (error_text.ContainsKey(value))
+            if (error_text.ContainsKey(message_type))
             {
-                error_text[value] = string_localizer.getLocalizedText(error_text[value]);
+                error_text[message_type] = string_localizer.getLocalizedText(error_text[message_type]);
             }
         }
         // Same in-place replacement for the undo descriptions. The same rule applies: only
         // existing entries are translated, and it must run only once.
-        foreach (undo_actions value2 in Enum.GetValues(typeof(undo_actions)))
+        foreach (undo_actions undo_action in Enum.GetValues(typeof(undo_actions)))
         {
-            if (undo_descriptions.ContainsKey(value2))
+            if (undo_descriptions.ContainsKey(undo_action))
             {
-                undo_descriptions[value2] = string_localizer.getLocalizedText(undo_descriptions[value2]);
+                undo_descriptions[undo_action] = string_localizer.getLocalizedText(undo_descriptions[undo_action]);
             }
         }
         string_noundostates = string_localizer.getLocalizedText("tootmaker_undo_none");
@@ -628,7 +628,7 @@ public partial class LevelEditorController : MonoBehaviour
         // centre line (0), 24 is one octave down. Index n above the centre is one_octave_range - n
         // * one_half_step, so the list assumes one_octave_range equals 12 half-steps. Both values
         // are read here as they stand, so they must already be set before Start runs.
-        List<float> obj = new List<float>
+        List<float> pitch_offsets = new List<float>
         {
             one_octave_range,
             one_octave_range - one_half_step,
@@ -660,27 +660,27 @@ public partial class LevelEditorController : MonoBehaviour
         // (0,1,3,5,7,8,10,12,13,15,17,19,20,22,24) skip the in-between half-steps, so the lines
         // follow a seven-note scale across two octaves. The all_noteline_rects array must hold at
         // least 15 entries, in top-to-bottom order.
-        all_noteline_rects[0].anchoredPosition3D = new Vector3(0f, obj[0], 0f);
-        all_noteline_rects[1].anchoredPosition3D = new Vector3(0f, obj[1], 0f);
-        all_noteline_rects[2].anchoredPosition3D = new Vector3(0f, obj[3], 0f);
-        all_noteline_rects[3].anchoredPosition3D = new Vector3(0f, obj[5], 0f);
-        all_noteline_rects[4].anchoredPosition3D = new Vector3(0f, obj[7], 0f);
-        all_noteline_rects[5].anchoredPosition3D = new Vector3(0f, obj[8], 0f);
-        all_noteline_rects[6].anchoredPosition3D = new Vector3(0f, obj[10], 0f);
-        all_noteline_rects[7].anchoredPosition3D = new Vector3(0f, obj[12], 0f);
-        all_noteline_rects[8].anchoredPosition3D = new Vector3(0f, obj[13], 0f);
-        all_noteline_rects[9].anchoredPosition3D = new Vector3(0f, obj[15], 0f);
-        all_noteline_rects[10].anchoredPosition3D = new Vector3(0f, obj[17], 0f);
-        all_noteline_rects[11].anchoredPosition3D = new Vector3(0f, obj[19], 0f);
-        all_noteline_rects[12].anchoredPosition3D = new Vector3(0f, obj[20], 0f);
-        all_noteline_rects[13].anchoredPosition3D = new Vector3(0f, obj[22], 0f);
-        all_noteline_rects[14].anchoredPosition3D = new Vector3(0f, obj[24], 0f);
+        all_noteline_rects[0].anchoredPosition3D = new Vector3(0f, pitch_offsets[0], 0f);
+        all_noteline_rects[1].anchoredPosition3D = new Vector3(0f, pitch_offsets[1], 0f);
+        all_noteline_rects[2].anchoredPosition3D = new Vector3(0f, pitch_offsets[3], 0f);
+        all_noteline_rects[3].anchoredPosition3D = new Vector3(0f, pitch_offsets[5], 0f);
+        all_noteline_rects[4].anchoredPosition3D = new Vector3(0f, pitch_offsets[7], 0f);
+        all_noteline_rects[5].anchoredPosition3D = new Vector3(0f, pitch_offsets[8], 0f);
+        all_noteline_rects[6].anchoredPosition3D = new Vector3(0f, pitch_offsets[10], 0f);
+        all_noteline_rects[7].anchoredPosition3D = new Vector3(0f, pitch_offsets[12], 0f);
+        all_noteline_rects[8].anchoredPosition3D = new Vector3(0f, pitch_offsets[13], 0f);
+        all_noteline_rects[9].anchoredPosition3D = new Vector3(0f, pitch_offsets[15], 0f);
+        all_noteline_rects[10].anchoredPosition3D = new Vector3(0f, pitch_offsets[17], 0f);
+        all_noteline_rects[11].anchoredPosition3D = new Vector3(0f, pitch_offsets[19], 0f);
+        all_noteline_rects[12].anchoredPosition3D = new Vector3(0f, pitch_offsets[20], 0f);
+        all_noteline_rects[13].anchoredPosition3D = new Vector3(0f, pitch_offsets[22], 0f);
+        all_noteline_rects[14].anchoredPosition3D = new Vector3(0f, pitch_offsets[24], 0f);
         // Gridline rects are collected from the holder's children once, at start-up. Gridlines
         // added to the holder later are not in this array.
         all_gridlines_rects = new RectTransform[all_gridlines_holder.childCount];
-        for (int num = 0; num < all_gridlines_holder.childCount; num++)
+        for (int i = 0; i < all_gridlines_holder.childCount; i++)
         {
-            all_gridlines_rects[num] = all_gridlines_holder.GetChild(num).GetComponent<RectTransform>();
+            all_gridlines_rects[i] = all_gridlines_holder.GetChild(i).GetComponent<RectTransform>();
         }
         btn_save_binary.SetActive(value: false);
         // The two selection markers (start and end) are created once here. resetLevelEditor only
@@ -866,41 +866,41 @@ public partial class LevelEditorController : MonoBehaviour
         // lvl_endpoint is counted in beats, so it is converted to seconds with the current tempo.
         // The displayed length therefore changes whenever lvl_tempo changes, even if the endpoint
         // beat stays the same.
-        float num = convertBeatToTimestamp(lvl_endpoint);
+        float seconds = convertBeatToTimestamp(lvl_endpoint);
         // Splits seconds into minutes and seconds. 0.016666666 is 1/60, so 150.5 s shows as "2m :
         // 30.50s". The modulo keeps the fractional part, and "00.00" pads single-digit seconds
         // with a leading zero.
-        val_info_length.text = $"{Mathf.FloorToInt(num * 0.016666666f)}<size=6>m</size> : {num % 60f:00.00}<size=6>s</size>";
+        val_info_length.text = $"{Mathf.FloorToInt(seconds * 0.016666666f)}<size=6>m</size> : {seconds % 60f:00.00}<size=6>s</size>";
     }
 
     /// <summary>
-    /// text starts as val_info_notes, so an object type not handled by the switch shows the count 0
+    /// count_text starts as val_info_notes, so an object type not handled by the switch shows the count 0
     /// in the notes field.
     /// </summary>
     private void updateTrackInfo(object_types whichobject)
     {
-        Text text = val_info_notes;
-        int num = 0;
+        Text count_text = val_info_notes;
+        int count = 0;
         switch (whichobject)
         {
             case object_types.note:
-                num = list_allnotes.Count;
-                text = val_info_notes;
+                count = list_allnotes.Count;
+                count_text = val_info_notes;
                 break;
             case object_types.lyric:
-                num = list_alllyrics.Count;
-                text = val_info_lyrics;
+                count = list_alllyrics.Count;
+                count_text = val_info_lyrics;
                 break;
             case object_types.bgevent:
-                num = list_allbgevents.Count;
-                text = val_info_bgevents;
+                count = list_allbgevents.Count;
+                count_text = val_info_bgevents;
                 break;
             case object_types.improvzone:
-                num = list_allimprovzones.Count;
-                text = val_info_improvzones;
+                count = list_allimprovzones.Count;
+                count_text = val_info_improvzones;
                 break;
         }
-        text.text = num.ToString();
+        count_text.text = count.ToString();
     }
 
     public void clickLoadBGImg()
@@ -946,10 +946,10 @@ public partial class LevelEditorController : MonoBehaviour
         // The browser is marked closed before the file is checked, so the editor's input state is
         // restored even when the path is missing.
         setFileBrowserState(filebrowser_open: false);
-        string text = filepath[0];
-        if (File.Exists(text))
+        string path = filepath[0];
+        if (File.Exists(path))
         {
-            tryLoadBGVid(text);
+            tryLoadBGVid(path);
         }
     }
 }
