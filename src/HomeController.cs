@@ -2642,16 +2642,16 @@ public class HomeController : MonoBehaviour
     		oneb.transform.GetChild(0).GetComponent<CanvasGroup>().alpha = 0f;
     	}
     	
-    	GameObject b = howtobuttons[pagenum];
+    	GameObject chosen_button = howtobuttons[pagenum];
 
-    	LeanTween.cancel(b);
+    	LeanTween.cancel(chosen_button);
     	LeanTween.cancel(arrowrect.gameObject);
 
     	// The arrow slides to the chosen button, 7 units above its y, at fixed x = 6.
-    	LeanTween.value(arrowrect.anchoredPosition3D.y, b.transform.GetComponent<RectTransform>().anchoredPosition3D.y + 7f, 0.16f).setEaseOutQuint().setOnUpdate((float val) => {arrowrect.anchoredPosition3D = new Vector3(6f, val, 0f);});
-    	b.transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().color = new Color(0f, 0f, 0f);
-    	LeanTween.scale (b.transform.GetChild(1).gameObject, new Vector3(1f, 1f, 1f), 0.2f).setEaseOutBounce();
-    	LeanTween.alphaCanvas(b.transform.GetChild(0).GetComponent<CanvasGroup>(), 1f, 0.2f).setEaseOutQuart();
+    	LeanTween.value(arrowrect.anchoredPosition3D.y, chosen_button.transform.GetComponent<RectTransform>().anchoredPosition3D.y + 7f, 0.16f).setEaseOutQuint().setOnUpdate((float val) => {arrowrect.anchoredPosition3D = new Vector3(6f, val, 0f);});
+    	chosen_button.transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().color = new Color(0f, 0f, 0f);
+    	LeanTween.scale (chosen_button.transform.GetChild(1).gameObject, new Vector3(1f, 1f, 1f), 0.2f).setEaseOutBounce();
+    	LeanTween.alphaCanvas(chosen_button.transform.GetChild(0).GetComponent<CanvasGroup>(), 1f, 0.2f).setEaseOutQuart();
 
     	
     	// change page number

@@ -367,10 +367,10 @@ public class PauseCanvasController : MonoBehaviour
             unpause_countdown_circle.fillAmount = 1;
             unpause_countdown_text.text = "";
 
-            float val2 = 2;
-            float start_value = 0.25f;            
+            float countdown_seconds = 2;
+            float countdown_delay = 0.25f;            
 
-            LeanTween.value(1, 0, val2).setDelay(start_value).setOnUpdate((float val) =>
+            LeanTween.value(1, 0, countdown_seconds).setDelay(countdown_delay).setOnUpdate((float val) =>
             {
                 // The background fades from 0.9 to 0 in step with the countdown ring.
                 pausefade.alpha = val * paused_bg_fade_amount;
@@ -383,10 +383,10 @@ public class PauseCanvasController : MonoBehaviour
                 .setOnComplete(resumeFromPause);
 
             // Ticks fall at 0.25, 0.92, 1.58 and 2.25 s, which is each digit change plus the end.
-            Invoke("sfxTick", (val2 / 3f) * 0 + start_value);
-            Invoke("sfxTick", (val2 / 3f) * 1 + start_value);
-            Invoke("sfxTick", (val2 / 3f) * 2 + start_value);
-            Invoke("sfxTick", (val2 / 3f) * 3 + start_value);
+            Invoke("sfxTick", (countdown_seconds / 3f) * 0 + countdown_delay);
+            Invoke("sfxTick", (countdown_seconds / 3f) * 1 + countdown_delay);
+            Invoke("sfxTick", (countdown_seconds / 3f) * 2 + countdown_delay);
+            Invoke("sfxTick", (countdown_seconds / 3f) * 3 + countdown_delay);
         }
     }
 

@@ -598,17 +598,17 @@ public class TrackCollections : MonoBehaviour
     /// that index to replace it in place.
     /// </summary>
     private int doesCollectionAlreadyExist(string collection_id) {
-        int value = -1;
+        int found_index = -1;
 
         for (int i = 0; i < all_track_collections.Count; i++) {
             if (all_track_collections[i]._unique_id == collection_id) {
-                value = i;
+                found_index = i;
                 all_track_collections.RemoveAt(i);
                 break;
             }
         }
 
-        return value;
+        return found_index;
     }
 
     /// <summary>
