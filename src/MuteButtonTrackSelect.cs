@@ -40,13 +40,13 @@ public class MuteButtonTrackSelect : MonoBehaviour
         if (GlobalVariables.localsettings.mute_previews && !GlobalVariables.menu_music)
         {
             //muted
-            icons_music_note[0].SetActive(true);
-            icons_music_note[1].SetActive(false);
+            icons_music_note[0].SetActive(false);
+            icons_music_note[1].SetActive(true);
         }
         else
         {
-            icons_music_note[0].SetActive(false);
-            icons_music_note[1].SetActive(true);
+            icons_music_note[0].SetActive(true);
+            icons_music_note[1].SetActive(false);
         }
     }
 

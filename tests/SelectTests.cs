@@ -195,10 +195,14 @@ public class SelectTests
         AudioSource clip = (AudioSource)Run.Field(Run.Live<LevelSelectClipPlayer>(), "clipPlayer");
         Assert.True(clip.isPlaying);
         Assert.Equal(6f, clip.clip.length, 1);
+        GameObject[] icons = (GameObject[])Run.Field(Run.Live<MuteButtonTrackSelect>(), "icons_music_note"); // non muted, muted
+        Assert.Equal((true, false), (icons[0].activeSelf, icons[1].activeSelf));
         run.PlayHome(21f, Run.ToLevelSelect + "17.2 click MuteButtonTrackSelect openMuteMenu true\n17.4 click MuteButtonTrackSelect clickCheckbox 0\n18 click MuteButtonTrackSelect clickCheckbox 1\n");
         Assert.True(GlobalVariables.localsettings.mute_previews);
         Assert.False(GlobalVariables.menu_music);
         Assert.False(((AudioSource)Run.Field(Run.Live<LevelSelectClipPlayer>(), "clipPlayer")).isPlaying);
+        icons = (GameObject[])Run.Field(Run.Live<MuteButtonTrackSelect>(), "icons_music_note");
+        Assert.Equal((false, true), (icons[0].activeSelf, icons[1].activeSelf));
     }
 
     [Fact]
