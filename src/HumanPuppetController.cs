@@ -132,6 +132,9 @@ public class HumanPuppetController : MonoBehaviour
             spinex = 0f; // stand up straight for manual dance
         }
 
+        // Multiplayer bobbing is offset from this captured height, so it must be read before any
+        // bob moves the parent.
+        orig_y_pos = p_parent.transform.localPosition.y;
         // One pass with zero vibrato poses the rig before the first real input arrives.
         doPuppetControl(0);
     }
@@ -153,9 +156,6 @@ public class HumanPuppetController : MonoBehaviour
 
     void setTextures()
     {
-        // Multiplayer bobbing is offset from this captured height, so it must be read before any
-        // bob moves the parent.
-        orig_y_pos = p_parent.transform.localPosition.y;
         // Expects the first child of this object's parent to carry TromboneTextureRefs; a
         // different hierarchy throws here.
         TromboneTextureRefs refs = gameObject.transform.parent.gameObject.transform.GetChild(0).GetComponent<TromboneTextureRefs>();
