@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json;
 
@@ -19,6 +20,22 @@ public class LESaverLoader : MonoBehaviour
     }
 
     public save_formats current_save_format;
+
+    // A level file may come from anywhere, so only the types a saved level holds may be read from it.
+    private class SavedLevelBinder : SerializationBinder
+    {
+        private static readonly System.Type[] level_types = { typeof(SavedLevel), typeof(ColorEventData), typeof(List<float[]>), typeof(List<string>), typeof(List<ColorEventData>) };
+
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            System.Type type = System.Type.GetType(typeName + ", " + assemblyName);
+            if (System.Array.IndexOf(level_types, type) < 0)
+            {
+                throw new SerializationException(typeName);
+            }
+            return type;
+        }
+    }
 
     void Start()
     {
@@ -58,6 +75,7 @@ public class LESaverLoader : MonoBehaviour
 
                 //legacy binary format
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new SavedLevelBinder();
                 FileStream file = File.Open(filepath, FileMode.Open);
                 try
                 {
